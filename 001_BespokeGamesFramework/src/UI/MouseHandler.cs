@@ -1,0 +1,7 @@
+/*
+ * Signature for handlers of mouse events that carry MouseEventArgs.
+ */
+namespace Bespoke.Games.Framework.UI
+{
+    public delegate void MouseHandler(object sender, MouseEventArgs e);    
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Bespoke.ResearchExpert.Data
+{
+    public class PublicationSourceTypeRecordList : List<PublicationSourceTypeRecord>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Bespoke.Common.Net
+{
+    /// <summary>
+    /// Connected Event handler
+    /// </summary>
+    public delegate void TcpConnectedHandler(object sender, TcpConnectedEventArgs e);
+}

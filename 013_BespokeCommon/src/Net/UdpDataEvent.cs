@@ -1,0 +1,7 @@
+namespace Bespoke.Common.Net
+{
+    /// <summary>
+    /// Data Received Event handler for Udp Server
+    /// </summary>
+    public delegate void UdpDataReceivedHandler(object sender, UdpDataReceivedEventArgs e);
+}
