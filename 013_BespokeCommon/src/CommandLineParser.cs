@@ -1,0 +1,74 @@
+/*
+ * Reads program arguments of the form -name value or -name=value (one or two leading dashes).
+ * A negative number is a value. A name without a value is present with an empty value. Names match ignoring case.
+ */
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Bespoke.Common
+{
+    /// <summary>
+    /// Parses command line arguments into named values.
+    /// </summary>
+    public class CommandLineParser
+    {
+        private Dictionary<string, string> mArguments = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Parses the given arguments.
+        /// </summary>
+        /// <param name="args">The program's arguments.</param>
+        public CommandLineParser(string[] args)
+        {
+            Assert.ParamIsNotNull("args", args);
+
+            string name = null;
+            foreach (string arg in args)
+            {
+                if (arg.StartsWith("-") && !double.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out double number))
+                {
+                    name = arg.TrimStart('-');
+                    int separator = name.IndexOf('=');
+                    if (separator > 0)
+                    {
+                        mArguments[name.Substring(0, separator)] = name.Substring(separator + 1);
+                        name = null;
+                    }
+                    else
+                    {
+                        mArguments[name] = string.Empty;
+                    }
+                }
+                else if (name != null)
+                {
+                    mArguments[name] = arg;
+                    name = null;
+                }
+                else
+                {
+                    throw new ArgumentException("Argument without a name: " + arg);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the value given for the named argument.
+        /// </summary>
+        /// <param name="name">The argument name, without its leading dash.</param>
+        public string this[string name]
+        {
+            get { return mArguments[name]; }
+        }
+
+        /// <summary>
+        /// Gets whether the named argument was given.
+        /// </summary>
+        /// <param name="name">The argument name, without its leading dash.</param>
+        /// <returns>true if the argument was given.</returns>
+        public bool ContainsKey(string name)
+        {
+            return mArguments.ContainsKey(name);
+        }
+    }
+}
