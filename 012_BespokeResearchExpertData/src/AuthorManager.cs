@@ -5,7 +5,6 @@ using System.Data;
 
 using Bespoke.Common;
 using Bespoke.Common.Data;
-using Bespoke.Common.Osd;
 
 namespace Bespoke.ResearchExpert.Data
 {

@@ -3,7 +3,6 @@ using System.Data.SqlTypes;
 
 using Bespoke.Common;
 using Bespoke.Common.Data;
-using Bespoke.Common.Osd;
 
 namespace Bespoke.ResearchExpert.Data
 {
