@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Xml.XPath;
 using Microsoft.Xna.Framework;
 using Bespoke.Common;
-using Bespoke.Common.Osd;
 using System.Runtime.CompilerServices;
 
 namespace Bespoke.Games.Framework
@@ -19,9 +18,9 @@ namespace Bespoke.Games.Framework
     {
         #region Events
 
-        public event EventHandler EnabledChanged;
+        public event EventHandler<EventArgs> EnabledChanged;
 
-        public event EventHandler UpdateOrderChanged;
+        public event EventHandler<EventArgs> UpdateOrderChanged;
 
         public event EventHandler Disposed;
 

@@ -183,7 +183,7 @@ namespace Bespoke.Games.Framework
         static SceneManager()
         {
             sContentPipelines = new Dictionary<ContentType, ContentPipeline>();
-            ContentPipeline pipeline = null;
+            ContentPipeline pipeline;
 
             pipeline = new ContentPipeline(ContentType.Texture, SceneObjectType.Sprite, "TextureImporter", "TextureProcessor");            
             SceneManager.sContentPipelines.Add(ContentType.Texture, pipeline);

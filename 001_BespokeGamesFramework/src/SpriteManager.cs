@@ -85,14 +85,14 @@ namespace Bespoke.Games.Framework
 
         /// <summary>
         /// All listed sprites are drawn in one Begin/End pair with immediate sort, so later sprites
-        /// are painted over earlier ones. The SaveStateMode.SaveState setting restores device state
-        /// afterwards so 3D drawing is not disturbed.
+        /// are painted over earlier ones. The 3D drawing sets its own device states, so the batch's
+        /// states do not disturb it.
         /// </summary>
         public static void Draw()
         {
             if (sSprites.Count > 0)
             {
-                sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate,SaveStateMode.SaveState);
+                sSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                 foreach (Sprite sprite in sSprites)
                 {
                     sSpriteBatch.Draw(sprite.Texture, sprite.Rectangle, Color.White);
@@ -120,7 +120,7 @@ namespace Bespoke.Games.Framework
         /// </summary>
         public static void DrawSprite(Sprite sprite)
         {
-            sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Texture,SaveStateMode.SaveState);            
+            sSpriteBatch.Begin(SpriteSortMode.Texture, BlendState.NonPremultiplied);            
             sSpriteBatch.Draw(sprite.Texture, sprite.Rectangle, Color.White);
             sSpriteBatch.End();
         }
@@ -135,12 +135,12 @@ namespace Bespoke.Games.Framework
         }
 
         /// <summary>
-        /// Every DrawString overload runs its own Begin/End with saved state. This is simple to
+        /// Every DrawString overload runs its own Begin/End. This is simple to
         /// call but costs one batch per string.
         /// </summary>
         public static void DrawString(SpriteFont font, string text, float x, float y, Color color)
         {
-            sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            sSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             
             sSpriteBatch.DrawString(font, text, new Vector2( x ,y),color);
             sSpriteBatch.End();        
@@ -153,7 +153,7 @@ namespace Bespoke.Games.Framework
         }
         public static void DrawString(SpriteFont font, string text, Vector2 position, Color color)
         {
-            sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            sSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             sSpriteBatch.DrawString(font, text, position, color);
             sSpriteBatch.End();
@@ -163,14 +163,14 @@ namespace Bespoke.Games.Framework
         /// </summary>
         public static void DrawString(String2D string2D)
         {            
-            sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            sSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             sSpriteBatch.DrawString(string2D.Font, string2D.Text, string2D.Position, string2D.Color);
             sSpriteBatch.End();
         }
 
         public static void DrawString(SpriteFont font, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
         {
-            sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            sSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             sSpriteBatch.DrawString(font, text, position, color, rotation, origin, scale, effects, layerDepth);
         
             sSpriteBatch.End();        
@@ -180,7 +180,7 @@ namespace Bespoke.Games.Framework
         #region DrawTexture2D
         public static void DrawTexture2D(Texture2D texture, Vector2 position, Color color)
         {
-            sSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            sSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             sSpriteBatch.Draw(texture, position, color);
             sSpriteBatch.End();
         }

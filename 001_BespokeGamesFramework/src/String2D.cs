@@ -19,7 +19,7 @@ namespace Bespoke.Games.Framework
         private SpriteFont mFont;
         private string mText;
         private Vector2 mPosition;
-        private Microsoft.Xna.Framework.Graphics.Color mColor;
+        private Microsoft.Xna.Framework.Color mColor;
 
         #region Properties
 
@@ -39,7 +39,7 @@ namespace Bespoke.Games.Framework
             get { return mPosition; }
             set { mPosition = value; }
         }
-        public Microsoft.Xna.Framework.Graphics.Color Color
+        public Microsoft.Xna.Framework.Color Color
         {
             get { return mColor; }
             set { mColor = value; }
@@ -52,12 +52,12 @@ namespace Bespoke.Games.Framework
         /// Without a name argument, the text itself becomes the scene object name. Two objects with
         /// the same text then collide as keys in the SceneManager's SortedList.
         /// </summary>
-        public String2D(ContentItem contentItem, SpriteFont font, string text, float x, float y, Microsoft.Xna.Framework.Graphics.Color color)
+        public String2D(ContentItem contentItem, SpriteFont font, string text, float x, float y, Microsoft.Xna.Framework.Color color)
             : this(contentItem, text, font, text, new Vector2(x, y), color)
         {
         }
 
-        public String2D(ContentItem contentItem, string name, SpriteFont font, string text, float x, float y, Microsoft.Xna.Framework.Graphics.Color color)
+        public String2D(ContentItem contentItem, string name, SpriteFont font, string text, float x, float y, Microsoft.Xna.Framework.Color color)
             : this(contentItem, name, font, text, new Vector2(x, y), color)
         {
         }
@@ -66,16 +66,16 @@ namespace Bespoke.Games.Framework
         /// These overloads default the color to white.
         /// </summary>
         public String2D(ContentItem contentItem, SpriteFont font, string text, float x, float y)
-            : this(contentItem, text, font, text, new Vector2(x, y), Microsoft.Xna.Framework.Graphics.Color.White)
+            : this(contentItem, text, font, text, new Vector2(x, y), Microsoft.Xna.Framework.Color.White)
         {
         }
 
         public String2D(ContentItem contentItem, string name, SpriteFont font, string text, float x, float y)
-            : this(contentItem, name, font, text, new Vector2(x, y), Microsoft.Xna.Framework.Graphics.Color.White)
+            : this(contentItem, name, font, text, new Vector2(x, y), Microsoft.Xna.Framework.Color.White)
         {
         }
 
-        public String2D(ContentItem contentItem, string name, SpriteFont font, string text, Vector2 position, Microsoft.Xna.Framework.Graphics.Color color) : base(name, contentItem)
+        public String2D(ContentItem contentItem, string name, SpriteFont font, string text, Vector2 position, Microsoft.Xna.Framework.Color color) : base(name, contentItem)
         {
             // Sets the scene object type here, so the object is stored under String2D.
             mSceneObjectType = String2D.SceneObjectType;
@@ -91,7 +91,7 @@ namespace Bespoke.Games.Framework
         /// Loads the font through SceneManager.Content and gives the object a free name built from
         /// the type name, for example String2D, then String2D1.
         /// </summary>
-        public static String2D Create(string fontName, string text, Vector2 position, Microsoft.Xna.Framework.Graphics.Color color)
+        public static String2D Create(string fontName, string text, Vector2 position, Microsoft.Xna.Framework.Color color)
         {
 
             SpriteFont font = SceneManager.Content.Load<SpriteFont>(fontName);

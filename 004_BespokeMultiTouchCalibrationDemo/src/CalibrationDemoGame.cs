@@ -55,7 +55,7 @@ namespace Bespoke.MultiTouch.CalibrationDemo
 
             mFtirSurfaceComponent = new FtirSurfaceComponent(this);
             // Limits the surface component to showing touch input.
-            mFtirSurfaceComponent.DisplayMode = FtirSurfaceComponent.DisplayModes.MultitouchInputOnly;
+            mFtirSurfaceComponent.DisplayMode = FtirSurfaceComponent.DisplayModes.ShowPointTracking;
             Services.AddService(typeof (FtirSurfaceComponent), mFtirSurfaceComponent);
             Components.Add(mFtirSurfaceComponent);
 

@@ -221,6 +221,9 @@ namespace Bespoke.Games.Framework.Input
             // The configured size is only the starting capacity, and the stream grows if a bitmap
             // is larger.
             mImageStream = new MemoryStream(Configuration.Surface.Imaging.MemoryStreamSize);
+            // MonoGame's DrawableGameComponent, unlike XNA's, does not unload its content when the
+            // game's device goes away, so the surface would go on running after the game ends.
+            this.Game.Exiting += delegate { this.UnloadContent(); };
 
             base.Initialize();
         }
@@ -347,10 +350,10 @@ namespace Bespoke.Games.Framework.Input
                         if(mUseLocalSurface && mFtirSurface.CurrentFrame.OriginalFrame != null)
                         {
                             mFtirSurface.CurrentFrame.OriginalFrame.Save(mImageStream, ImageFormat.Bmp);
-                            // The stream is rewound so FromFile reads the bitmap that was just
+                            // The stream is rewound so FromStream reads the bitmap that was just
                             // written.
                             mImageStream.Position = 0;
-                            mVideoTexture = Texture2D.FromFile(this.GraphicsDevice, mImageStream);
+                            mVideoTexture = Texture2D.FromStream(this.GraphicsDevice, mImageStream);
                             // Emptying the stream lets the same buffer be reused for each frame.
                             mImageStream.SetLength(0);
                         }
@@ -361,7 +364,7 @@ namespace Bespoke.Games.Framework.Input
                         {
                             mFtirSurface.CurrentFrame.BackgroundSubtractedImage.Save(mImageStream, ImageFormat.Bmp);
                             mImageStream.Position = 0;
-                            mVideoTexture = Texture2D.FromFile(this.GraphicsDevice, mImageStream);
+                            mVideoTexture = Texture2D.FromStream(this.GraphicsDevice, mImageStream);
                             mImageStream.SetLength(0);
                         }
                         break;
@@ -371,7 +374,7 @@ namespace Bespoke.Games.Framework.Input
                         {
                             mFtirSurface.CurrentFrame.FilteredFrame.Save(mImageStream, ImageFormat.Bmp);
                             mImageStream.Position = 0;
-                            mVideoTexture = Texture2D.FromFile(this.GraphicsDevice, mImageStream);
+                            mVideoTexture = Texture2D.FromStream(this.GraphicsDevice, mImageStream);
                             mImageStream.SetLength(0);
                         }
                         break;
@@ -397,9 +400,7 @@ namespace Bespoke.Games.Framework.Input
             // if we're calibrating, draw the marker.
             if(mCalibrating)
             {
-                // SaveState restores the device state after the marker is drawn, so other
-                // components are unaffected.
-                mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                mSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                 // The index here is always in the range 0 to 3, because Update resets it once the
                 // fourth point is recorded.
                 mSpriteBatch.Draw(mCalibrationTexture, new Microsoft.Xna.Framework.Vector2(mCalibrationPoints[mCalibrationPointIndex].TexturePosition.X, mCalibrationPoints[mCalibrationPointIndex].TexturePosition.Y), Color.White);
@@ -417,7 +418,7 @@ namespace Bespoke.Games.Framework.Input
                         {
                             // The video is stretched to the full-screen rectangle captured in
                             // Initialize.
-                            mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                            mSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                             mSpriteBatch.Draw(mVideoTexture, mFullScreenRectangle, Color.White);
                             mSpriteBatch.End();
                         }
@@ -505,9 +506,8 @@ namespace Bespoke.Games.Framework.Input
                         break;
                 }
             }
-            // Each rectangle gets its own Begin/End pair with SaveState, so the device state is
-            // restored after each one.
-            mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            // Each rectangle gets its own Begin/End pair.
+            mSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(mRectangleTexture, rectangle, color);
             mSpriteBatch.End();
         }

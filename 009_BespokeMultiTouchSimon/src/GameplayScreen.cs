@@ -14,7 +14,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Bespoke.MultiTouch.Framework.Input.Ftir;
 
 namespace Bespoke.MultiTouch.Simon
 {

@@ -14,7 +14,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 namespace Bespoke.MultiTouch.Simon
 {
@@ -203,7 +202,7 @@ namespace Bespoke.MultiTouch.Simon
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // White text whose alpha follows the screen's transition.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
 
                 mLoadAnimationTimer += gameTime.ElapsedGameTime;
                 // Adds five dots per second and wraps every ten: at 1.3 s, 6.5 truncates to 6
@@ -213,7 +212,7 @@ namespace Bespoke.MultiTouch.Simon
 
                 // Immediate mode with SaveState, so the device state is restored when End is
                 // called.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                 spriteBatch.DrawString(font, showMessage, textPosition, color);
                 spriteBatch.End();
             }
@@ -259,10 +258,8 @@ namespace Bespoke.MultiTouch.Simon
             // about 33 ms.
             TimeSpan elapsedRealTime = TimeSpan.FromTicks(elapsedSystemTime * TimeSpan.TicksPerSecond / Stopwatch.Frequency);
 
-            // Real and game elapsed times both get the same measured interval.
-            return new GameTime(mLoadStartTime.TotalRealTime + elapsedRealTime,
-                                elapsedRealTime,
-                                mLoadStartTime.TotalGameTime + elapsedRealTime,
+            // The game time advances by the measured interval.
+            return new GameTime(mLoadStartTime.TotalGameTime + elapsedRealTime,
                                 elapsedRealTime);
         }
 

@@ -432,9 +432,9 @@ namespace Bespoke.MultiTouch.Simon
                     {
                         case GameState.PlayerMove:
                         {
-                            // Uses real elapsed time, so the three-second limit counts wall-clock
-                            // time.
-                            mPlayerMoveDuration += gameTime.ElapsedRealTime;
+                            // Uses elapsed game time, which the game loop keeps in step with the
+                            // clock, so the three-second limit counts wall-clock time.
+                            mPlayerMoveDuration += gameTime.ElapsedGameTime;
                             if (mPlayerMoveDuration > PlayerMoveTimeout)
                             {
                                 EndGame(false, true);
@@ -445,7 +445,7 @@ namespace Bespoke.MultiTouch.Simon
                         // limit, resetting the accumulator for the next delay.
                         case GameState.StartSequence:
                         {
-                            mDelayDuration += gameTime.ElapsedRealTime;
+                            mDelayDuration += gameTime.ElapsedGameTime;
                             if (mDelayDuration > StartSequenceDelay)
                             {
                                 mDelayDuration = TimeSpan.Zero;
@@ -455,7 +455,7 @@ namespace Bespoke.MultiTouch.Simon
                         }
                         case GameState.SequenceDelay:
                         {
-                            mDelayDuration += gameTime.ElapsedRealTime;
+                            mDelayDuration += gameTime.ElapsedGameTime;
                             if (mDelayDuration > SequenceDelay)
                             {
                                 mDelayDuration = TimeSpan.Zero;
@@ -465,7 +465,7 @@ namespace Bespoke.MultiTouch.Simon
                         }
                         case GameState.Reward:
                         {
-                            mDelayDuration += gameTime.ElapsedRealTime;
+                            mDelayDuration += gameTime.ElapsedGameTime;
                             if (mDelayDuration > SequenceDelay)
                             {
                                 mDelayDuration = TimeSpan.Zero;

@@ -141,9 +141,9 @@ namespace Bespoke.MultiTouch.Simon
             this.Components.Add(mSoundManagerComponent);
 
             mFtirSurfaceComponent = new FtirSurfaceComponent(this);
-            // The surface starts in Tracking mode, so Update keeps the gameplay screen present
-            // from the first frame.
-            mFtirSurfaceComponent.DisplayMode = FtirSurfaceComponent.DisplayModes.Tracking;
+            // The surface starts in point-tracking mode, so Update keeps the gameplay screen
+            // present from the first frame.
+            mFtirSurfaceComponent.DisplayMode = FtirSurfaceComponent.DisplayModes.ShowPointTracking;
             this.Services.AddService(typeof(FtirSurfaceComponent), mFtirSurfaceComponent);
             this.Components.Add(mFtirSurfaceComponent);
 
@@ -195,14 +195,15 @@ namespace Bespoke.MultiTouch.Simon
         /// <param name="gameTime"></param>
         protected override void Update(GameTime gameTime)
         {
-            // The variable is true only when the mode is none of Display, Tracking or Calibration.
-            bool allowSimonToPlay = mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Display;
-            allowSimonToPlay = allowSimonToPlay && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Tracking;
-            allowSimonToPlay = allowSimonToPlay && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Calibration;
+            // The variable is true only when the mode is none of Normal, ShowPointTracking or
+            // ShowHitTestTracking, the modes that show no video over the game.
+            bool allowSimonToPlay = mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Normal;
+            allowSimonToPlay = allowSimonToPlay && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowPointTracking;
+            allowSimonToPlay = allowSimonToPlay && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowHitTestTracking;
 
-            // In Display, Tracking or Calibration mode, the gameplay screen is added back if it is
-            // missing. In any other mode it is removed. The flag is then reused to hold the result
-            // of the containment check.
+            // In Normal, ShowPointTracking or ShowHitTestTracking mode, the gameplay screen is added
+            // back if it is missing. In any other mode (the video modes) it is removed. The flag is
+            // then reused to hold the result of the containment check.
             if (!allowSimonToPlay)
             {
                 // Add the game play screen to the screen manager component (should already exist)

@@ -106,6 +106,14 @@ namespace QuataDor
             this.m_ConnectionPointContainer = (IConnectionPointContainer) container;
         }
 
+        /// <summary>
+        /// The events of _INPCameraEvents_Event, added and removed through the add_ and remove_
+        /// methods below.
+        /// </summary>
+        event _INPCameraEvents_FrameAvailableEventHandler _INPCameraEvents_Event.FrameAvailable { add { this.add_FrameAvailable(value); } remove { this.remove_FrameAvailable(value); } }
+        event _INPCameraEvents_SwitchChangeEventHandler _INPCameraEvents_Event.SwitchChange { add { this.add_SwitchChange(value); } remove { this.remove_SwitchChange(value); } }
+        event _INPCameraEvents_FrameAvailableIdCameraEventHandler _INPCameraEvents_Event.FrameAvailableIdCamera { add { this.add_FrameAvailableIdCamera(value); } remove { this.remove_FrameAvailableIdCamera(value); } }
+
         public void add_FrameAvailable(_INPCameraEvents_FrameAvailableEventHandler A_0)
         {
             // Locks on the provider itself, so concurrent adds and removes cannot both see a null
@@ -213,7 +221,6 @@ namespace QuataDor
 
         public void Dispose()
         {
-            this.Finalize();
             GC.SuppressFinalize(this);
         }
 
@@ -445,6 +452,14 @@ namespace QuataDor
             this.m_ConnectionPointContainer = (IConnectionPointContainer) container;
         }
 
+        /// <summary>
+        /// The events of _INPCameraCollectionEvents_Event, added and removed through the add_ and remove_
+        /// methods below.
+        /// </summary>
+        event _INPCameraCollectionEvents_DeviceRemovalEventHandler _INPCameraCollectionEvents_Event.DeviceRemoval { add { this.add_DeviceRemoval(value); } remove { this.remove_DeviceRemoval(value); } }
+        event _INPCameraCollectionEvents_DeviceArrivalEventHandler _INPCameraCollectionEvents_Event.DeviceArrival { add { this.add_DeviceArrival(value); } remove { this.remove_DeviceArrival(value); } }
+        event _INPCameraCollectionEvents_FrameAvailableIdEventHandler _INPCameraCollectionEvents_Event.FrameAvailableId { add { this.add_FrameAvailableId(value); } remove { this.remove_FrameAvailableId(value); } }
+
         public void add_DeviceArrival(_INPCameraCollectionEvents_DeviceArrivalEventHandler A_0)
         {
             // Locks on the provider so the lazy lookup and list changes cannot interleave with
@@ -544,7 +559,6 @@ namespace QuataDor
 
         public void Dispose()
         {
-            this.Finalize();
             GC.SuppressFinalize(this);
         }
 

@@ -160,6 +160,9 @@ public class NPCameraClass : INPCamera, NPCamera, _INPCameraEvents_Event
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[DispId(62)]
 	public virtual extern void SetVideo([In]  bool fOn);
+	public virtual extern event _INPCameraEvents_FrameAvailableEventHandler FrameAvailable;
+	public virtual extern event _INPCameraEvents_SwitchChangeEventHandler SwitchChange;
+	public virtual extern event _INPCameraEvents_FrameAvailableIdCameraEventHandler FrameAvailableIdCamera;
 }
 
 /// <summary>
@@ -197,6 +200,9 @@ public class NPCameraCollectionClass : INPCameraCollection, NPCameraCollection, 
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[DispId(11)]
 	public virtual extern void Synchronize();
+	public virtual extern event _INPCameraCollectionEvents_DeviceRemovalEventHandler DeviceRemoval;
+	public virtual extern event _INPCameraCollectionEvents_DeviceArrivalEventHandler DeviceArrival;
+	public virtual extern event _INPCameraCollectionEvents_FrameAvailableIdEventHandler FrameAvailableId;
 }
 
 /// <summary>

@@ -105,6 +105,10 @@ namespace Bespoke.MultiTouch.MouseEmulation
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             this.Stop();
+            // Mono's NotifyIcon does not join the components container, so it is not disposed with
+            // the form; left to its finalizer, it removes the tray icon at exit from the finalizer
+            // thread, which hangs or crashes the program.
+            this.mNotifyIcon.Dispose();
         }
 
         private void MainForm_VisibleChanged(object sender, EventArgs e)
@@ -200,15 +204,16 @@ namespace Bespoke.MultiTouch.MouseEmulation
         private void mNotifyIcon_DoubleClick(object sender, EventArgs e)
         {
             // Show raises VisibleChanged, which takes a new copy of the configuration and reloads
-            // the controls.
-            this.Show();
+            // the controls. The state is restored first: Mono raises no VisibleChanged when a form
+            // still minimized is shown.
             this.WindowState = FormWindowState.Normal;
+            this.Show();
         }
 
         private void mMultiTouchMouseEmulationToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.Show();
             this.WindowState = FormWindowState.Normal;
+            this.Show();
         }
 
         private void mPauseToolStripMenuItem_Click(object sender, EventArgs e)

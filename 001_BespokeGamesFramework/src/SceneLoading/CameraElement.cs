@@ -10,8 +10,6 @@ using System;
 using System.ComponentModel;
 using System.Xml;
 using Bespoke.Common;
-using Bespoke.Games.Framework.Components;
-using Bespoke.Games.Framework.Models;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

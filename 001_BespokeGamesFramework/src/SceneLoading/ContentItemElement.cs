@@ -5,6 +5,7 @@
  * ContentItem using the pipeline that SceneManager keeps for the stored content type.
  */
 using System.Xml;
+using Bespoke.Common;
 
 namespace Bespoke.Games.Framework.SceneLoading
 {

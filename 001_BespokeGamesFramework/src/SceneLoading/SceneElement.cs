@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
 using System.Xml;
+using Bespoke.Common;
 using Bespoke.Games.Framework.UI.Configuration;
 
 namespace Bespoke.Games.Framework.SceneLoading

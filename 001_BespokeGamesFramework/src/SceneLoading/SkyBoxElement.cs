@@ -12,6 +12,7 @@ namespace Bespoke.Games.Framework.SceneLoading
     using System.ComponentModel;
     using System.IO;
     using System.Xml;
+    using Bespoke.Common;
 
     using Microsoft.Xna.Framework.Graphics;
 

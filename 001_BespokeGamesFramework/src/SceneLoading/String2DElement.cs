@@ -7,6 +7,7 @@
  */
 using System.IO;
 using System.Xml;
+using Bespoke.Common;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

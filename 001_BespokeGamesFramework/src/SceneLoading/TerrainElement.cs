@@ -11,8 +11,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml;
 using Bespoke.Common;
-using Bespoke.Games.Framework.Components;
-using Bespoke.Games.Framework.Models;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,4 +1,3 @@
-using Bespoke.MultiTouch.Framework.FingersAndBlobs;
 using Bespoke.Common;
 
 namespace Bespoke.MultiTouch.Framework.Ink

@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using Bespoke.Common;
 using Bespoke.Common.LinearAlgebra;
-using Bespoke.MultiTouch.Framework.FingersAndBlobs;
 using AForge.Imaging;
 using System.Linq;
 using System.Drawing;

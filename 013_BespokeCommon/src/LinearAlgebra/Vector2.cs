@@ -73,6 +73,15 @@ namespace Bespoke.Common.LinearAlgebra
         }
 
         /// <summary>
+        /// Returns the vector scaled to length one; a zero vector stays zero.
+        /// </summary>
+        public static Vector2 Normalize(Vector2 value)
+        {
+            value.Normalize();
+            return value;
+        }
+
+        /// <summary>
         /// Gets the distance between two points.
         /// </summary>
         public static float Distance(Vector2 value1, Vector2 value2)

@@ -88,10 +88,12 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
                 case TransmissionType.Multicast:
 
                     // In Multicast mode the group address is passed as the third argument and the
-                    // server binds to loopback.
+                    // server listens on every interface.
                     mOscServer = new OscServer(IPAddress.Loopback, mPort, transmitterAddress, mTransmissionType);
                     break;
                 case TransmissionType.Broadcast:
+                case TransmissionType.LocalBroadcast:
+                case TransmissionType.Both:
                 case TransmissionType.Local:
 
                     mOscServer = new OscServer(transmitterAddress, mPort, null, mTransmissionType);

@@ -98,6 +98,8 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
                     mMulticastAddress = new IPEndPoint(multicastAddress, mPort);
                     break;
                 case TransmissionType.Broadcast:
+                case TransmissionType.LocalBroadcast:
+                case TransmissionType.Both:
                     mBroadcastAddress = new IPEndPoint(IPAddress.Broadcast, mPort);
                     break;
             }
@@ -106,7 +108,7 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
             mLastFtirPoints = new FtirPointCollection();
 
             // Every outgoing packet uses this loopback endpoint as its source. In Local mode it is
-            // also the destination.
+            // also the destination, as in LocalBroadcast and Both modes.
             mLocalEndPoint = new IPEndPoint(IPAddress.Loopback, mPort);
 
             mFtirSurface = new FtirSurface();
@@ -400,6 +402,11 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
                     oscPacket.Send(mMulticastAddress);
                     break;
                 case TransmissionType.Broadcast:
+                    oscPacket.Send(mBroadcastAddress);
+                    break;
+                case TransmissionType.LocalBroadcast:
+                case TransmissionType.Both:
+                    oscPacket.Send(mLocalEndPoint);
                     oscPacket.Send(mBroadcastAddress);
                     break;
                 case TransmissionType.Local:

@@ -1,0 +1,102 @@
+/*
+ * Holds one animated dynamic actor entry of a scene: a dynamic actor entry
+ * ("animatedDynamicActor" element) naming the animation clip that plays from the start.
+ */
+using System;
+using System.ComponentModel;
+using System.Xml;
+using Bespoke.Common;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Bespoke.Games.Framework.SceneLoading
+{
+    /// <summary>
+    /// Represents the Xml element "animatedDynamicActor".
+    /// </summary>
+    public class AnimatedDynamicActorElement : DynamicActorElement
+    {
+        /// <summary>
+        /// Element name, "animatedDynamicActor".
+        /// </summary>
+        public new const string ELEMENT_NAME = "animatedDynamicActor";
+        private const string ANIMATION_ATTRIBUTE = "animation";
+
+        private string mAnimation;
+
+        /// <summary>
+        /// Gets or sets the name of the clip that plays from the start (empty for none).
+        /// </summary>
+        [Description("The animation clip played from the start.")]
+        public string Animation
+        {
+            get { return mAnimation; }
+            set { mAnimation = value; }
+        }
+
+        /// <summary>
+        /// Gets the name of the element Save writes.
+        /// </summary>
+        protected override string ElementName
+        {
+            get { return ELEMENT_NAME; }
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AnimatedDynamicActorElement"/> class.
+        /// </summary>
+        public AnimatedDynamicActorElement()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance from an animatedDynamicActor element; a malformed node
+        /// throws.
+        /// </summary>
+        public AnimatedDynamicActorElement(XmlNode configNode)
+            : base(configNode)
+        {
+        }
+
+        /// <summary>
+        /// Clears this instance to its default values.
+        /// </summary>
+        public override void Clear()
+        {
+            base.Clear();
+            mAnimation = string.Empty;
+        }
+
+        /// <summary>
+        /// Creates the animated actor, loading its model, and starts its clip.
+        /// </summary>
+        public AnimatedDynamicActor ToAnimatedDynamicActor(GraphicsDevice graphicsDevice, ICamera camera)
+        {
+            AnimatedDynamicActor actor = new AnimatedDynamicActor(CreateContentItem(), Name, LoadModel(), camera);
+            ApplyTo(actor);
+            actor.Speed = Speed;
+            if (!String.IsNullOrEmpty(mAnimation))
+            {
+                actor.CurrentAnimation = mAnimation;
+            }
+            return actor;
+        }
+
+        /// <summary>
+        /// Writes the dynamic actor attributes and the clip name.
+        /// </summary>
+        protected override void WriteAttributes(XmlWriter writer)
+        {
+            base.WriteAttributes(writer);
+            writer.WriteAttributeString(ANIMATION_ATTRIBUTE, mAnimation);
+        }
+
+        /// <summary>
+        /// Reads the dynamic actor attributes and the clip name, which may be left out.
+        /// </summary>
+        protected override void ParseConfig(XmlNode configNode)
+        {
+            base.ParseConfig(configNode);
+            mAnimation = XmlHelper.GetAttribute<string>(configNode, ANIMATION_ATTRIBUTE, false, string.Empty);
+        }
+    }
+}

@@ -1,0 +1,178 @@
+/*
+ * Holds one sprite entry of a scene as it moves between its XML form (a "sprite" element with
+ * name, texture, position, width and height) and a live Sprite. A width or height of 0 takes the
+ * texture's own size. The texture is loaded through SceneManager's content manager.
+ */
+using System.ComponentModel;
+using System.Xml;
+using Bespoke.Common;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Bespoke.Games.Framework.SceneLoading
+{
+    /// <summary>
+    /// Represents the Xml element "sprite".
+    /// </summary>
+    [TypeConverter(typeof(ExpandableObjectConverter))]
+    public class SpriteElement
+    {
+        /// <summary>
+        /// Element name, "sprite".
+        /// </summary>
+        public const string ELEMENT_NAME = "sprite";
+        private const string NAME_ATTRIBUTE = "name";
+        private const string TEXTURE_ATTRIBUTE = "texture";
+        private const string POSITION_ATTRIBUTE = "position";
+        private const string WIDTH_ATTRIBUTE = "width";
+        private const string HEIGHT_ATTRIBUTE = "height";
+
+        #region Fields
+
+        private string mName;
+        private string mTexture;
+        private Vector2 mPosition;
+        private int mWidth;
+        private int mHeight;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets the name of the sprite.
+        /// </summary>
+        [DisplayName("(Name)")]
+        [Description("The name of the sprite.")]
+        public string Name
+        {
+            get { return mName; }
+            set { mName = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the asset name of the texture.
+        /// </summary>
+        [Description("The asset name of the sprite's texture.")]
+        [TypeConverter(typeof(TextureTypeConverter))]
+        public string Texture
+        {
+            get { return mTexture; }
+            set { mTexture = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the top left corner on screen.
+        /// </summary>
+        [Description("The position of the sprite on screen.")]
+        public Vector2 Position
+        {
+            get { return mPosition; }
+            set { mPosition = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the width on screen (0 for the texture's width).
+        /// </summary>
+        [Description("The width of the sprite on screen.")]
+        public int Width
+        {
+            get { return mWidth; }
+            set { mWidth = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the height on screen (0 for the texture's height).
+        /// </summary>
+        [Description("The height of the sprite on screen.")]
+        public int Height
+        {
+            get { return mHeight; }
+            set { mHeight = value; }
+        }
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SpriteElement"/> class.
+        /// </summary>
+        public SpriteElement()
+        {
+            Clear();
+        }
+
+        /// <summary>
+        /// Initializes a new instance from a sprite element; a malformed node throws.
+        /// </summary>
+        public SpriteElement(XmlNode configNode)
+        {
+            ParseConfig(configNode);
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Clears this instance to its default values.
+        /// </summary>
+        public void Clear()
+        {
+            mName = string.Empty;
+            mTexture = string.Empty;
+            mPosition = Vector2.Zero;
+            mWidth = 0;
+            mHeight = 0;
+        }
+
+        /// <summary>
+        /// Writes the element with all its attributes.
+        /// </summary>
+        public void Save(XmlWriter writer)
+        {
+            writer.WriteStartElement(ELEMENT_NAME);
+            writer.WriteAttributeString(NAME_ATTRIBUTE, mName);
+            writer.WriteAttributeString(TEXTURE_ATTRIBUTE, mTexture);
+            writer.WriteAttributeString(POSITION_ATTRIBUTE, XmlHelper.ToString(mPosition));
+            writer.WriteAttributeString(WIDTH_ATTRIBUTE, XmlHelper.ToString(mWidth));
+            writer.WriteAttributeString(HEIGHT_ATTRIBUTE, XmlHelper.ToString(mHeight));
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Creates the sprite, loading its texture.
+        /// </summary>
+        public Sprite ToSprite(GraphicsDevice graphicsDevice)
+        {
+            Texture2D texture = SceneManager.Content.Load<Texture2D>(mTexture);
+            Rectangle rectangle = new Rectangle((int)mPosition.X, (int)mPosition.Y,
+                (mWidth > 0) ? mWidth : texture.Width, (mHeight > 0) ? mHeight : texture.Height);
+            ContentItem contentItem = new ContentItem(SceneManager.ContentPipelines[ContentType.Texture], mTexture, mTexture);
+            return new Sprite(graphicsDevice, contentItem, mName, texture, rectangle);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Reads the attributes; width and height may be left out.
+        /// </summary>
+        private void ParseConfig(XmlNode configNode)
+        {
+            try
+            {
+                mName = XmlHelper.GetAttribute<string>(configNode, NAME_ATTRIBUTE);
+                mTexture = XmlHelper.GetAttribute<string>(configNode, TEXTURE_ATTRIBUTE);
+                mPosition = XmlHelper.GetAttribute<Vector2>(configNode, POSITION_ATTRIBUTE);
+                mWidth = XmlHelper.GetAttribute<int>(configNode, WIDTH_ATTRIBUTE, false, 0);
+                mHeight = XmlHelper.GetAttribute<int>(configNode, HEIGHT_ATTRIBUTE, false, 0);
+            }
+            catch
+            {
+                Clear();
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+/*
+ * Carries a mouse state and the position it was read at to handlers of mouse events.
+ */
+using System;
+using Microsoft.Xna.Framework.Input;
+
+namespace Bespoke.Games.Framework.UI
+{
+    /// <summary>
+    /// Event arguments of a mouse event.
+    /// </summary>
+    public class MouseEventArgs : EventArgs
+    {
+        private MouseState mMouseState;
+
+        /// <summary>
+        /// Gets the mouse state.
+        /// </summary>
+        public MouseState MouseState
+        {
+            get { return mMouseState; }
+        }
+
+        /// <summary>
+        /// Gets the horizontal position of the mouse.
+        /// </summary>
+        public int X
+        {
+            get { return mMouseState.X; }
+        }
+
+        /// <summary>
+        /// Gets the vertical position of the mouse.
+        /// </summary>
+        public int Y
+        {
+            get { return mMouseState.Y; }
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MouseEventArgs"/> class.
+        /// </summary>
+        public MouseEventArgs(MouseState mouseState)
+        {
+            mMouseState = mouseState;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+/*
+ * The program's start: runs MainForm, which sits in the tray, on the Windows Forms message loop.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace Bespoke.MultiTouch.MouseEmulation
+{
+    /// <summary>
+    /// Holds the entry point of the mouse emulator.
+    /// </summary>
+    static class Program
+    {
+        /// <summary>
+        /// Runs the main form until it closes.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new MainForm());
+        }
+    }
+}

@@ -1,0 +1,32 @@
+/*
+ * Stand-in for XNA 3.1's Microsoft.Xna.Framework.Net.NetworkSessionState, which MonoGame dropped:
+ * the states a network session passes through.
+ */
+namespace Microsoft.Xna.Framework.Net
+{
+    /// <summary>
+    /// The state of a network session.
+    /// </summary>
+    public enum NetworkSessionState
+    {
+        /// <summary>
+        /// The session is being created.
+        /// </summary>
+        Creating,
+
+        /// <summary>
+        /// The session is waiting in its lobby for a game to start.
+        /// </summary>
+        Lobby,
+
+        /// <summary>
+        /// A game is being played in the session.
+        /// </summary>
+        Playing,
+
+        /// <summary>
+        /// The session has ended; it can no longer be updated.
+        /// </summary>
+        Ended
+    }
+}

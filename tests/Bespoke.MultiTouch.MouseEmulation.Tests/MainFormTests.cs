@@ -1,0 +1,149 @@
+/*
+ * The tray program's main form: it starts hidden and moves the pointer from touches, and its
+ * settings window keeps (OK), restores (Cancel) or resets (Restore Defaults) the mouseEmulator
+ * settings.
+ */
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Bespoke.MultiTouch.Framework;
+using Xunit;
+using static Bespoke.MultiTouch.MouseEmulation.Tests.TouchSurface;
+
+namespace Bespoke.MultiTouch.MouseEmulation.Tests
+{
+    [Collection("X display")]
+    public sealed class MainFormTests : IDisposable
+    {
+        private MainForm mForm;
+
+        public MainFormTests()
+        {
+            Reset();
+            WriteFrames(new List<Rectangle[]>());
+        }
+
+        public void Dispose()
+        {
+            if (mForm != null)
+            {
+                mForm.Close();
+                mForm.Dispose();
+                Application.DoEvents();
+            }
+            Reset();
+        }
+
+        private T Field<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mForm);
+        }
+
+        /// <summary>
+        /// Starts the program's form as Application.Run does (showing it and handling its messages).
+        /// </summary>
+        private void StartForm()
+        {
+            mForm = new MainForm();
+            mForm.Show();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Starts the form and opens the settings from the tray menu.
+        /// </summary>
+        private void OpenSettings()
+        {
+            StartForm();
+            Field<ToolStripMenuItem>("mMultiTouchMouseEmulationToolStripMenuItem").PerformClick();
+        }
+
+        [Fact]
+        public void StartsHiddenInTheTrayAndMovesThePointerFromTouches()
+        {
+            Rectangle finger = Finger(100, 70);
+            WriteFrames(new List<Rectangle[]> { new[] { finger }, new[] { finger } });
+
+            StartForm();
+
+            Assert.False(mForm.Visible);
+            Assert.True(Field<NotifyIcon>("mNotifyIcon").Visible);
+            using (XDisplay display = new XDisplay())
+            {
+                display.Collect(TimeSpan.FromSeconds(20), delegate { return display.Pointer == ScreenCenter(finger); });
+                Assert.Equal(ScreenCenter(finger), display.Pointer);
+            }
+        }
+
+        [Fact]
+        public void OkSavesTheChangedSettingsToTheFile()
+        {
+            OpenSettings();
+            Field<TrackBar>("mClickDistanceThresholdTrackBar").Value = 120;
+            Field<CheckBox>("mSinglePointClickEnabledCheckBox").Checked = false;
+
+            Field<Button>("mOkButton").PerformClick();
+
+            Assert.False(mForm.Visible);
+            XmlDocument saved = new XmlDocument();
+            saved.Load(ConfigFile);
+            XmlNode mouseEmulator = saved.SelectSingleNode("surface/mouseEmulator");
+            Assert.Equal("120", mouseEmulator.Attributes["clickDistanceThreshold"].Value);
+            Assert.Equal("False", mouseEmulator.Attributes["singlePointClickEnabled"].Value);
+        }
+
+        [Fact]
+        public void CancelRestoresTheSettingsShownWhenOpened()
+        {
+            OpenSettings();
+            Field<TrackBar>("mSinglePointClickTimeTrackBar").Value = 1500;
+            Field<TrackBar>("mScrollSpeedThresholdTrackBar").Value = 80;
+            Assert.Equal(0.08f, Configuration.Surface.MouseEmulator.ScrollSpeedThreshold);
+
+            Field<Button>("mCancelButton").PerformClick();
+
+            Assert.False(mForm.Visible);
+            Assert.Equal(TimeSpan.FromMilliseconds(500), Configuration.Surface.MouseEmulator.SinglePointClickTimeThreshold);
+            Assert.Equal(0.025f, Configuration.Surface.MouseEmulator.ScrollSpeedThreshold);
+        }
+
+        [Fact]
+        public void RestoreDefaultsSetsTheMouseEmulatorDefaults()
+        {
+            OpenSettings();
+            Field<TrackBar>("mClickDistanceThresholdTrackBar").Value = 50;
+            Field<CheckBox>("mSinglePointClickEnabledCheckBox").Checked = false;
+
+            Field<Button>("mRestoreDefaultsButton").PerformClick();
+
+            MouseEmulatorElement settings = Configuration.Surface.MouseEmulator;
+            Assert.Equal(MouseEmulator.DefaultClickDistanceThreshold, settings.ClickDistanceThreshold);
+            Assert.True(settings.SinglePointClickEnabled);
+            Assert.Equal(200, Field<TrackBar>("mClickDistanceThresholdTrackBar").Value);
+        }
+
+        [Fact]
+        public void OpeningWithAStoredValueOutsideItsSliderIsRefused()
+        {
+            StartForm();
+            Configuration.Surface.MouseEmulator.ClickDistanceThreshold = 500;
+            Exception refused = null;
+            ThreadExceptionEventHandler handler = delegate(object sender, ThreadExceptionEventArgs e) { refused = e.Exception; };
+            Application.ThreadException += handler;
+            try
+            {
+                Field<ToolStripMenuItem>("mMultiTouchMouseEmulationToolStripMenuItem").PerformClick();
+            }
+            finally
+            {
+                Application.ThreadException -= handler;
+            }
+
+            Assert.IsAssignableFrom<ArgumentException>(refused);
+        }
+    }
+}
