@@ -1,8 +1,9 @@
 /*
  * Runs one SimonGame the way Program does, from the output folder, but a frame at a time so a
- * test can press keys (fed to MonoGame's keyboard state), click the mouse (xdotool on the X
- * display) and look between frames. The camera stand-in plays a blank frame, so nothing touches.
- * Simon's own demonstration steps are recorded: those are the clicks it cancels for the player.
+ * test can press keys, click the mouse (xdotool on the X display) and look between frames.
+ * RunOneFrame reads no window events, so keys go straight into MonoGame's list of keys down. The
+ * camera stand-in plays a blank frame, so nothing touches. The clicks Simon cancels are recorded:
+ * they are its own demonstration steps (and any press made during its turn).
  */
 using System;
 using System.Collections.Generic;

@@ -67,11 +67,13 @@ namespace Bespoke.Games.Framework.SceneLoading
         }
 
         /// <summary>
-        /// Creates the animated actor, loading its model, and starts its clip.
+        /// Creates the animated actor, loading its model (content type SkinnedModel, whose
+        /// processor keeps the clips), and starts its clip.
         /// </summary>
         public AnimatedDynamicActor ToAnimatedDynamicActor(GraphicsDevice graphicsDevice, ICamera camera)
         {
-            AnimatedDynamicActor actor = new AnimatedDynamicActor(CreateContentItem(), Name, LoadModel(), camera);
+            ContentItem contentItem = new ContentItem(SceneManager.ContentPipelines[ContentType.SkinnedModel], Model, Model);
+            AnimatedDynamicActor actor = new AnimatedDynamicActor(contentItem, Name, LoadModel(), camera);
             ApplyTo(actor);
             actor.Speed = Speed;
             if (!String.IsNullOrEmpty(mAnimation))

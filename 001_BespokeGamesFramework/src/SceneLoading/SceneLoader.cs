@@ -346,7 +346,16 @@ namespace Bespoke.Games.Framework.SceneLoading
 		/// </summary>
 		private void mFileSystemWatcher_Changed(object sender, FileSystemEventArgs e)
 		{
-			ReloadScene();
+			// A save raises this while the file is still being written, too; a file that does not
+			// parse yet is logged, and the change event of the finished write reloads it.
+			try
+			{
+				ReloadScene();
+			}
+			catch (Exception ex)
+			{
+				LogManager.Write("Error reloading scene " + mConfigFileName + ": " + ex.Message);
+			}
 		}
 	}
 }
