@@ -188,8 +188,8 @@ namespace Bespoke.MultiTouch.SurfaceCommand
         {
             SceneManager.Draw(gameTime);
 
-            SpriteManager.DrawString(FontManager.Arial18Regular, "Selected Actors: " + mSelectedActors.ToString(), 50.0f, 50.0f, Microsoft.Xna.Framework.Graphics.Color.Red);
-            SpriteManager.DrawString(FontManager.Arial18Regular, "Formation: " + mSelectedActors.Formation.ToString(), 50.0f, 80.0f, Microsoft.Xna.Framework.Graphics.Color.Red);
+            SpriteManager.DrawString(FontManager.Arial18Regular, "Selected Actors: " + mSelectedActors.ToString(), 50.0f, 50.0f, Microsoft.Xna.Framework.Color.Red);
+            SpriteManager.DrawString(FontManager.Arial18Regular, "Formation: " + mSelectedActors.Formation.ToString(), 50.0f, 80.0f, Microsoft.Xna.Framework.Color.Red);
 
             // During a transition the back buffer is darkened by the inverse of TransitionAlpha to
             // fade the screen in or out.

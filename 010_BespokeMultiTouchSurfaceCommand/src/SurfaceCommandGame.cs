@@ -54,9 +54,9 @@ namespace Bespoke.MultiTouch.SurfaceCommand
             Components.Add(mScreenManagerComponent);
 
             mFtirSurfaceComponent = new FtirSurfaceComponent(this);
-            // Loupe is one of the three modes in which Update keeps the gameplay screen, so the
-            // game starts with that screen shown.
-            mFtirSurfaceComponent.DisplayMode = FtirSurfaceComponent.DisplayModes.Loupe;
+            // The loupe (touches boxed and labelled with position and size) is one of the three modes
+            // in which Update keeps the gameplay screen, so the game starts with that screen shown.
+            mFtirSurfaceComponent.DisplayMode = FtirSurfaceComponent.DisplayModes.ShowHitTestTracking;
             Services.AddService(typeof(FtirSurfaceComponent), mFtirSurfaceComponent);
             Components.Add(mFtirSurfaceComponent);
 
@@ -113,11 +113,12 @@ namespace Bespoke.MultiTouch.SurfaceCommand
 
         protected override void Update(GameTime gameTime)
         {
-            // True for any display mode other than DotSquare, Loupe or XDisplay.
+            // True for any display mode other than the point squares, the loupe or the plain display
+            // (ShowPointTracking, ShowHitTestTracking, Normal), that is, for the video modes.
             bool gameplayScreenShouldBeRemoved =
-                (mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.DotSquare
-                 && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Loupe
-                 && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.XDisplay);
+                (mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowPointTracking
+                 && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowHitTestTracking
+                 && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Normal);
             if (gameplayScreenShouldBeRemoved == false)
             {
                 // Checking first stops the same screen from being added twice; for example,
