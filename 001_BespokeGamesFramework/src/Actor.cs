@@ -21,15 +21,15 @@ namespace Bespoke.Games.Framework
         /// <summary>The model drawn.</summary>
         protected Model mModel;
         /// <summary>The camera whose matrices draw the model.</summary>
-        protected ICamera mCamera;
+        private ICamera mCamera;
         /// <summary>Position in world space.</summary>
         protected Vector3 mPosition;
         /// <summary>Forward direction.</summary>
         protected Vector3 mDirection;
         /// <summary>Up vector.</summary>
-        protected Vector3 mOrientation;
+        private Vector3 mOrientation;
         /// <summary>Uniform scale.</summary>
-        protected float mScale;
+        private float mScale;
         /// <summary>Absolute transforms of the model's bones.</summary>
         protected Matrix[] mBoneTransforms;
 
@@ -38,25 +38,6 @@ namespace Bespoke.Games.Framework
         #endregion
 
         #region Properties
-
-        /// <summary>
-        /// Gets the model drawn.
-        /// </summary>
-        [Browsable(false)]
-        public Model Model
-        {
-            get { return mModel; }
-        }
-
-        /// <summary>
-        /// Gets or sets the camera whose matrices draw the model.
-        /// </summary>
-        [Browsable(false)]
-        public ICamera Camera
-        {
-            get { return mCamera; }
-            set { mCamera = value; }
-        }
 
         /// <summary>
         /// Gets or sets the position in world space.

@@ -28,22 +28,22 @@ namespace Bespoke.Games.Framework
         /// <summary>
         /// Default scale from mouse pixels to turn input.
         /// </summary>
-        public static readonly float DefaultMouseSensitivity = 0.5f;
+        private static readonly float DefaultMouseSensitivity = 0.5f;
 
         /// <summary>
         /// Default mass of the camera when flying.
         /// </summary>
-        public static readonly float DefaultMass = 1.0f;
+        private static readonly float DefaultMass = 1.0f;
 
         /// <summary>
         /// Default force of full thrust.
         /// </summary>
-        public static readonly float DefaultMaxThrustForce = 2000.0f;
+        private static readonly float DefaultMaxThrustForce = 2000.0f;
 
         /// <summary>
         /// Default share of the velocity kept each frame.
         /// </summary>
-        public static readonly float DefaultDragFactor = 0.95f;
+        private static readonly float DefaultDragFactor = 0.95f;
 
         #endregion
 
@@ -65,20 +65,20 @@ namespace Bespoke.Games.Framework
         protected Vector3 mVelocity;
 
         /// <summary>Aspect ratio of the projection.</summary>
-        protected float mAspectRatio;
+        private float mAspectRatio;
         /// <summary>Vertical field of view in radians.</summary>
-        protected float mFieldOfView;
+        private float mFieldOfView;
         /// <summary>Distance of the near clip plane.</summary>
-        protected float mNearPlaneDistance;
+        private float mNearPlaneDistance;
         /// <summary>Distance of the far clip plane.</summary>
-        protected float mFarPlaneDistance;
+        private float mFarPlaneDistance;
         /// <summary>Pixels per inch of the display.</summary>
-        protected int mPixelsPerInch;
+        private int mPixelsPerInch;
 
         /// <summary>The view matrix.</summary>
         protected Matrix mViewMatrix;
         /// <summary>The projection matrix.</summary>
-        protected Matrix mProjectionMatrix;
+        private Matrix mProjectionMatrix;
 
         /// <summary>Keyboard used for flying and keys, or null.</summary>
         protected KeyboardComponent mKeyboardComponent;
@@ -127,14 +127,6 @@ namespace Bespoke.Games.Framework
         {
             get { return mDirection; }
             set { mDirection = value; }
-        }
-
-        /// <summary>
-        /// Gets the right vector of the camera.
-        /// </summary>
-        public Vector3 Right
-        {
-            get { return mRight; }
         }
 
         /// <summary>

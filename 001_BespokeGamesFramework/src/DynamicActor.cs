@@ -23,9 +23,9 @@ namespace Bespoke.Games.Framework
         #region Fields
 
         /// <summary>The waypoints still to visit, in order.</summary>
-        protected List<Vector3> mWaypoints;
+        private List<Vector3> mWaypoints;
         /// <summary>Speed in world units per second.</summary>
-        protected float mSpeed;
+        private float mSpeed;
 
         #endregion
 

@@ -33,14 +33,6 @@ namespace Bespoke.Games.Framework
             get { return mMenuEntries; }
         }
 
-        /// <summary>
-        /// Gets the index of the selected entry.
-        /// </summary>
-        public int SelectedEntry
-        {
-            get { return mSelectedEntry; }
-        }
-
         #endregion
 
         /// <summary>

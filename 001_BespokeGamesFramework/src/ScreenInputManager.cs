@@ -103,10 +103,12 @@ namespace Bespoke.Games.Framework
             Update(Keyboard.GetState(), GamePad.GetState(PlayerIndex.One));
         }
 
+        #endregion
+
         /// <summary>
         /// Gets whether the key went down this frame.
         /// </summary>
-        public bool IsNewKeyPress(Keys key)
+        private bool IsNewKeyPress(Keys key)
         {
             return mCurrentKeyboardState.IsKeyDown(key) && mLastKeyboardState.IsKeyUp(key);
         }
@@ -114,12 +116,10 @@ namespace Bespoke.Games.Framework
         /// <summary>
         /// Gets whether the game pad button went down this frame.
         /// </summary>
-        public bool IsNewButtonPress(Buttons button)
+        private bool IsNewButtonPress(Buttons button)
         {
             return mCurrentGamePadState.IsButtonDown(button) && mLastGamePadState.IsButtonUp(button);
         }
-
-        #endregion
 
         /// <summary>
         /// Advances one frame with the given states.

@@ -20,31 +20,9 @@ namespace Bespoke.Games.Framework
 
         private GraphicsDevice mGraphicsDevice;
         private ICamera mCamera;
-        private float mBoundary;
         private Texture2D[] mTextures;
         private VertexPositionTexture[][] mFaces;
         private BasicEffect mEffect;
-
-        #endregion
-
-        #region Properties
-
-        /// <summary>
-        /// Gets the half size of the cube.
-        /// </summary>
-        public float Boundary
-        {
-            get { return mBoundary; }
-        }
-
-        /// <summary>
-        /// Gets or sets the camera the box is centred on.
-        /// </summary>
-        public ICamera Camera
-        {
-            get { return mCamera; }
-            set { mCamera = value; }
-        }
 
         #endregion
 
@@ -54,7 +32,6 @@ namespace Bespoke.Games.Framework
             mSceneObjectType = SceneObjectType.SkyBox;
             mGraphicsDevice = graphicsDevice;
             mTextures = textures;
-            mBoundary = boundary;
             mCamera = camera;
             mEffect = new BasicEffect(graphicsDevice);
             mEffect.TextureEnabled = true;

@@ -21,7 +21,6 @@ namespace Bespoke.Games.Framework
 
         #region Fields
 
-        private GraphicsDevice mGraphicsDevice;
         private Texture2D mTexture;
         private Rectangle mRectangle;
 
@@ -48,15 +47,6 @@ namespace Bespoke.Games.Framework
             set { mRectangle = value; }
         }
 
-        /// <summary>
-        /// Gets the graphics device the sprite draws on.
-        /// </summary>
-        [Browsable(false)]
-        public GraphicsDevice GraphicsDevice
-        {
-            get { return mGraphicsDevice; }
-        }
-
         #endregion
 
         #region Constructors
@@ -64,7 +54,7 @@ namespace Bespoke.Games.Framework
         /// <summary>
         /// Initializes a new instance of the <see cref="Sprite"/> class.
         /// </summary>
-        /// <param name="graphicsDevice">The graphics device.</param>
+        /// <param name="graphicsDevice">The graphics device (the sprite draws through SpriteManager).</param>
         /// <param name="contentItem">The content item of the texture, or null.</param>
         /// <param name="name">The name of the sprite.</param>
         /// <param name="texture">The texture.</param>
@@ -75,7 +65,6 @@ namespace Bespoke.Games.Framework
             Assert.ParamIsNotNull("texture", texture);
 
             mSceneObjectType = Sprite.SceneObjectType;
-            mGraphicsDevice = graphicsDevice;
             mTexture = texture;
             mRectangle = rectangle;
         }

@@ -46,14 +46,14 @@ namespace Bespoke.Games.Framework
         /// <summary>
         /// Default change of the eye distance per frame while a key is held.
         /// </summary>
-        public static readonly float DefaultInterpupillaryDistanceIncrement = 0.1f;
+        private static readonly float DefaultInterpupillaryDistanceIncrement = 0.1f;
 
         #endregion
 
         #region Fields
 
         /// <summary>Distance between the eyes.</summary>
-        protected float mInterpupillaryDistance;
+        private float mInterpupillaryDistance;
         /// <summary>Change of the eye distance per frame while a key is held.</summary>
         protected float mIpdIncrement;
         /// <summary>Key that widens the eye distance.</summary>
@@ -63,11 +63,11 @@ namespace Bespoke.Games.Framework
         /// <summary>Key that cycles the display mode.</summary>
         protected Keys mStereoToggleKey;
         /// <summary>The current display mode.</summary>
-        protected StereoscopicDisplayModes mDisplayMode;
+        private StereoscopicDisplayModes mDisplayMode;
         /// <summary>View matrix of the left eye.</summary>
-        protected Matrix mLeftViewMatrix;
+        private Matrix mLeftViewMatrix;
         /// <summary>View matrix of the right eye.</summary>
-        protected Matrix mRightViewMatrix;
+        private Matrix mRightViewMatrix;
 
         #endregion
 

@@ -31,7 +31,6 @@ namespace Bespoke.Games.Framework
         private int mRows;
         private float[,] mHeights;
         private float mBoundary;
-        private float mVerticalOffset;
         private VertexBuffer mVertexBuffer;
         private IndexBuffer mIndexBuffer;
         private BasicEffect mEffect;
@@ -49,31 +48,6 @@ namespace Bespoke.Games.Framework
             get { return mGroundPlane; }
         }
 
-        /// <summary>
-        /// Gets the number of vertices along X.
-        /// </summary>
-        public int Columns
-        {
-            get { return mColumns; }
-        }
-
-        /// <summary>
-        /// Gets the number of vertices along Z.
-        /// </summary>
-        public int Rows
-        {
-            get { return mRows; }
-        }
-
-        /// <summary>
-        /// Gets or sets the camera whose matrices draw the terrain.
-        /// </summary>
-        public ICamera Camera
-        {
-            get { return mCamera; }
-            set { mCamera = value; }
-        }
-
         #endregion
 
         private TerrainComponent(GraphicsDevice graphicsDevice, Texture2D heightMap, Texture2D texture, int width, int height,
@@ -84,7 +58,6 @@ namespace Bespoke.Games.Framework
             mGraphicsDevice = graphicsDevice;
             mCamera = camera;
             mBoundary = boundary;
-            mVerticalOffset = verticalOffset;
             mGroundPlane = new Plane(Vector3.Up, -verticalOffset);
 
             mColumns = MathHelper.Clamp(width > 1 ? width : heightMap.Width, 2, MaximumGridSize);
@@ -140,16 +113,6 @@ namespace Bespoke.Games.Framework
             Texture2D heightMapTexture = TextureLoader.Load(contentManager, graphicsDevice, heightMap);
             Texture2D terrainTexture = String.IsNullOrEmpty(texture) ? null : TextureLoader.Load(contentManager, graphicsDevice, texture);
             return new TerrainComponent(graphicsDevice, heightMapTexture, terrainTexture, width, height, scale, boundary, color, verticalOffset, camera);
-        }
-
-        /// <summary>
-        /// Gets the height of the grid vertex nearest to the given X and Z.
-        /// </summary>
-        public float GetHeight(float x, float z)
-        {
-            int column = (int)Math.Round((x + mBoundary) / (2.0f * mBoundary) * (mColumns - 1));
-            int row = (int)Math.Round((z + mBoundary) / (2.0f * mBoundary) * (mRows - 1));
-            return mHeights[MathHelper.Clamp(column, 0, mColumns - 1), MathHelper.Clamp(row, 0, mRows - 1)];
         }
 
         /// <summary>

@@ -45,14 +45,6 @@ namespace TrackIRExample
         }
 
         /// <summary>
-        /// Gets the camera.
-        /// </summary>
-        public TrackIRCameraComponent Camera
-        {
-            get { return mCamera; }
-        }
-
-        /// <summary>
         /// Adds the keyboard and the camera; the camera starts the head tracker as it initializes.
         /// </summary>
         protected override void Initialize()

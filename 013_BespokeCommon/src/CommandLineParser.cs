@@ -13,7 +13,13 @@ namespace Bespoke.Common
     /// </summary>
     public class CommandLineParser
     {
+        #region Private Fields
+
         private Dictionary<string, string> mArguments = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        #endregion
+
+        #region Constructor
 
         /// <summary>
         /// Parses the given arguments.
@@ -52,6 +58,10 @@ namespace Bespoke.Common
             }
         }
 
+        #endregion
+
+        #region Arguments
+
         /// <summary>
         /// Gets the value given for the named argument.
         /// </summary>
@@ -70,5 +80,7 @@ namespace Bespoke.Common
         {
             return mArguments.ContainsKey(name);
         }
+
+        #endregion
     }
 }

@@ -10,6 +10,8 @@ namespace Bespoke.Common
     /// </summary>
     public static class Library
     {
+        #region ValuesInProximity
+
         /// <summary>
         /// Gets whether two values lie within the threshold of each other (inclusive).
         /// </summary>
@@ -33,5 +35,7 @@ namespace Bespoke.Common
         {
             return (value1 - value2).Duration() <= threshold;
         }
+
+        #endregion
     }
 }

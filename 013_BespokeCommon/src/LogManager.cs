@@ -11,6 +11,8 @@ namespace Bespoke.Common
     /// </summary>
     public static class LogManager
     {
+        #region Write
+
         /// <summary>
         /// Writes a time-stamped message to standard error and the trace listeners.
         /// </summary>
@@ -21,5 +23,7 @@ namespace Bespoke.Common
             Console.Error.WriteLine(line);
             Trace.WriteLine(line);
         }
+
+        #endregion
     }
 }

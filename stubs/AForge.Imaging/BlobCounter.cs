@@ -58,14 +58,6 @@ namespace AForge.Imaging
             set { mMinHeight = value; }
         }
 
-        /// <summary>
-        /// Gets the number of objects found by the last ProcessImage.
-        /// </summary>
-        public int ObjectsCount
-        {
-            get { return mObjectRectangles == null ? 0 : mObjectRectangles.Count; }
-        }
-
         #endregion
 
         #region Public Methods

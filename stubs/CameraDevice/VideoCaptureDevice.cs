@@ -25,10 +25,8 @@ namespace CameraDevice
     {
         #region Constants
 
-        /// <summary>
-        /// The environment variable naming the frame folder of device 0; device N appends "_N".
-        /// </summary>
-        public const string FramesFolderVariable = "CAMERA_FRAMES";
+        // The environment variable naming the frame folder of device 0; device N appends "_N".
+        private const string FramesFolderVariable = "CAMERA_FRAMES";
 
         private static readonly string[] sImageExtensions = { ".png", ".bmp", ".jpg", ".jpeg", ".gif", ".tif", ".tiff" };
 
@@ -46,34 +44,6 @@ namespace CameraDevice
         private Stopwatch mClock;
         private TimeSpan mNextFrameTime;
         private bool mIsOpen;
-
-        #endregion
-
-        #region Properties
-
-        /// <summary>
-        /// Gets the device number.
-        /// </summary>
-        public int Device
-        {
-            get { return mDevice; }
-        }
-
-        /// <summary>
-        /// Gets the folder the frames are read from.
-        /// </summary>
-        public string FramesFolder
-        {
-            get { return mFramesFolder; }
-        }
-
-        /// <summary>
-        /// Gets whether the device is open.
-        /// </summary>
-        public bool IsOpen
-        {
-            get { return mIsOpen; }
-        }
 
         #endregion
 
@@ -159,18 +129,10 @@ namespace CameraDevice
         /// <summary>
         /// Closes the device.
         /// </summary>
-        public void Close()
+        public void Dispose()
         {
             mIsOpen = false;
             mFrameFiles = null;
-        }
-
-        /// <summary>
-        /// Closes the device.
-        /// </summary>
-        public void Dispose()
-        {
-            Close();
         }
 
         #endregion

@@ -1,6 +1,6 @@
 /*
  * Stand-in for XNA 3.1's Microsoft.Xna.Framework.Net.NetworkSessionState, which MonoGame dropped:
- * the states a network session passes through.
+ * the states a local session passes through.
  */
 namespace Microsoft.Xna.Framework.Net
 {
@@ -10,19 +10,9 @@ namespace Microsoft.Xna.Framework.Net
     public enum NetworkSessionState
     {
         /// <summary>
-        /// The session is being created.
-        /// </summary>
-        Creating,
-
-        /// <summary>
         /// The session is waiting in its lobby for a game to start.
         /// </summary>
         Lobby,
-
-        /// <summary>
-        /// A game is being played in the session.
-        /// </summary>
-        Playing,
 
         /// <summary>
         /// The session has ended; it can no longer be updated.

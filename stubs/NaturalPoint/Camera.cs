@@ -70,7 +70,7 @@ namespace NaturalPoint
         /// <summary>
         /// Gets the full path of the pose file.
         /// </summary>
-        public string PoseFile
+        internal string PoseFile
         {
             get { return mPoseFile; }
         }
@@ -78,19 +78,10 @@ namespace NaturalPoint
         /// <summary>
         /// Gets or sets the id of the last frame given; the next frame gets the id after it.
         /// </summary>
-        public int FrameId
+        internal int FrameId
         {
             get { return mFrameId; }
             set { mFrameId = value; }
-        }
-
-        /// <summary>
-        /// Gets whether an LED is on.
-        /// </summary>
-        public bool IsLEDOn(int led)
-        {
-            CheckLED(led);
-            return mLEDs[led];
         }
 
         /// <summary>

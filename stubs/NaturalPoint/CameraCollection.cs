@@ -17,10 +17,8 @@ namespace NaturalPoint
     /// </summary>
     public class CameraCollection : NPCameraCollection
     {
-        /// <summary>
-        /// The environment variable naming the pose files.
-        /// </summary>
-        public static readonly string PosesVariable = "NATURALPOINT_POSES";
+        // The environment variable naming the pose files.
+        private const string PosesVariable = "NATURALPOINT_POSES";
 
         private List<Camera> mCameras = new List<Camera>();
 

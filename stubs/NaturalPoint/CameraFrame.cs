@@ -32,7 +32,7 @@ namespace NaturalPoint
         /// <summary>
         /// Gets the frame id.
         /// </summary>
-        public int Id
+        internal int Id
         {
             get { return mId; }
         }
@@ -40,7 +40,7 @@ namespace NaturalPoint
         /// <summary>
         /// Gets whether Free was called.
         /// </summary>
-        public bool IsFreed
+        internal bool IsFreed
         {
             get { return mIsFreed; }
         }
@@ -48,7 +48,7 @@ namespace NaturalPoint
         /// <summary>
         /// Gets a copy of the pose: X, Y, Z, Yaw, Pitch and Roll.
         /// </summary>
-        public double[] Pose
+        internal double[] Pose
         {
             get
             {

@@ -15,24 +15,45 @@ namespace SkinnedModelPipeline
     /// </summary>
     public class KeyframeContent
     {
+        #region Fields
+
+        private int mBone;
+        private TimeSpan mTime;
+        private Matrix mTransform;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>Gets the index of the model bone animated.</summary>
+        public int Bone
+        {
+            get { return mBone; }
+        }
+
+        /// <summary>Gets the time from the start of the clip.</summary>
+        public TimeSpan Time
+        {
+            get { return mTime; }
+        }
+
+        /// <summary>Gets the bone's transform relative to its parent.</summary>
+        public Matrix Transform
+        {
+            get { return mTransform; }
+        }
+
+        #endregion
+
         /// <summary>
         /// Initializes a new instance of the <see cref="KeyframeContent"/> class.
         /// </summary>
         public KeyframeContent(int bone, TimeSpan time, Matrix transform)
         {
-            Bone = bone;
-            Time = time;
-            Transform = transform;
+            mBone = bone;
+            mTime = time;
+            mTransform = transform;
         }
-
-        /// <summary>Gets the index of the model bone animated.</summary>
-        public int Bone { get; private set; }
-
-        /// <summary>Gets the time from the start of the clip.</summary>
-        public TimeSpan Time { get; private set; }
-
-        /// <summary>Gets the bone's transform relative to its parent.</summary>
-        public Matrix Transform { get; private set; }
     }
 
     /// <summary>
@@ -40,19 +61,36 @@ namespace SkinnedModelPipeline
     /// </summary>
     public class AnimationClipContent
     {
+        #region Fields
+
+        private TimeSpan mDuration;
+        private List<KeyframeContent> mKeyframes;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>Gets the length of the clip.</summary>
+        public TimeSpan Duration
+        {
+            get { return mDuration; }
+        }
+
+        /// <summary>Gets the keyframes in time order.</summary>
+        public List<KeyframeContent> Keyframes
+        {
+            get { return mKeyframes; }
+        }
+
+        #endregion
+
         /// <summary>
         /// Initializes a new instance of the <see cref="AnimationClipContent"/> class.
         /// </summary>
         public AnimationClipContent(TimeSpan duration, List<KeyframeContent> keyframes)
         {
-            Duration = duration;
-            Keyframes = keyframes;
+            mDuration = duration;
+            mKeyframes = keyframes;
         }
-
-        /// <summary>Gets the length of the clip.</summary>
-        public TimeSpan Duration { get; private set; }
-
-        /// <summary>Gets the keyframes in time order.</summary>
-        public List<KeyframeContent> Keyframes { get; private set; }
     }
 }

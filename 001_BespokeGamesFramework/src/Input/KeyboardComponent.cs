@@ -19,26 +19,6 @@ namespace Bespoke.Games.Framework.Input
 
         #endregion
 
-        #region Properties
-
-        /// <summary>
-        /// Gets the keyboard state of this frame.
-        /// </summary>
-        public KeyboardState CurrentState
-        {
-            get { return mCurrentState; }
-        }
-
-        /// <summary>
-        /// Gets the keyboard state of the previous frame.
-        /// </summary>
-        public KeyboardState LastState
-        {
-            get { return mLastState; }
-        }
-
-        #endregion
-
         /// <summary>
         /// Initializes a new instance of the <see cref="KeyboardComponent"/> class.
         /// </summary>

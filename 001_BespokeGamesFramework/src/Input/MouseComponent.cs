@@ -17,14 +17,6 @@ namespace Bespoke.Games.Framework.Input
         #region Properties
 
         /// <summary>
-        /// Gets the helper comparing this frame's mouse state with the previous frame's.
-        /// </summary>
-        public MouseHelper MouseHelper
-        {
-            get { return mMouseHelper; }
-        }
-
-        /// <summary>
         /// Gets the horizontal position of the mouse in the window.
         /// </summary>
         public int AbsolutePositionX

@@ -21,7 +21,13 @@ namespace Bespoke.Games.Framework.SceneLoading
         public new const string ELEMENT_NAME = "animatedDynamicActor";
         private const string ANIMATION_ATTRIBUTE = "animation";
 
+        #region Fields
+
         private string mAnimation;
+
+        #endregion
+
+        #region Properties
 
         /// <summary>
         /// Gets or sets the name of the clip that plays from the start (empty for none).
@@ -41,6 +47,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             get { return ELEMENT_NAME; }
         }
 
+        #endregion
+
+        #region Constructors
+
         /// <summary>
         /// Initializes a new instance of the <see cref="AnimatedDynamicActorElement"/> class.
         /// </summary>
@@ -56,6 +66,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             : base(configNode)
         {
         }
+
+        #endregion
+
+        #region Public Methods
 
         /// <summary>
         /// Clears this instance to its default values.
@@ -83,6 +97,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             return actor;
         }
 
+        #endregion
+
+        #region Protected Methods
+
         /// <summary>
         /// Writes the dynamic actor attributes and the clip name.
         /// </summary>
@@ -100,5 +118,7 @@ namespace Bespoke.Games.Framework.SceneLoading
             base.ParseConfig(configNode);
             mAnimation = XmlHelper.GetAttribute<string>(configNode, ANIMATION_ATTRIBUTE, false, string.Empty);
         }
+
+        #endregion
     }
 }

@@ -20,7 +20,13 @@ namespace Bespoke.Games.Framework.SceneLoading
         public new const string ELEMENT_NAME = "dynamicActor";
         private const string SPEED_ATTRIBUTE = "speed";
 
+        #region Fields
+
         private float mSpeed;
+
+        #endregion
+
+        #region Properties
 
         /// <summary>
         /// Gets or sets the speed in world units per second.
@@ -40,6 +46,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             get { return ELEMENT_NAME; }
         }
 
+        #endregion
+
+        #region Constructors
+
         /// <summary>
         /// Initializes a new instance of the <see cref="DynamicActorElement"/> class.
         /// </summary>
@@ -54,6 +64,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             : base(configNode)
         {
         }
+
+        #endregion
+
+        #region Public Methods
 
         /// <summary>
         /// Clears this instance to its default values.
@@ -75,6 +89,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             return actor;
         }
 
+        #endregion
+
+        #region Protected Methods
+
         /// <summary>
         /// Writes the actor attributes and the speed.
         /// </summary>
@@ -92,5 +110,7 @@ namespace Bespoke.Games.Framework.SceneLoading
             base.ParseConfig(configNode);
             mSpeed = XmlHelper.GetAttribute<float>(configNode, SPEED_ATTRIBUTE, false, DynamicActor.DefaultSpeed);
         }
+
+        #endregion
     }
 }

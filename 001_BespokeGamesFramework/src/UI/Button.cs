@@ -44,23 +44,23 @@ namespace Bespoke.Games.Framework.UI
         #region Fields
 
         /// <summary>The UI manager the button belongs to.</summary>
-        protected UIManager mUIManager;
+        private UIManager mUIManager;
         /// <summary>The name of the button.</summary>
-        protected string mName;
+        private string mName;
         /// <summary>Asset name of the normal image.</summary>
-        protected string mImageName;
+        private string mImageName;
         /// <summary>Asset name of the pressed image (empty for none).</summary>
-        protected string mPressedImageName;
+        private string mPressedImageName;
         /// <summary>The normal image.</summary>
-        protected Texture2D mImage;
+        private Texture2D mImage;
         /// <summary>The pressed image.</summary>
-        protected Texture2D mPressedImage;
+        private Texture2D mPressedImage;
         /// <summary>Top left corner on screen.</summary>
-        protected Point mPosition;
+        private Point mPosition;
         /// <summary>Width on screen.</summary>
-        protected int mWidth;
+        private int mWidth;
         /// <summary>Height on screen.</summary>
-        protected int mHeight;
+        private int mHeight;
         /// <summary>Tint of the images.</summary>
         protected Color mColor;
         /// <summary>Cue played on a click (empty for none).</summary>
@@ -68,9 +68,9 @@ namespace Bespoke.Games.Framework.UI
         /// <summary>Key the game binds to the button.</summary>
         protected Keys mKeyBinding;
         /// <summary>How the button is shown.</summary>
-        protected ButtonState mState;
+        private ButtonState mState;
         /// <summary>How much longer the pressed image shows after a click.</summary>
-        protected TimeSpan mPressedTimeRemaining;
+        private TimeSpan mPressedTimeRemaining;
 
         private object mTag;
 
@@ -130,7 +130,7 @@ namespace Bespoke.Games.Framework.UI
         /// <summary>
         /// Gets the screen rectangle of the button.
         /// </summary>
-        public Rectangle Bounds
+        private Rectangle Bounds
         {
             get { return new Rectangle(mPosition.X, mPosition.Y, mWidth, mHeight); }
         }

@@ -1,5 +1,5 @@
 /*
- * Carries a mouse state and the position it was read at to handlers of mouse events.
+ * Carries the mouse state to handlers of mouse events.
  */
 using System;
 using Microsoft.Xna.Framework.Input;
@@ -19,22 +19,6 @@ namespace Bespoke.Games.Framework.UI
         public MouseState MouseState
         {
             get { return mMouseState; }
-        }
-
-        /// <summary>
-        /// Gets the horizontal position of the mouse.
-        /// </summary>
-        public int X
-        {
-            get { return mMouseState.X; }
-        }
-
-        /// <summary>
-        /// Gets the vertical position of the mouse.
-        /// </summary>
-        public int Y
-        {
-            get { return mMouseState.Y; }
         }
 
         /// <summary>

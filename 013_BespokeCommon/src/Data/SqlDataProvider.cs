@@ -20,10 +20,8 @@ namespace Bespoke.Common.Data
     {
         #region Constants
 
-        /// <summary>
-        /// The name of the parameter that receives a stored procedure's return value.
-        /// </summary>
-        public static readonly string ReturnValueParameterName = "@ReturnValue";
+        // The name of the parameter that receives a stored procedure's return value.
+        private const string ReturnValueParameterName = "@ReturnValue";
 
         #endregion
 

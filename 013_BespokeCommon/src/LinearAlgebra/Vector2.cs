@@ -132,21 +132,33 @@ namespace Bespoke.Common.LinearAlgebra
 
         #region Operators
 
+        /// <summary>
+        /// Adds two vectors.
+        /// </summary>
         public static Vector2 operator +(Vector2 value1, Vector2 value2)
         {
             return new Vector2(value1.X + value2.X, value1.Y + value2.Y);
         }
 
+        /// <summary>
+        /// Subtracts the second vector from the first.
+        /// </summary>
         public static Vector2 operator -(Vector2 value1, Vector2 value2)
         {
             return new Vector2(value1.X - value2.X, value1.Y - value2.Y);
         }
 
+        /// <summary>
+        /// Negates a vector.
+        /// </summary>
         public static Vector2 operator -(Vector2 value)
         {
             return new Vector2(-value.X, -value.Y);
         }
 
+        /// <summary>
+        /// Scales a vector.
+        /// </summary>
         public static Vector2 operator *(float scale, Vector2 value)
         {
             return new Vector2(scale * value.X, scale * value.Y);

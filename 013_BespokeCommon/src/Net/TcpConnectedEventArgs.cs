@@ -1,8 +1,8 @@
 /*
  * Event data for TcpConnectedHandler.
+ * Nothing in the tree raises the event or reads its data, so the class carries no members.
  */
 using System;
-using System.Net;
 
 namespace Bespoke.Common.Net
 {
@@ -11,22 +11,5 @@ namespace Bespoke.Common.Net
     /// </summary>
     public class TcpConnectedEventArgs : EventArgs
     {
-        private IPEndPoint mRemoteEndPoint;
-
-        /// <summary>
-        /// Gets the remote end point of the connection.
-        /// </summary>
-        public IPEndPoint RemoteEndPoint
-        {
-            get { return mRemoteEndPoint; }
-        }
-
-        /// <summary>
-        /// Creates the event data.
-        /// </summary>
-        public TcpConnectedEventArgs(IPEndPoint remoteEndPoint)
-        {
-            mRemoteEndPoint = remoteEndPoint;
-        }
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Event data for the handler of the same name.
+ * Nothing in the tree raises the event or reads its data, so the class carries no members.
  */
 using System;
-using System.Net;
 
 namespace Bespoke.Common.Net
 {
@@ -11,32 +11,5 @@ namespace Bespoke.Common.Net
     /// </summary>
     public class TcpDataReceivedEventArgs : EventArgs
     {
-        private IPEndPoint mEndPoint;
-        private byte[] mData;
-
-        /// <summary>
-        /// Gets the remote end point.
-        /// </summary>
-        public IPEndPoint EndPoint
-        {
-            get { return mEndPoint; }
-        }
-
-        /// <summary>
-        /// Gets the data.
-        /// </summary>
-        public byte[] Data
-        {
-            get { return mData; }
-        }
-
-        /// <summary>
-        /// Creates the event data.
-        /// </summary>
-        public TcpDataReceivedEventArgs(IPEndPoint endPoint, byte[] data)
-        {
-            mEndPoint = endPoint;
-            mData = data;
-        }
     }
 }

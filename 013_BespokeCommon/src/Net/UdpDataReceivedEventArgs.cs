@@ -1,42 +1,15 @@
 /*
  * Event data for the handler of the same name.
+ * Nothing in the tree raises the event or reads its data, so the class carries no members.
  */
 using System;
-using System.Net;
 
 namespace Bespoke.Common.Net
 {
     /// <summary>
-    /// Data received by a UDP server, with the end point it came from.
+    /// Data received by a UDP server.
     /// </summary>
     public class UdpDataReceivedEventArgs : EventArgs
     {
-        private IPEndPoint mEndPoint;
-        private byte[] mData;
-
-        /// <summary>
-        /// Gets the remote end point.
-        /// </summary>
-        public IPEndPoint EndPoint
-        {
-            get { return mEndPoint; }
-        }
-
-        /// <summary>
-        /// Gets the data.
-        /// </summary>
-        public byte[] Data
-        {
-            get { return mData; }
-        }
-
-        /// <summary>
-        /// Creates the event data.
-        /// </summary>
-        public UdpDataReceivedEventArgs(IPEndPoint endPoint, byte[] data)
-        {
-            mEndPoint = endPoint;
-            mData = data;
-        }
     }
 }

@@ -24,9 +24,16 @@ namespace Bespoke.Common.TrackIR
         /// </summary>
         public enum LED
         {
+            /// <summary>The first LED.</summary>
             One = 0,
+
+            /// <summary>The second LED.</summary>
             Two = 1,
+
+            /// <summary>The third LED.</summary>
             Three = 2,
+
+            /// <summary>The fourth LED.</summary>
             Four = 3
         }
 

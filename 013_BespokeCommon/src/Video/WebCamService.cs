@@ -29,50 +29,6 @@ namespace Bespoke.Common.Video
 
         #endregion
 
-        #region Properties
-
-        /// <summary>
-        /// Gets the device number.
-        /// </summary>
-        public int Device
-        {
-            get { return mDevice; }
-        }
-
-        /// <summary>
-        /// Gets the frame rate in frames per second.
-        /// </summary>
-        public int FrameRate
-        {
-            get { return mFrameRate; }
-        }
-
-        /// <summary>
-        /// Gets the frame width in pixels.
-        /// </summary>
-        public int Width
-        {
-            get { return mWidth; }
-        }
-
-        /// <summary>
-        /// Gets the frame height in pixels.
-        /// </summary>
-        public int Height
-        {
-            get { return mHeight; }
-        }
-
-        /// <summary>
-        /// Gets whether the capture loop is running.
-        /// </summary>
-        public bool IsRunning
-        {
-            get { return mIsRunning; }
-        }
-
-        #endregion
-
         /// <summary>
         /// Initializes a new <see cref="WebCamService"/> instance.
         /// </summary>

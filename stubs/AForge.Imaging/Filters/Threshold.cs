@@ -18,15 +18,6 @@ namespace AForge.Imaging.Filters
         #endregion
 
         /// <summary>
-        /// Gets or sets the threshold value.
-        /// </summary>
-        public byte ThresholdValue
-        {
-            get { return mThresholdValue; }
-            set { mThresholdValue = value; }
-        }
-
-        /// <summary>
         /// Initializes a new <see cref="Threshold"/> filter.
         /// </summary>
         /// <param name="threshold">The threshold value.</param>

@@ -2,7 +2,7 @@
  * Part of the stand-in for AForge.NET's imaging library: the shared pixel loop of the filters
  * that combine a source image with an overlay image of the same size and format (Subtract, Merge).
  * Colour channels are combined; the alpha byte of 32 bpp images is kept from the source. The
- * overlay's pixels are read on first use and kept until OverlayImage is set again.
+ * overlay's pixels are read on first use and kept.
  */
 using System;
 using System.Drawing;
@@ -20,19 +20,6 @@ namespace AForge.Imaging.Filters
         private ImageBuffer mOverlayBuffer;
 
         #endregion
-
-        /// <summary>
-        /// Gets or sets the overlay image.
-        /// </summary>
-        public Bitmap OverlayImage
-        {
-            get { return mOverlayImage; }
-            set
-            {
-                mOverlayImage = value;
-                mOverlayBuffer = null;
-            }
-        }
 
         /// <summary>
         /// Initializes a new <see cref="TwoSourceFilter"/>.
@@ -56,7 +43,7 @@ namespace AForge.Imaging.Filters
         public Bitmap Apply(Bitmap image)
         {
             ImageBuffer source = ImageBuffer.FromBitmap(image);
-            // The overlay's pixels are read once and kept, until another overlay is set.
+            // The overlay's pixels are read once and kept.
             ImageBuffer overlay = mOverlayBuffer;
             if (overlay == null)
             {

@@ -13,7 +13,7 @@ namespace System.Data.SqlClient
     /// <summary>
     /// A stored procedure call or statement run on a connection.
     /// </summary>
-    public sealed class SqlCommand : IDisposable
+    public sealed class SqlCommand
     {
         #region Fields
 
@@ -98,9 +98,9 @@ namespace System.Data.SqlClient
         }
 
         /// <summary>
-        /// Releases the command.
+        /// Releases the MariaDB command of the last call.
         /// </summary>
-        public void Dispose()
+        private void DisposeCommand()
         {
             if (mCommand != null)
             {
@@ -129,7 +129,7 @@ namespace System.Data.SqlClient
                 throw new InvalidOperationException("The command has no connection.");
             }
 
-            Dispose();
+            DisposeCommand();
             mCommand = new MySqlCommand(mCommandText, mConnection.Connection);
             mCommand.CommandType = mCommandType;
             mOutputParameters.Clear();

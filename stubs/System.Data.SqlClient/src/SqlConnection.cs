@@ -14,30 +14,21 @@ namespace System.Data.SqlClient
     /// <summary>
     /// An open or closed connection to the database server.
     /// </summary>
-    public sealed class SqlConnection : IDisposable
+    public sealed class SqlConnection
     {
         #region Constants
 
-        private static readonly string DefaultSocketPath = "/run/mysqld/mysqld.sock";
+        private const string DefaultSocketPath = "/run/mysqld/mysqld.sock";
 
         #endregion
 
         #region Fields
 
-        private string mConnectionString;
         private MySqlConnection mConnection;
 
         #endregion
 
         #region Properties
-
-        /// <summary>
-        /// Gets the SQL Server connection string the connection was created with.
-        /// </summary>
-        public string ConnectionString
-        {
-            get { return mConnectionString; }
-        }
 
         /// <summary>
         /// Gets the state of the connection.
@@ -70,7 +61,6 @@ namespace System.Data.SqlClient
                 throw new ArgumentNullException("connectionString");
             }
 
-            mConnectionString = connectionString;
             mConnection = new MySqlConnection(ToMariaDbConnectionString(connectionString));
         }
 
@@ -92,14 +82,6 @@ namespace System.Data.SqlClient
         public void Close()
         {
             mConnection.Close();
-        }
-
-        /// <summary>
-        /// Closes the connection and releases it.
-        /// </summary>
-        public void Dispose()
-        {
-            mConnection.Dispose();
         }
 
         private static string ToMariaDbConnectionString(string connectionString)

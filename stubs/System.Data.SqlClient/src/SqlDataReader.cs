@@ -10,7 +10,7 @@ namespace System.Data.SqlClient
     /// <summary>
     /// A forward-only reader over the rows a command selected.
     /// </summary>
-    public sealed class SqlDataReader : IDisposable
+    public sealed class SqlDataReader
     {
         #region Fields
 
@@ -28,14 +28,6 @@ namespace System.Data.SqlClient
         public object this[string name]
         {
             get { return mReader[name]; }
-        }
-
-        /// <summary>
-        /// Gets whether the reader is closed.
-        /// </summary>
-        public bool IsClosed
-        {
-            get { return mReader.IsClosed; }
         }
 
         #endregion
@@ -71,14 +63,6 @@ namespace System.Data.SqlClient
                 mReader.Close();
                 mCommand.TakeOutputValues();
             }
-        }
-
-        /// <summary>
-        /// Closes the reader.
-        /// </summary>
-        public void Dispose()
-        {
-            Close();
         }
 
         #endregion

@@ -27,33 +27,6 @@ namespace System.Data.SqlClient
         #region Properties
 
         /// <summary>
-        /// Gets or sets the name of the parameter, such as "@Key".
-        /// </summary>
-        public string ParameterName
-        {
-            get { return mParameterName; }
-            set { mParameterName = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the SQL Server type of the parameter.
-        /// </summary>
-        public SqlDbType SqlDbType
-        {
-            get { return mSqlDbType; }
-            set { mSqlDbType = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the largest size of the value, in bytes or characters.
-        /// </summary>
-        public int Size
-        {
-            get { return mSize; }
-            set { mSize = value; }
-        }
-
-        /// <summary>
         /// Gets or sets whether the parameter is passed in, handed back, or both.
         /// </summary>
         public ParameterDirection Direction

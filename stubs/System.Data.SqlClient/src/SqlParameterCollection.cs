@@ -18,18 +18,6 @@ namespace System.Data.SqlClient
 
         #endregion
 
-        #region Properties
-
-        /// <summary>
-        /// Gets the number of parameters.
-        /// </summary>
-        public int Count
-        {
-            get { return mParameters.Count; }
-        }
-
-        #endregion
-
         #region Methods
 
         /// <summary>
