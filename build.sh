@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds everything in Bespoke.sln and runs every test project under tests/ (--tests: tests only).
+# Builds everything in Bespoke.slnx and runs every test project under tests/ (--tests: tests only).
 # net10.0 test projects run with `dotnet test`; net48 ones run under Mono with
 # xunit.runner.console. Tests that need a display run under Xvfb.
 set -euo pipefail
@@ -13,7 +13,7 @@ export MONO_IOMAP=all
 if [ "${1:-}" != "--tests" ]; then
     [ -f stubs/user32/Makefile ] && make -s -C stubs/user32
 
-    dotnet build Bespoke.sln -nologo -v q -clp:ErrorsOnly
+    dotnet build Bespoke.slnx -nologo -v q -clp:ErrorsOnly
 
     # The tests run in a network namespace of their own that has only the loopback device, so the
     # gateway's broadcast and multicast datagrams stay on this machine (needs root).
