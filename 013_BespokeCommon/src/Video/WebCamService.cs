@@ -1,7 +1,7 @@
 /*
  * Captures frames from a video capture device (web cam) at a frame rate and size, and raises
  * FrameReceived with a new bitmap for each frame. Start runs the capture loop on the calling
- * thread until Stop is called, so callers start it on a thread of their own.
+ * thread until Stop is called (also when Stop came first), so callers start it on a thread of their own.
  */
 using System;
 using System.Drawing;
@@ -26,6 +26,8 @@ namespace Bespoke.Common.Video
         private int mWidth;
         private int mHeight;
         private volatile bool mIsRunning;
+        private bool mStopRequested;
+        private readonly object mSyncRoot = new object();
 
         #endregion
 
@@ -54,7 +56,18 @@ namespace Bespoke.Common.Video
             using (VideoCaptureDevice captureDevice = new VideoCaptureDevice(mDevice))
             {
                 captureDevice.Open(mFrameRate, mWidth, mHeight);
-                mIsRunning = true;
+                lock (mSyncRoot)
+                {
+                    // A Stop that came before the capture thread got here ends the capture now.
+                    if (mStopRequested)
+                    {
+                        mStopRequested = false;
+                        return;
+                    }
+
+                    mIsRunning = true;
+                }
+
                 while (mIsRunning)
                 {
                     Bitmap frame = captureDevice.WaitForFrame();
@@ -71,7 +84,17 @@ namespace Bespoke.Common.Video
         /// </summary>
         public void Stop()
         {
-            mIsRunning = false;
+            lock (mSyncRoot)
+            {
+                if (mIsRunning)
+                {
+                    mIsRunning = false;
+                }
+                else
+                {
+                    mStopRequested = true;
+                }
+            }
         }
 
         #endregion
