@@ -1,15 +1,13 @@
 /*
  * The state and matrices every camera of the framework shares: position, up vector
  * (Orientation), view direction and the right vector, the projection values, and a velocity for
- * cameras that move under thrust. The default Update flies the camera from whichever input
- * components are set (game pad sticks and triggers, W/S for thrust, the arrow keys to turn, the
- * mouse while its left button is held), then rebuilds the view matrix. A camera with no input
- * components set only follows the values callers give it.
+ * cameras that move under thrust. The input components and flying values are for derived
+ * cameras that fly from input. The default Update only follows the values callers give the
+ * camera, rebuilding the view matrix from them.
  */
 using System.ComponentModel;
 using Bespoke.Games.Framework.Input;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
 
 namespace Bespoke.Games.Framework
 {
@@ -23,7 +21,7 @@ namespace Bespoke.Games.Framework
         /// <summary>
         /// Default turn rate in radians per second at full input.
         /// </summary>
-        public static readonly float DefaultRotationRate = 1.5f;
+        private static readonly float DefaultRotationRate = 1.5f;
 
         /// <summary>
         /// Default scale from mouse pixels to turn input.
@@ -218,24 +216,6 @@ namespace Bespoke.Games.Framework
             set { mKeyboardComponent = value; }
         }
 
-        /// <summary>
-        /// Gets or sets the mouse that turns the camera (null for none).
-        /// </summary>
-        public MouseComponent MouseComponent
-        {
-            get { return mMouseComponent; }
-            set { mMouseComponent = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the game pad that flies the camera (null for none).
-        /// </summary>
-        public GamePadComponent GamePadComponent
-        {
-            get { return mGamePadComponent; }
-            set { mGamePadComponent = value; }
-        }
-
         #endregion
 
         #region Constructors
@@ -295,81 +275,10 @@ namespace Bespoke.Games.Framework
         }
 
         /// <summary>
-        /// Flies the camera from the input components that are set, then rebuilds the view matrix.
+        /// Rebuilds the view matrix from the values callers gave the camera.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
-            float elapsedSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            Vector2 rotationInput = Vector2.Zero;
-            float thrustInput = 0.0f;
-
-            if (mGamePadComponent != null && mGamePadComponent.IsConnected)
-            {
-                rotationInput -= mGamePadComponent.CurrentState.ThumbSticks.Left;
-                thrustInput += mGamePadComponent.CurrentState.Triggers.Right;
-                thrustInput -= mGamePadComponent.CurrentState.Triggers.Left;
-            }
-            if (mKeyboardComponent != null)
-            {
-                if (mKeyboardComponent.IsKeyDown(Keys.W))
-                {
-                    thrustInput = 1.0f;
-                }
-                if (mKeyboardComponent.IsKeyDown(Keys.S))
-                {
-                    thrustInput = -1.0f;
-                }
-                if (mKeyboardComponent.IsKeyDown(Keys.Left))
-                {
-                    rotationInput.X = 1.0f;
-                }
-                if (mKeyboardComponent.IsKeyDown(Keys.Right))
-                {
-                    rotationInput.X = -1.0f;
-                }
-                if (mKeyboardComponent.IsKeyDown(Keys.Up))
-                {
-                    rotationInput.Y = -1.0f;
-                }
-                if (mKeyboardComponent.IsKeyDown(Keys.Down))
-                {
-                    rotationInput.Y = 1.0f;
-                }
-            }
-            if (mMouseComponent != null && mMouseComponent.IsLeftButtonHeldDown)
-            {
-                rotationInput.X = -mMouseComponent.RelativePositionX * mMouseSensitivity;
-                rotationInput.Y = -mMouseComponent.RelativePositionY * mMouseSensitivity;
-            }
-
-            if (rotationInput != Vector2.Zero || thrustInput != 0.0f || mVelocity != Vector3.Zero)
-            {
-                rotationInput *= mRotationRate * elapsedSeconds;
-
-                // Turning is mirrored while upside down, so left stays left on screen.
-                if (mOrientation.Y < 0.0f)
-                {
-                    rotationInput.X = -rotationInput.X;
-                }
-
-                UpdateWorldPositions();
-                Matrix rotationMatrix = Matrix.CreateFromAxisAngle(mRight, rotationInput.Y) * Matrix.CreateRotationY(rotationInput.X);
-
-                mDirection = Vector3.Normalize(Vector3.TransformNormal(mDirection, rotationMatrix));
-                mOrientation = Vector3.Normalize(Vector3.TransformNormal(mOrientation, rotationMatrix));
-                mRight = Vector3.Cross(mDirection, mOrientation);
-                mOrientation = Vector3.Cross(mRight, mDirection);
-
-                Vector3 acceleration = mDirection * thrustInput * mMaxThrustForce / mMass;
-                mVelocity += acceleration * elapsedSeconds;
-                mVelocity *= mDragFactor;
-                if (mVelocity.LengthSquared() < 0.0001f)
-                {
-                    mVelocity = Vector3.Zero;
-                }
-                mPosition += mVelocity * elapsedSeconds;
-            }
-
             UpdateWorldPositions();
             UpdateViewMatrix();
 

@@ -207,10 +207,10 @@ namespace Bespoke.Games.Framework
 							normal.Normalize();
 
 							// center offset of formation
-							point -= normal * width * mGroup.Count * 0.5f;
+							point -= normal * width * (mGroup.Count - 1) * 0.5f;
 
 							// Members are spaced one width apart; with three actors and width 300
-							// they get offsets of -450, -150 and +150 along the normal.
+							// they get offsets of -300, 0 and +300 along the normal.
 							foreach (DynamicActor dynamicActor in mGroup)
 							{
 								dynamicActor.AddWaypoint(point);

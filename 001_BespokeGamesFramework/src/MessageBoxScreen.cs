@@ -1,7 +1,7 @@
 /*
- * A popup asking a yes/no question: choosing (Space, Enter, A) raises Accepted, cancelling
- * (Escape, B, Back) raises Cancelled, and either closes the box. It darkens the screens beneath
- * and shows the message with the keys to press on a dark panel.
+ * A popup asking a yes/no question: choosing (Space, Enter, A) raises Accepted and closes the
+ * box, cancelling (Escape, B, Back) closes it. It darkens the screens beneath and shows the
+ * message with the keys to press on a dark panel.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -24,11 +24,6 @@ namespace Bespoke.Games.Framework
         /// Raised when the player accepts the message.
         /// </summary>
         public event EventHandler<EventArgs> Accepted;
-
-        /// <summary>
-        /// Raised when the player cancels the message.
-        /// </summary>
-        public event EventHandler<EventArgs> Cancelled;
 
         #endregion
 
@@ -60,10 +55,6 @@ namespace Bespoke.Games.Framework
             }
             else if (inputManager.MenuCancel)
             {
-                if (Cancelled != null)
-                {
-                    Cancelled(this, EventArgs.Empty);
-                }
                 ExitScreen();
             }
         }

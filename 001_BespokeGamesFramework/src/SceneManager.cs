@@ -183,7 +183,7 @@ namespace Bespoke.Games.Framework
         static SceneManager()
         {
             sContentPipelines = new Dictionary<ContentType, ContentPipeline>();
-            ContentPipeline pipeline;
+            ContentPipeline pipeline = default(ContentPipeline);
 
             pipeline = new ContentPipeline(ContentType.Texture, SceneObjectType.Sprite, "TextureImporter", "TextureProcessor");            
             SceneManager.sContentPipelines.Add(ContentType.Texture, pipeline);

@@ -175,7 +175,7 @@ namespace Bespoke.Games.Framework
 			Matrix posRotMat = Matrix.Identity;
 			posRotMat.Forward = AttachedActor.Direction;
 			posRotMat.Up = mOrientation;
-			posRotMat.Right = Vector3.Cross(mOrientation, AttachedActor.Direction);
+			posRotMat.Right = Vector3.Cross(AttachedActor.Direction, mOrientation);
 			mDesiredPosition = mAttachedActor.Position + Vector3.TransformNormal(mAttachedActorOffset, posRotMat);
 			mLookAt = mAttachedActor.Position + Vector3.TransformNormal(mLookAtOffset, posRotMat);
 		}

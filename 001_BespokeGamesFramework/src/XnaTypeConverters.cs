@@ -84,13 +84,6 @@ namespace Bespoke.Games.Framework
             {
                 throw new FormatException("A colour needs 3 or 4 components: " + text);
             }
-            foreach (int component in components)
-            {
-                if (component < 0 || component > 255)
-                {
-                    throw new FormatException("Colour components range from 0 to 255: " + text);
-                }
-            }
             return new Color(components[0], components[1], components[2], components.Length == 4 ? components[3] : 255);
         }
 

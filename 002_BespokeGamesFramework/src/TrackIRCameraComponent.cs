@@ -142,12 +142,13 @@ namespace Bespoke.Games.Framework
                 rotationInput.Y = -mMouseComponent.RelativePositionY * mMouseSensitivity;
             }
             // Tracker deltas are per-frame changes, so holding the head still adds nothing;
-            // turning it keeps turning the camera only while it moves.
-            rotationInput.X -= mTrackIRComponent.RelativeState.Yaw;
-            rotationInput.Y += mTrackIRComponent.RelativeState.Pitch;
-            strafeInput.X -= mTrackIRComponent.RelativeState.X;
-            strafeInput.Y += mTrackIRComponent.RelativeState.Y;
-            strafeInput.Z -= mTrackIRComponent.RelativeState.Z;
+            // turning it keeps turning the camera only while it moves. They are scaled by the
+            // sensitivity, as the mouse movement is.
+            rotationInput.X -= mTrackIRComponent.RelativeState.Yaw * mTrackIRSensitivity;
+            rotationInput.Y += mTrackIRComponent.RelativeState.Pitch * mTrackIRSensitivity;
+            strafeInput.X -= mTrackIRComponent.RelativeState.X * mTrackIRSensitivity;
+            strafeInput.Y += mTrackIRComponent.RelativeState.Y * mTrackIRSensitivity;
+            strafeInput.Z -= mTrackIRComponent.RelativeState.Z * mTrackIRSensitivity;
 
             // Scales rotation to radians for this frame; e.g. rate 2 at 0.016 s turns a full input
             // by 0.032 rad.

@@ -69,10 +69,10 @@ namespace Bespoke.MultiTouch.Framework
                         // (10,10) to (13,14) gives (3,4), length 5.
                         lastPoint.Direction = new Vector2(rect.Location) - lastPoint.Position;
                         lastPoint.Duration = lastPoint.Duration + (currentTime - lastPoint.TimeStamp);
-                        // Speed is this frame's distance divided by the whole duration of the
-                        // contact. With the example, 5 px over 500 ms gives 0.01 px/ms. A zero
-                        // duration gives infinity or NaN.
-                        lastPoint.Speed = lastPoint.Direction.Length() / (float)lastPoint.Duration.TotalMilliseconds;
+                        // Speed is this frame's distance divided by the time since the point's
+                        // previous frame. With the example, 5 px over 50 ms gives 0.1 px/ms. A zero
+                        // interval gives infinity or NaN.
+                        lastPoint.Speed = lastPoint.Direction.Length() / (float)(currentTime - lastPoint.TimeStamp).TotalMilliseconds;
                         lastPoint.Rectangle = rect;
                         lastPoint.TimeStamp = currentTime;
                         mCurrentFtirPoints.Add(lastPoint);

@@ -195,12 +195,13 @@ namespace Bespoke.MultiTouch.Framework
 			mBackgroundImage = null;
 			if (Configuration.Surface.PerformBackgroundFiltering && backgroundImages != null && backgroundImages.Count > 0)
 			{
-				// Each Merge result is kept but not fed into the next pass, so the final image is
-				// the first frame merged with only the last; a single frame gives no background.
-				Merge merge = new Merge(backgroundImages[0]);
+				// Every frame is merged into the background in turn; a single frame is the
+				// background itself.
+				mBackgroundImage = backgroundImages[0];
 				for (int count = 1; count < backgroundImages.Count; count++)
 				{
 					Bitmap backgroundImage = backgroundImages[count];
+					Merge merge = new Merge(mBackgroundImage);
 					mBackgroundImage = merge.Apply(backgroundImage);
 				}
 			}

@@ -115,7 +115,7 @@ namespace Bespoke.MultiTouch.Framework
         }
 
         /// <summary>
-        /// Only sets the flag; the frame handler shown does not read it.
+        /// Leaves the pointer alone until Resume; frames keep arriving but are not handled.
         /// </summary>
         public void Pause()
         {
@@ -136,6 +136,11 @@ namespace Bespoke.MultiTouch.Framework
 
         private void mFtirSurface_FtirFrameReceived(Object sender, FtirFrameReceivedEventArgs e)
         {
+            if (this.mIsPaused)
+            {
+                return;
+            }
+
             FtirPointCollection ftirPoints = this.mFtirSurface.CurrentFtirPoints;
             switch (this.mMouseState)
             {
@@ -187,13 +192,15 @@ namespace Bespoke.MultiTouch.Framework
                             // start scrolling if one of them is an anchor point.
                             if (Math.Abs(Vector2.Distance(first.Position, second.Position)) <= this.mClickDistanceThreshold)
                             {
-                                // Two fingers landing within 100 ms of each other count as a
-                                // double click at the older finger.
+                                // Two fingers landing within 100 ms of each other count as one
+                                // double click at the older finger; with no button pressed,
+                                // ButtonDown returns to Pointer when a finger lifts.
                                 if (first.Duration - second.Duration <= MouseEmulator.DefaultDoubleClickTimeThreshold)
                                 {
                                     Vector2 position = first.Center;
                                     InputManager.MouseMove((Int32)position.X, (Int32)position.Y);
                                     InputManager.MouseDoubleClick();
+                                    this.mMouseState = MouseEmulator.MouseState.ButtonDown;
                                 }
                                 else
                                 {
@@ -239,9 +246,9 @@ namespace Bespoke.MultiTouch.Framework
                         }
                         else
                         {
-                            // Drags with the second finger in the collection, whatever its
-                            // duration.
-                            Vector2 position = ftirPoints[1].Center;
+                            // Drags with the later finger (the shorter Duration), the one that
+                            // chose the button.
+                            Vector2 position = (ftirPoints[0].Duration < ftirPoints[1].Duration ? ftirPoints[0] : ftirPoints[1]).Center;
                             InputManager.MouseMove((Int32)position.X, (Int32)position.Y);
                         }
                         break;

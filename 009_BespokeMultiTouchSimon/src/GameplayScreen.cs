@@ -100,14 +100,16 @@ namespace Bespoke.MultiTouch.Simon
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             // Simon's updates, and with them its timers and input polling, stop whenever IsActive
-            // is false.
+            // is false; so do the UIManager's, which route clicks to the lenses and buttons.
             if (IsActive)
             {
                 mSimon.Enabled = true;
+                mUIManager.Enabled = true;
             }
             else
             {
                 mSimon.Enabled = false;
+                mUIManager.Enabled = false;
             }
 
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);

@@ -210,8 +210,8 @@ namespace Bespoke.MultiTouch.Simon
                 int dotsToShow = ((int)(mLoadAnimationTimer.TotalSeconds * 5.0)) % 10;
                 string showMessage = message + new string('.', dotsToShow);
 
-                // Immediate mode with SaveState, so the device state is restored when End is
-                // called.
+                // Immediate mode with non-premultiplied alpha blending, so the text fades with the
+                // alpha of its colour.
                 spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
                 spriteBatch.DrawString(font, showMessage, textPosition, color);
                 spriteBatch.End();

@@ -284,7 +284,8 @@ namespace Bespoke.MultiTouch.SurfaceCommand
                 switch (mState)
                 {
                     case GameState.Normal:
-                        if (mMouseComponent.WasLeftButtonPressedThisFrame)
+                        // A click on a button is the button's alone, as a touch on one is.
+                        if (mMouseComponent.WasLeftButtonPressedThisFrame && !mUIButtons.Exists(button => button.HitTest(mMouseComponent.AbsolutePositionX, mMouseComponent.AbsolutePositionY)))
                         {
                             Vector2 mousePosition = new Vector2(mMouseComponent.AbsolutePositionX, mMouseComponent.AbsolutePositionY);
                             Actor selectedActor = SceneManager.SelectActor(mousePosition.X, mousePosition.Y, 0.0f);

@@ -27,7 +27,7 @@ namespace Bespoke.ResearchExpert.Data
 					{
 						Array lhsArray = (Array)lhsValue;
 						Array rhsArray = (Array)rhsValue;
-						if (lhsArray.Length != rhsArray.Length)
+						if (rhsArray == null || lhsArray.Length != rhsArray.Length)
 							return false;
 						IEnumerator lhsEnum = lhsArray.GetEnumerator();
 						IEnumerator rhsEnum = rhsArray.GetEnumerator();

@@ -1,10 +1,9 @@
 /*
- * Reads program arguments of the form -name value or -name=value (one or two leading dashes).
- * A negative number is a value. A name without a value is present with an empty value. Names match ignoring case.
+ * Reads program arguments of the form -name value (one or two leading dashes).
+ * A name without a value is present with an empty value. Names match ignoring case.
  */
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace Bespoke.Common
 {
@@ -32,19 +31,10 @@ namespace Bespoke.Common
             string name = null;
             foreach (string arg in args)
             {
-                if (arg.StartsWith("-") && !double.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out double number))
+                if (arg.StartsWith("-"))
                 {
                     name = arg.TrimStart('-');
-                    int separator = name.IndexOf('=');
-                    if (separator > 0)
-                    {
-                        mArguments[name.Substring(0, separator)] = name.Substring(separator + 1);
-                        name = null;
-                    }
-                    else
-                    {
-                        mArguments[name] = string.Empty;
-                    }
+                    mArguments[name] = string.Empty;
                 }
                 else if (name != null)
                 {

@@ -104,7 +104,10 @@ namespace Bespoke.MultiTouch.MouseEmulation
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            this.Stop();
+            if (this.mMouseEmulator.IsRunning)
+            {
+                this.Stop();
+            }
             // Mono's NotifyIcon does not join the components container, so it is not disposed with
             // the form; left to its finalizer, it removes the tray icon at exit from the finalizer
             // thread, which hangs or crashes the program.
@@ -248,8 +251,8 @@ namespace Bespoke.MultiTouch.MouseEmulation
         private void Stop()
         {
             // When the emulator is running, this stops it and the surface, relabels the menu item
-            // to Start and disables Pause; otherwise it only relabels the item to Stop and enables
-            // Pause.
+            // to Start and disables Pause; otherwise it starts them again, relabels the item to Stop
+            // and enables Pause.
             if (this.mMouseEmulator.IsRunning)
             {
                 this.mMouseEmulator.Stop();
@@ -259,6 +262,7 @@ namespace Bespoke.MultiTouch.MouseEmulation
             }
             else
             {
+                this.Start();
                 this.mStopMouseEmulationToolStripMenuItem.Text = "&Stop Mouse Emulation";
                 this.mPauseToolStripMenuItem.Enabled = true;
             }

@@ -2,8 +2,8 @@
  * Stand-in for AForge.NET's AForge.Imaging.BlobCounter: labels the connected objects of an image
  * (8-connectivity; in 8 bpp images every non-zero pixel is object, in colour images every pixel
  * with a non-zero channel), optionally drops objects smaller than MinWidth x MinHeight, and hands
- * out their rectangles and images. Objects are numbered in the order their first pixel is met,
- * scanning rows top to bottom.
+ * out their rectangles and one blob per object. Objects are numbered in the order their first
+ * pixel is met, scanning rows top to bottom.
  */
 using System;
 using System.Collections.Generic;
@@ -22,9 +22,6 @@ namespace AForge.Imaging
         private int mMinWidth = 1;
         private int mMinHeight = 1;
 
-        private int mImageWidth;
-        private int mImageHeight;
-        private int[] mObjectLabels;
         private List<Rectangle> mObjectRectangles;
 
         #endregion
@@ -132,15 +129,13 @@ namespace AForge.Imaging
                     }
 
                     int label = finalLabels[root];
-                    labels[index] = label;
                     left[label - 1] = Math.Min(left[label - 1], x);
                     right[label - 1] = Math.Max(right[label - 1], x);
                     bottom[label - 1] = y;
                 }
             }
 
-            // Filtering drops small objects and renumbers the rest in the same order.
-            int[] keptLabels = new int[left.Count + 1];
+            // Filtering drops small objects and keeps the rest in the same order.
             List<Rectangle> rectangles = new List<Rectangle>();
             for (int label = 1; label <= left.Count; label++)
             {
@@ -151,17 +146,8 @@ namespace AForge.Imaging
                 }
 
                 rectangles.Add(rectangle);
-                keptLabels[label] = rectangles.Count;
             }
 
-            for (int index = 0; index < labels.Length; index++)
-            {
-                labels[index] = keptLabels[labels[index]];
-            }
-
-            mImageWidth = width;
-            mImageHeight = height;
-            mObjectLabels = labels;
             mObjectRectangles = rectangles;
         }
 
@@ -176,39 +162,17 @@ namespace AForge.Imaging
         }
 
         /// <summary>
-        /// Extracts the objects found by the last ProcessImage from an image of the same size.
+        /// Gets the objects found by the last ProcessImage.
         /// </summary>
-        /// <param name="image">The processed image, or another image of the same size.</param>
+        /// <param name="image">The processed image.</param>
         /// <returns>One blob per object.</returns>
         public Blob[] GetObjects(Bitmap image)
         {
             AssertProcessed();
-            ImageBuffer source = ImageBuffer.FromBitmap(image);
-            if (source.Width != mImageWidth || source.Height != mImageHeight)
-            {
-                throw new ArgumentException("The image must have the size of the processed image.");
-            }
-
             Blob[] blobs = new Blob[mObjectRectangles.Count];
             for (int blobIndex = 0; blobIndex < blobs.Length; blobIndex++)
             {
-                int label = blobIndex + 1;
-                Rectangle rectangle = mObjectRectangles[blobIndex];
-                ImageBuffer blobImage = new ImageBuffer(rectangle.Width, rectangle.Height, source.PixelFormat);
-                int bytesPerPixel = source.BytesPerPixel;
-                for (int y = 0; y < rectangle.Height; y++)
-                {
-                    for (int x = 0; x < rectangle.Width; x++)
-                    {
-                        if (mObjectLabels[(rectangle.Y + y) * mImageWidth + rectangle.X + x] != label)
-                        {
-                            continue;
-                        }
-
-                        Array.Copy(source.Pixels, (rectangle.Y + y) * source.Stride + (rectangle.X + x) * bytesPerPixel, blobImage.Pixels, y * blobImage.Stride + x * bytesPerPixel, bytesPerPixel);
-                    }
-                }
-                blobs[blobIndex] = new Blob(label, rectangle, blobImage.ToBitmap());
+                blobs[blobIndex] = new Blob();
             }
 
             return blobs;
@@ -220,7 +184,7 @@ namespace AForge.Imaging
 
         private void AssertProcessed()
         {
-            if (mObjectLabels == null)
+            if (mObjectRectangles == null)
             {
                 throw new InvalidOperationException("An image must be processed before its objects are read.");
             }

@@ -27,9 +27,6 @@ namespace NaturalPoint
         // NaturalPoint's NP_OPTION values the stand-in gives meaning to.
         private const int ThresholdOption = 5;
         private const int VideoTypeOption = 48;
-        // NaturalPoint's NP_THRESHOLD_MIN and NP_THRESHOLD_MAX.
-        private const int ThresholdMinimum = 1;
-        private const int ThresholdMaximum = 253;
         private const int LEDCount = 4;
 
         private string mPoseFile;
@@ -196,7 +193,6 @@ namespace NaturalPoint
         /// </summary>
         public void SetLED(int lLED, bool fOn)
         {
-            CheckLED(lLED);
             mLEDs[lLED] = fOn;
         }
 
@@ -205,29 +201,14 @@ namespace NaturalPoint
         /// </summary>
         public object GetOption(int lOption)
         {
-            object value;
-            if (mOptions.TryGetValue(lOption, out value) == false)
-            {
-                throw new ArgumentException("Option " + lOption + " has not been set.", "lOption");
-            }
-            return value;
+            return mOptions[lOption];
         }
 
         /// <summary>
-        /// Sets a camera option (NaturalPoint's NP_OPTION values); the threshold must lie between
-        /// NP_THRESHOLD_MIN and NP_THRESHOLD_MAX.
+        /// Sets a camera option (NaturalPoint's NP_OPTION values).
         /// </summary>
         public void SetOption(int lOption, object Val)
         {
-            if (lOption == ThresholdOption)
-            {
-                int threshold = Convert.ToInt32(Val, CultureInfo.InvariantCulture);
-                if (threshold < ThresholdMinimum || threshold > ThresholdMaximum)
-                {
-                    throw new ArgumentOutOfRangeException("Val", Val, "The threshold lies between " + ThresholdMinimum + " and " + ThresholdMaximum + ".");
-                }
-                Val = threshold;
-            }
             mOptions[lOption] = Val;
         }
 
@@ -244,49 +225,18 @@ namespace NaturalPoint
         /// </summary>
         public void DrawFrame(NPCameraFrame pFrame, int hwnd)
         {
-            throw new PlatformNotSupportedException("DrawFrame draws into a Windows window handle; use GetFrameImage for the picture of a frame.");
+            throw new PlatformNotSupportedException("DrawFrame draws into a Windows window handle.");
         }
 
         /// <summary>
-        /// Writes the picture of a frame into a buffer: rows of ByteSpan bytes, BitsPerPixel bits a
-        /// pixel. The frames of this camera hold no objects, so the picture is dark (all zero).
+        /// Writes the picture of a frame into a buffer; the frames of this camera have no picture.
         /// </summary>
         public void GetFrameImage(NPCameraFrame pFrame, int PixelWidth, int PixelHeight, int ByteSpan, int BitsPerPixel, ref byte Buffer)
         {
-            if (pFrame == null)
-            {
-                throw new ArgumentNullException("pFrame");
-            }
-            if (PixelWidth <= 0 || PixelHeight <= 0 || BitsPerPixel <= 0 || BitsPerPixel % 8 != 0 || ByteSpan < PixelWidth * (BitsPerPixel / 8))
-            {
-                throw new ArgumentException("The image size does not fit the buffer layout.");
-            }
-            int rowBytes = PixelWidth * (BitsPerPixel / 8);
-            unsafe
-            {
-                fixed (byte* start = &Buffer)
-                {
-                    for (int row = 0; row < PixelHeight; row++)
-                    {
-                        byte* pixel = start + (row * ByteSpan);
-                        for (int index = 0; index < rowBytes; index++)
-                        {
-                            pixel[index] = 0;
-                        }
-                    }
-                }
-            }
+            throw new NotSupportedException("The stand-in camera gives no frame pictures.");
         }
 
         #region Private Methods
-
-        private static void CheckLED(int led)
-        {
-            if (led < 0 || led >= LEDCount)
-            {
-                throw new ArgumentOutOfRangeException("led", led, "The camera has LEDs 0 to " + (LEDCount - 1) + ".");
-            }
-        }
 
         /// <summary>
         /// Reads the next pose line, or null when the file has none now.

@@ -140,9 +140,9 @@ namespace ClassifierTests
                 { InkSegment.Features.BoundingBoxLength, diagonal }, { InkSegment.Features.BoundingBoxDiagonalAngle, Math.Atan(4.0 / 6) },
                 { InkSegment.Features.TotalStrokeDistance, diagonal },
                 { InkSegment.Features.FirstLastAngleCosine, 6 / diagonal }, { InkSegment.Features.FirstLastAngleSine, 4 / diagonal },
-                // The last step is not counted; the one turn (at (3,0)) is to the left, -pi/2.
-                { InkSegment.Features.TotalSegmentLength, 7 }, { InkSegment.Features.TotalAngleTraversed, -Math.PI / 2 },
-                { InkSegment.Features.TotalAngleTraversedAbsolute, Math.PI / 2 }, { InkSegment.Features.TotalSquaredAngleTraversed, Math.PI * Math.PI / 4 },
+                // Every step counts; the turn at (3,0) is to the left, -pi/2, the one at (3,4) back, +pi/2.
+                { InkSegment.Features.TotalSegmentLength, 10 }, { InkSegment.Features.TotalAngleTraversed, 0 },
+                { InkSegment.Features.TotalAngleTraversedAbsolute, Math.PI }, { InkSegment.Features.TotalSquaredAngleTraversed, Math.PI * Math.PI / 2 },
                 // 4 pixels in 10^7 ticks, squared.
                 { InkSegment.Features.MaximumSpeedSquared, 16e-14 }, { InkSegment.Features.Duration, 3 },
             };
@@ -152,6 +152,12 @@ namespace ClassifierTests
                 Assert.Equal(entry.Value, segment.GetFeatureValue(entry.Key), 5);
             }
             Assert.Equal(16, segment.MaximumSpeedSquared * 1e14, 9);
+
+            // A two-point stroke: its one step is counted too.
+            InkSegment line = new InkSegment();
+            line.AddStroke(new Stroke(new List<FtirPoint> { new FtirPoint(new Rectangle(0, 0, 0, 0), sClock), new FtirPoint(new Rectangle(3, 4, 0, 0), sClock.AddSeconds(1)) }));
+            Assert.Equal(5, line.GetFeatureValue(InkSegment.Features.TotalSegmentLength), 9);
+            Assert.Equal(25, line.MaximumSpeedSquared * 1e14, 9);
         }
 
         [Fact]
@@ -183,8 +189,8 @@ namespace ClassifierTests
             Dictionary<InkSegment.Features, double> weights = symbols["A"].SetWeights(identity);
             Assert.Equal(2, weights[InkSegment.Features.Duration], 9);
             Assert.Equal(0.6, weights[InkSegment.Features.InitialAngleCosine], 6);
-            double squares = 0.36 + 0.64 + 52 + Math.Pow(Math.Atan(4.0 / 6), 2) + 52 + 36.0 / 52 + 16.0 / 52 + 49
-                + Math.PI * Math.PI / 4 * 2 + Math.Pow(Math.PI, 4) / 16 + 4;
+            double squares = 0.36 + 0.64 + 52 + Math.Pow(Math.Atan(4.0 / 6), 2) + 52 + 36.0 / 52 + 16.0 / 52 + 100
+                + Math.PI * Math.PI + Math.Pow(Math.PI, 4) / 4 + 4;
             Assert.Equal(-squares / 2, symbols["A"].InitialWeight, 4);
         }
     }

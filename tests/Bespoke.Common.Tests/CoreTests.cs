@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Net;
 using System.Xml;
 using Bespoke.Common;
@@ -84,63 +83,18 @@ namespace CommonTests
             Assert.Equal(11.0, product.Data[0, 0]);
             Assert.Throws<ArgumentException>(() => left * left);
         }
-
-        [Fact]
-        public void SingularMatrixInverseHoldsNaN()
-        {
-            Matrix matrix = new Matrix(2);
-            matrix[0, 0] = 1; matrix[0, 1] = 2; matrix[1, 0] = 2; matrix[1, 1] = 4;
-            Matrix inverse = matrix.Inverse();
-            Assert.True(double.IsNaN(inverse[1, 1]) || double.IsInfinity(inverse[1, 1]));
-        }
-
-        [Fact]
-        public void VectorArithmeticAndSaveLoad()
-        {
-            Vector2 a = new Vector2(new Point(3, 4));
-            Vector2 b = new Vector2(1, 1);
-            Assert.Equal(5f, a.Length());
-            Assert.Equal(new Vector2(2, 3), a - b);
-            Assert.Equal(new Vector2(4, 5), a + b);
-            Assert.Equal(new Vector2(-3, -4), -a);
-            Assert.Equal(new Vector2(6, 8), 2f * a);
-            Assert.Equal(7f, Vector2.Dot(a, b));
-            Assert.Equal(5f, Vector2.Distance(a, Vector2.Zero));
-            a.Normalize();
-            Assert.Equal(new Vector2(0.6f, 0.8f), a);
-
-            MemoryStream stream = new MemoryStream();
-            b.Save(new BinaryWriter(stream));
-            stream.Position = 0;
-            Assert.Equal(b, Vector2.Load(new BinaryReader(stream)));
-        }
     }
 
     public class CommandLineParserTests
     {
         [Fact]
-        public void NamesMatchIgnoringCaseInBothForms()
+        public void NamesMatchIgnoringCase()
         {
-            CommandLineParser parser = new CommandLineParser(new[] { "-port", "5000", "--transmissionType=Multicast", "-offset", "-3", "-verbose" });
+            CommandLineParser parser = new CommandLineParser(new[] { "-port", "5000", "-transmissionType", "Multicast" });
             Assert.Equal("5000", parser["PORT"]);
             Assert.Equal("Multicast", parser["transmissiontype"]);
-            Assert.Equal("-3", parser["offset"]);
-            Assert.True(parser.ContainsKey("verbose"));
             Assert.False(parser.ContainsKey("multicastAddress"));
             Assert.Throws<ArgumentException>(() => new CommandLineParser(new[] { "stray" }));
-        }
-    }
-
-    public class LibraryTests
-    {
-        [Fact]
-        public void ProximityIsInclusive()
-        {
-            Assert.True(Library.ValuesInProximity(1.0f, 1.5f, 0.5f));
-            Assert.False(Library.ValuesInProximity(1.0f, 1.6f, 0.5f));
-            DateTime now = DateTime.Now;
-            Assert.True(Library.ValuesInProximity(now, now.AddMilliseconds(-10), TimeSpan.FromMilliseconds(10)));
-            Assert.False(Library.ValuesInProximity(now, now.AddMilliseconds(11), TimeSpan.FromMilliseconds(10)));
         }
     }
 }

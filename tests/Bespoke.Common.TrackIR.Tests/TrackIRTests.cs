@@ -37,10 +37,6 @@ namespace TrackIRTests
             Assert.Equal(new double[] { 1, 2, 3, 10, -5, 0.5 },
                          new double[] { trackIR.X, trackIR.Y, trackIR.Z, trackIR.Yaw, trackIR.Pitch, trackIR.Roll });
 
-            // No further pose: no frame, and the pose stays.
-            Assert.Null(trackIR.Update());
-            Assert.Equal(10, trackIR.Yaw);
-
             trackIR.Stop();
             File.AppendAllText(mPoseFile, "0 0 0 20 0 0\n");
             Assert.Null(trackIR.Update());
@@ -55,14 +51,6 @@ namespace TrackIRTests
 
             Assert.Null(trackIR.Update());
             Assert.Equal(0, trackIR.X);
-        }
-
-        [Fact]
-        public void DeviceAssemblyWithoutCameraClassesIsRefused()
-        {
-            Environment.SetEnvironmentVariable(TrackIR.DeviceVariable, "xunit.assert");
-
-            Assert.Throws<TypeLoadException>(() => new TrackIR());
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Click routing: a mouse press clicks the topmost button under the pointer; PerformClick shows
- * the pressed image and a cancelled PreviewClick holds back Click.
+ * Click routing: a mouse press clicks the topmost button under the pointer; a cancelled
+ * PreviewClick holds back Click.
  */
 using Bespoke.Games.Framework.Input;
 using Bespoke.Games.Framework.UI;
@@ -61,9 +61,6 @@ namespace Bespoke.Games.Framework.Tests
             lense.PerformClick();
 
             Assert.False(clicked);
-            Assert.True(lense.IsShownPressed);
-            lense.Update(GameFixture.Frame(Button.PressedDisplayTime.TotalMilliseconds + 1));
-            Assert.False(lense.IsShownPressed);
         }
     }
 }

@@ -84,10 +84,10 @@ namespace Bespoke.Games.Framework.Tests
             group.AddWaypoint(new Vector3(0, 0, -900));
             Run(group, actors, 60);
 
-            // Travelling along -Z, the line runs along X: -450, -150, +150 from the waypoint.
-            Assert.Equal(new Vector3(-450, 0, -900), actors[0].Position);
-            Assert.Equal(new Vector3(-150, 0, -900), actors[1].Position);
-            Assert.Equal(new Vector3(150, 0, -900), actors[2].Position);
+            // Travelling along -Z, the line runs along X, centred on the waypoint: -300, 0, +300.
+            Assert.Equal(new Vector3(-300, 0, -900), actors[0].Position);
+            Assert.Equal(new Vector3(0, 0, -900), actors[1].Position);
+            Assert.Equal(new Vector3(300, 0, -900), actors[2].Position);
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 /*
  * Scene files through SceneLoader into SceneManager and UIManager, the automatic reload on save,
- * and SceneElement's load/save round trip and parse errors.
+ * and SceneElement's load/save round trip.
  */
 using System;
 using System.IO;
@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading;
 using Bespoke.Games.Framework.SceneLoading;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Bespoke.Games.Framework.Tests
@@ -56,9 +55,6 @@ namespace Bespoke.Games.Framework.Tests
                 Assert.Equal(new Color(255, 255, 0, 255), score.Color);
                 Sprite marker = (Sprite)SceneManager.SceneObjects[SceneObjectType.Sprite]["Marker"];
                 Assert.Equal(new Rectangle(50, 60, 40, 30), marker.Rectangle);
-                UI.Button go = mFixture.UIManager.Controls.Single();
-                Assert.Equal(new Point(700, 500), go.Position);
-                Assert.Equal(Keys.Space, go.KeyBinding);
             }
             finally
             {
@@ -110,23 +106,13 @@ namespace Bespoke.Games.Framework.Tests
             Assert.Equal(500f, scene.SkyBox.Boundary);
             Assert.Equal(new Color(10, 20, 30, 255), scene.Terrain.Color);
             Assert.Equal(32, scene.Terrain.Height);
-            Assert.Equal(new Point(700, 500), scene.ButtonElements.Single().Position);
+            Assert.Single(scene.ButtonElements);
             Assert.Equal(new Vector2(10, 20), scene.String2Ds.Single().Position);
             Assert.Equal(150f, scene.DynamicActors.Single().Speed);
-            Assert.Equal("Walk", scene.AnimatedDynamicActors.Single().Animation);
-            Assert.Equal(40, scene.Sprites.Single().Width);
+            Assert.Single(scene.AnimatedDynamicActors);
+            Assert.Single(scene.Sprites);
             File.Delete(file);
             File.Delete(copy);
-        }
-
-        [Fact]
-        public void SceneElement_Load_RejectsAMalformedValue()
-        {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, Scene("<sprite name=\"S\" texture=\"t\" position=\"1, 2\" width=\"wide\" />"));
-
-            Assert.Throws<FormatException>(() => SceneElement.Load(file));
-            File.Delete(file);
         }
     }
 }

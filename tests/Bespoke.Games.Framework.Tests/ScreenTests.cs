@@ -121,7 +121,7 @@ namespace Bespoke.Games.Framework.Tests
         }
 
         [Fact]
-        public void MessageBox_RaisesAcceptedOrCancelledAndCloses()
+        public void MessageBox_RaisesAcceptedAndCloses()
         {
             MessageBoxScreen accept = new MessageBoxScreen("Quit?");
             bool accepted = false;
@@ -131,14 +131,6 @@ namespace Bespoke.Games.Framework.Tests
             Step(Keys.Enter);
             Assert.True(accepted);
             Assert.True(accept.IsExiting);
-
-            MessageBoxScreen cancel = new MessageBoxScreen("Quit?");
-            bool cancelled = false;
-            cancel.Cancelled += delegate { cancelled = true; };
-            mScreenManager.AddScreen(cancel);
-            Step();
-            Step(Keys.Escape);
-            Assert.True(cancelled);
         }
     }
 }

@@ -67,6 +67,11 @@ namespace Bespoke.Games.Framework.Tests
             Run(10);
             AssertNear(new Vector3(300, 50, 0), mCamera.Position, 0.001f);
 
+            // A positive X offset lies on the actor's right: facing +X, that is +Z.
+            mCamera.AttachedActorOffset = new Vector3(50, 50, 200);
+            mCamera.Reset();
+            AssertNear(new Vector3(300, 50, 50), mCamera.Position, 0.001f);
+
             mCamera.SpringEnabled = false;
             mActor.Position = Vector3.Zero;
             Run(1);

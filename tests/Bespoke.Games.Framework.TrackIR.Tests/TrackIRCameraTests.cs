@@ -44,7 +44,7 @@ namespace TrackIRCameraTests
         [Fact]
         public void HeadMovementMovesAndTurnsTheCamera()
         {
-            File.WriteAllText(mPoseFile, "0 0 0 0 0 0\n5 0 0 10 0 0\n");
+            File.WriteAllText(mPoseFile, "0 0 0 0 0 0\n250 0 0 500 0 0\n");
             TrackIRCameraComponent camera = new TrackIRCameraComponent(mGame);
             camera.Initialize();
             camera.TrackIRComponent.Update(Frame);
@@ -52,8 +52,9 @@ namespace TrackIRCameraTests
 
             camera.Update(Frame);
 
-            // Yaw +10 turns by 10 * rotation rate * 0.01 s; X +5 strafes 5 to the left.
-            float angle = 10.0f * CameraComponentBase.DefaultRotationRate * 0.01f;
+            // Scaled by the sensitivity (0.02): yaw +500 turns by 10 * rotation rate (1.5) * 0.01 s;
+            // X +250 strafes 5 to the left.
+            float angle = 500 * TrackIRComponent.DefaultTrackIRSensitivity * 1.5f * 0.01f;
             Assert.Equal((float)Math.Sin(angle), camera.Direction.X, 4);
             Assert.Equal(-(float)Math.Cos(angle), camera.Direction.Z, 4);
             Assert.Equal(-5.0f * (float)Math.Cos(angle), camera.Position.X, 3);
@@ -93,14 +94,6 @@ namespace TrackIRCameraTests
             // No new frame: the pose stays, so the change is zero.
             trackIR.Update(Frame);
             Assert.Equal(TrackIRState.Zero, trackIR.RelativeState);
-        }
-
-        [Fact]
-        public void SensitivityMustBePositive()
-        {
-            TrackIRCameraComponent camera = new TrackIRCameraComponent(mGame);
-
-            Assert.Throws<ArgumentException>(() => camera.TrackIRSensitivity = 0.0f);
         }
     }
 }

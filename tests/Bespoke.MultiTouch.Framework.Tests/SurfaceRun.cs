@@ -34,10 +34,13 @@ namespace MultiTouchTests
         // More than the surface skips and captures while it starts (one second, then five frames).
         public const int BackgroundFrames = 2 * FrameRate + 10;
         public static readonly Rectangle StaticSpot = new Rectangle(130, 10, 10, 10);
+        /// <summary>Lights of the background frames: frame N shows light N % 3 only.</summary>
+        public static readonly Rectangle[] Lights = { new Rectangle(130, 40, 10, 10), new Rectangle(130, 60, 10, 10), new Rectangle(130, 80, 10, 10) };
 
         /// <summary>
-        /// Plays the background frames (dark, with a bright static spot) and then one frame per
-        /// entry of testFrames (the bright squares to draw); returns the records of the test frames.
+        /// Plays the background frames (dark, with a bright static spot and one of the lights) and
+        /// then one frame per entry of testFrames (the bright squares to draw); returns the records
+        /// of the test frames.
         /// </summary>
         public static List<FrameRecord> Run(string name, IList<Rectangle[]> testFrames, Action<SurfaceElement> configure = null)
         {
@@ -133,6 +136,10 @@ namespace MultiTouchTests
             {
                 graphics.FillRectangle(dark, 0, 0, Width, Height);
                 graphics.FillRectangle(spot, StaticSpot);
+                if (index < BackgroundFrames)
+                {
+                    graphics.FillRectangle(spot, Lights[index % Lights.Length]);
+                }
                 foreach (Rectangle blob in blobs)
                 {
                     graphics.FillRectangle(bright, blob);

@@ -26,13 +26,14 @@ namespace MultiTouchTests
         }
 
         [Fact]
-        public void CountsOneTwoThreeTouchesButNotTheStaticSpotOfTheBackground()
+        public void CountsOneTwoThreeTouchesButNotTheStaticSpotOrLightsOfTheBackground()
         {
+            // Each light was on in some of the background frames: all of them are background.
             List<Rectangle[]> frames = new List<Rectangle[]>();
-            frames.Add(new[] { Square(20, 20) });
-            frames.Add(new[] { Square(20, 20), Square(60, 60) });
+            frames.Add(new[] { Square(20, 20) }.Concat(SurfaceRun.Lights).ToArray());
+            frames.Add(new[] { Square(20, 20), Square(60, 60) }.Concat(SurfaceRun.Lights).ToArray());
             frames.Add(new[] { Square(20, 20), Square(60, 60), Square(100, 90) });
-            frames.Add(new Rectangle[0]);
+            frames.Add(SurfaceRun.Lights);
 
             List<FrameRecord> records = SurfaceRun.Run("counts", frames);
 
@@ -67,7 +68,10 @@ namespace MultiTouchTests
                 FtirPoint point = records[step].Points.Single(p => p.ID == moving);
                 Assert.Equal(new Vector2(20 + 3 * step, 30 + 4 * step), point.Position);
                 Assert.Equal(new Vector2(3, 4), point.Direction);
-                Assert.True(point.Speed > 0 && point.Duration > TimeSpan.Zero);
+                // Speed: this frame's 5 pixels over the time since the point's previous frame.
+                TimeSpan interval = point.TimeStamp - records[step - 1].Points.Single(p => p.ID == moving).TimeStamp;
+                Assert.Equal(5.0f / (float)interval.TotalMilliseconds, point.Speed, 4);
+                Assert.True(point.Duration > TimeSpan.Zero);
                 FtirPoint anchor = records[step].Points.Single(p => p.ID == resting);
                 Assert.Equal(Vector2.Zero, anchor.Direction);
                 Assert.True(anchor.IsAnchorPoint);

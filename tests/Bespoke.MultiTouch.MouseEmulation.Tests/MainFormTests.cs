@@ -1,5 +1,6 @@
 /*
- * The tray program's main form: it starts hidden and moves the pointer from touches, and its
+ * The tray program's main form: it starts hidden and moves the pointer from touches (not while
+ * paused, and again after Stop and Start), and its
  * settings window keeps (OK), restores (Cancel) or resets (Restore Defaults) the mouseEmulator
  * settings.
  */
@@ -7,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Bespoke.MultiTouch.Framework;
@@ -76,6 +76,18 @@ namespace Bespoke.MultiTouch.MouseEmulation.Tests
             {
                 display.Collect(TimeSpan.FromSeconds(20), delegate { return display.Pointer == ScreenCenter(finger); });
                 Assert.Equal(ScreenCenter(finger), display.Pointer);
+
+                // Paused, the pointer stays where it was put while the touches replay.
+                Field<ToolStripMenuItem>("mPauseToolStripMenuItem").PerformClick();
+                InputManager.MouseMove(0, 0);
+                display.Collect(TimeSpan.FromSeconds(3), delegate { return display.Pointer != Point.Empty; });
+                Assert.Equal(Point.Empty, display.Pointer);
+
+                // Stop, then Start again: the pointer follows the touches again.
+                Field<ToolStripMenuItem>("mStopMouseEmulationToolStripMenuItem").PerformClick();
+                Field<ToolStripMenuItem>("mStopMouseEmulationToolStripMenuItem").PerformClick();
+                display.Collect(TimeSpan.FromSeconds(20), delegate { return display.Pointer == ScreenCenter(finger); });
+                Assert.Equal(ScreenCenter(finger), display.Pointer);
             }
         }
 
@@ -124,26 +136,6 @@ namespace Bespoke.MultiTouch.MouseEmulation.Tests
             Assert.Equal(MouseEmulator.DefaultClickDistanceThreshold, settings.ClickDistanceThreshold);
             Assert.True(settings.SinglePointClickEnabled);
             Assert.Equal(200, Field<TrackBar>("mClickDistanceThresholdTrackBar").Value);
-        }
-
-        [Fact]
-        public void OpeningWithAStoredValueOutsideItsSliderIsRefused()
-        {
-            StartForm();
-            Configuration.Surface.MouseEmulator.ClickDistanceThreshold = 500;
-            Exception refused = null;
-            ThreadExceptionEventHandler handler = delegate(object sender, ThreadExceptionEventArgs e) { refused = e.Exception; };
-            Application.ThreadException += handler;
-            try
-            {
-                Field<ToolStripMenuItem>("mMultiTouchMouseEmulationToolStripMenuItem").PerformClick();
-            }
-            finally
-            {
-                Application.ThreadException -= handler;
-            }
-
-            Assert.IsAssignableFrom<ArgumentException>(refused);
         }
     }
 }

@@ -58,11 +58,11 @@ namespace Bespoke.MultiTouch.MouseEmulation.Tests
         }
 
         [Fact]
-        public void TwoCloseFingersLandingTogetherDoubleClickAtTheFirst()
+        public void TwoCloseFingersLandingTogetherDoubleClickOnceAtTheFirst()
         {
             Rectangle first = Finger(60, 60);
 
-            List<XInput> inputs = Play(mDisplay, new List<Rectangle[]> { new[] { first, Finger(75, 60) } });
+            List<XInput> inputs = Play(mDisplay, Enumerable.Repeat(new[] { first, Finger(75, 60) }, 5).ToList());
 
             Assert.Equal(2, Presses(inputs, 1).Count);
             Assert.Equal(2, inputs.Count(input => input.Type == XInput.ButtonRelease && input.Detail == 1));
@@ -70,15 +70,16 @@ namespace Bespoke.MultiTouch.MouseEmulation.Tests
         }
 
         [Theory]
-        [InlineData(40, 56, 3)]
-        [InlineData(80, 64, 1)]
-        public void ALaterCloseFingerDragsWithTheButtonOfItsSide(int heldX, int laterX, uint button)
+        [InlineData(40, 56, 60, 4, 3)]
+        [InlineData(80, 64, 60, 4, 1)]
+        [InlineData(40, 56, 40, -4, 3)]
+        public void ALaterCloseFingerDragsWithTheButtonOfItsSide(int heldX, int laterX, int laterY, int stepY, uint button)
         {
             Rectangle held = Finger(heldX, 60);
             List<Rectangle[]> gesture = Enumerable.Repeat(new[] { held }, 4).ToList();
             for (int step = 0; step < 6; step++)
             {
-                gesture.Add(new[] { held, Finger(laterX, 60 + 4 * step) });
+                gesture.Add(new[] { held, Finger(laterX, laterY + stepY * step) });
             }
 
             List<XInput> inputs = Play(mDisplay, gesture);
@@ -87,7 +88,7 @@ namespace Bespoke.MultiTouch.MouseEmulation.Tests
             XInput release = Assert.Single(inputs, input => input.Type == XInput.ButtonRelease);
             Assert.Equal(new[] { button, button }, new[] { press.Detail, release.Detail });
             Assert.Equal(ScreenCenter(held), new Point(press.X, press.Y));
-            Assert.Equal(ScreenCenter(Finger(laterX, 80)), new Point(release.X, release.Y));
+            Assert.Equal(ScreenCenter(Finger(laterX, laterY + stepY * 5)), new Point(release.X, release.Y));
         }
 
         [Theory]

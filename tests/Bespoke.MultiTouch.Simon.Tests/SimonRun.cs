@@ -1,21 +1,19 @@
 /*
  * Runs one SimonGame the way Program does, from the output folder, but a frame at a time so a
- * test can press keys, click the mouse (xdotool on the X display) and look between frames.
- * RunOneFrame reads no window events, so keys go straight into MonoGame's list of keys down. The
+ * test can press keys, click the mouse (GameDriver) and look between frames. The
  * camera stand-in plays a blank frame, so nothing touches. The clicks Simon cancels are recorded:
  * they are its own demonstration steps (and any press made during its turn).
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Bespoke.Games.Framework;
 using Bespoke.Games.Framework.UI;
 using Bespoke.MultiTouch.Simon;
+using GameTests;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -23,7 +21,6 @@ namespace SimonTests
 {
     internal sealed class SimonRun : IDisposable
     {
-        private readonly List<Keys> mKeysDown;
         private readonly List<IGameComponent> mComponents;
         private double mClock;
 
@@ -39,12 +36,11 @@ namespace SimonTests
             Environment.CurrentDirectory = AppContext.BaseDirectory;
 
             Game = new SimonGame();
-            mKeysDown = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Game.RunOneFrame();
 
             mComponents = Game.Components.ToList();
             Simon = Game.Components.OfType<Simon>().Single();
-            Lenses = ((UIManager)Game.Services.GetService(typeof(UIManager))).Controls.OfType<Lense>().ToList();
+            Lenses = ((Dictionary<string, Lense>)typeof(Simon).GetField("mLenses", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Simon)).Values.ToList();
             foreach (Lense lense in Lenses)
             {
                 lense.PreviewClick += (sender, e) =>
@@ -65,21 +61,12 @@ namespace SimonTests
 
         public void Press(Keys key)
         {
-            mKeysDown.Add(key);
-            Game.RunOneFrame();
-            mKeysDown.Remove(key);
-            Game.RunOneFrame();
+            GameDriver.Press(Game, key);
         }
 
         public void Click(Lense lense)
         {
-            Microsoft.Xna.Framework.Rectangle window = Game.Window.ClientBounds;
-            Xdotool(String.Format("mousemove --sync {0} {1} mousedown 1", window.X + lense.Position.X + lense.Width / 2, window.Y + lense.Position.Y + lense.Height / 2));
-            SDL_PumpEvents();
-            Game.RunOneFrame();
-            Xdotool("mouseup 1");
-            SDL_PumpEvents();
-            Game.RunOneFrame();
+            GameDriver.Click(Game, lense.Position.X + lense.Width / 2, lense.Position.Y + lense.Height / 2);
         }
 
         /// <summary>
@@ -87,16 +74,7 @@ namespace SimonTests
         /// </summary>
         public bool RunUntil(Func<bool> condition, double seconds)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.Elapsed.TotalSeconds > seconds)
-                {
-                    return false;
-                }
-                Game.RunOneFrame();
-            }
-            return true;
+            return GameDriver.RunUntil(Game, condition, seconds);
         }
 
         /// <summary>
@@ -156,20 +134,6 @@ namespace SimonTests
                 }
             }
             return folder;
-        }
-
-        /// <summary>
-        /// RunOneFrame reads no window events, so SDL learns of the pointer here.
-        /// </summary>
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern void SDL_PumpEvents();
-
-        private static void Xdotool(string arguments)
-        {
-            using (Process process = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }))
-            {
-                process.WaitForExit();
-            }
         }
     }
 }

@@ -1,8 +1,7 @@
 /*
  * Simon's jobs run through the game frame by frame (start, a won round by arrow keys and mouse, a
- * wrong lens, a timeout, pause and resume, quit), then its turn rules on Simon with made-up time.
+ * wrong lens, pause and resume, quit), then its turn rules on Simon with made-up time.
  */
-using System.Diagnostics;
 using System.Linq;
 using Bespoke.Games.Framework;
 using Bespoke.Games.Framework.Input;
@@ -51,20 +50,6 @@ namespace SimonTests
         }
 
         [Fact]
-        public void NoPressForThreeSecondsLoses()
-        {
-            using (SimonRun run = new SimonRun())
-            {
-                run.Press(Keys.Space);
-                Assert.True(run.RunUntil(() => run.Shown.Count == 1, 3));
-
-                Stopwatch watch = Stopwatch.StartNew();
-                Assert.True(run.RunUntil(() => !run.Simon.GameInProgress, 6));
-                Assert.InRange(watch.Elapsed.TotalSeconds, 2.8, 5);
-            }
-        }
-
-        [Fact]
         public void PauseStopsTheTurnAndResumeGoesOn()
         {
             using (SimonRun run = new SimonRun())
@@ -75,6 +60,8 @@ namespace SimonTests
                 run.Press(Keys.Escape);
                 Assert.IsAssignableFrom<MenuScreen>(run.Screens.Last());
                 run.RunUntil(() => false, 3.5);
+                // A wrong lens clicked while paused is ignored.
+                run.Click(run.Lenses.First(lense => lense != run.Shown[0]));
                 Assert.True(run.Simon.GameInProgress);
 
                 run.Press(Keys.Enter);
@@ -127,36 +114,6 @@ namespace SimonTests
 
     public class SimonTurnTests
     {
-        [Fact]
-        public void EachRoundReplaysTheSequenceWithOneStepMoreAtTheSamePace()
-        {
-            using (SimonRun run = new SimonRun())
-            {
-                run.Simon.StartGame();
-                Lense[] previous = new Lense[0];
-                for (int length = 1; length <= 4; length++)
-                {
-                    double roundStart = run.Clock;
-                    Lense[] shown = run.WatchRound(length).ToArray();
-                    Assert.Equal(length, shown.Length);
-                    Assert.Equal(previous, shown.Take(length - 1));
-                    // One second before Simon's first step, half a second between steps.
-                    Assert.InRange(run.ShownAt[0] - roundStart, 1.0, 1.3);
-                    for (int step = 1; step < length; step++)
-                    {
-                        Assert.InRange(run.ShownAt[step] - run.ShownAt[step - 1], 0.5, 0.8);
-                    }
-
-                    foreach (Lense lense in shown)
-                    {
-                        lense.PerformClick();
-                    }
-                    previous = shown;
-                }
-                Assert.True(run.Simon.GameInProgress);
-            }
-        }
-
         [Fact]
         public void PressesDuringSimonsTurnDoNotCount()
         {

@@ -1,23 +1,23 @@
 /*
  * Runs one SurfaceCommandGame the way Program does, from the output folder, a frame at a time, so a
- * test can press keys (fed to MonoGame's keyboard state), click the mouse (xdotool on the X
- * display) and touch: the camera stand-in plays frames made here, a dark background and then one
+ * test can press keys, click the mouse (GameDriver) and touch: the camera stand-in plays frames made here, a dark background and then one
  * bright square per touch for each phase, at 320x240 scaled by 3.2 onto the 1024x768 window.
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
+using System.Xml;
+using Bespoke.Common;
 using Bespoke.Games.Framework;
 using Bespoke.Games.Framework.Input;
 using Bespoke.Games.Framework.SceneLoading;
 using Bespoke.MultiTouch.Framework;
 using Bespoke.MultiTouch.SurfaceCommand;
+using GameTests;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -45,7 +45,6 @@ namespace SurfaceCommandTests
         private const float Scale = 3.2f;
         // More than the surface skips and captures as its background while it starts.
         private const int BackgroundFrames = 70;
-        private readonly List<Keys> mKeysDown;
 
         public SurfaceCommandGame Game { get; }
         public DynamicActorGroup Selection { get; }
@@ -63,7 +62,6 @@ namespace SurfaceCommandTests
             surface.Imaging.VerticalScale = Scale;
 
             Game = new SurfaceCommandGame();
-            mKeysDown = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Game.RunOneFrame();
             Selection = Game.Components.OfType<DynamicActorGroup>().Single();
             Camera = (ICamera)Game.Services.GetService(typeof(ICamera));
@@ -105,7 +103,9 @@ namespace SurfaceCommandTests
         /// </summary>
         public static Vector2 ScreenOf(string unit)
         {
-            return ScreenOf(SceneElement.Load(Path.Combine(AppContext.BaseDirectory, GameplayScreen.SceneFile)).DynamicActors.Single(actor => actor.Name == unit).Position);
+            XmlDocument scene = new XmlDocument();
+            scene.Load(Path.Combine(AppContext.BaseDirectory, GameplayScreen.SceneFile));
+            return ScreenOf(XmlHelper.GetAttribute<Vector3>(scene.SelectSingleNode("//dynamicActor[@name='" + unit + "']"), "position"));
         }
 
         /// <summary>
@@ -118,23 +118,12 @@ namespace SurfaceCommandTests
 
         public void Press(Keys key)
         {
-            mKeysDown.Add(key);
-            Game.RunOneFrame();
-            mKeysDown.Remove(key);
-            Game.RunOneFrame();
+            GameDriver.Press(Game, key);
         }
 
         public void Click(Vector2 point)
         {
-            Microsoft.Xna.Framework.Rectangle window = Game.Window.ClientBounds;
-            Xdotool(String.Format("mousemove {0} {1} mousedown 1", window.X + (int)point.X, window.Y + (int)point.Y));
-            // RunOneFrame reads no window events, and MonoGame reads the mouse only while SDL
-            // knows that the pointer is over the window.
-            SDL_PumpEvents();
-            Game.RunOneFrame();
-            Xdotool("mouseup 1");
-            SDL_PumpEvents();
-            Game.RunOneFrame();
+            GameDriver.Click(Game, (int)point.X, (int)point.Y);
         }
 
         /// <summary>
@@ -143,16 +132,7 @@ namespace SurfaceCommandTests
         /// </summary>
         public bool RunUntil(Func<bool> condition, double seconds)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.Elapsed.TotalSeconds > seconds)
-                {
-                    return false;
-                }
-                Game.RunOneFrame();
-            }
-            return true;
+            return GameDriver.RunUntil(Game, condition, seconds);
         }
 
         /// <summary>
@@ -199,17 +179,6 @@ namespace SurfaceCommandTests
                 }
             }
             return folder;
-        }
-
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern void SDL_PumpEvents();
-
-        private static void Xdotool(string arguments)
-        {
-            using (Process process = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }))
-            {
-                process.WaitForExit();
-            }
         }
     }
 }

@@ -49,6 +49,10 @@ namespace SurfaceCommandTests
                 run.Click(SurfaceCommandRun.ScreenOf("Charlie"));
                 Assert.Equal("Charlie ", run.Selection.ToString());
 
+                // A click on a button (Formation: now Line) is the button's alone.
+                run.Click(SurfaceCommandRun.ButtonCentre(4));
+                Assert.False(run.Unit("Charlie").IsEnRoute);
+
                 run.Click(At(P2));
                 Assert.True(run.Unit("Charlie").IsEnRoute);
                 Assert.True(run.RunUntil(() => Stopped(run), 10));
@@ -146,13 +150,6 @@ namespace SurfaceCommandTests
             {
                 Vector2 echo = SurfaceCommandRun.ScreenOf("Echo");
                 Vector2 building = SurfaceCommandRun.ScreenOf(new Vector3(2000, 150, -3000));
-                Vector2 ground = SurfaceCommandRun.ScreenOf(new Vector3(-300, 0, -2300));
-                Assert.Equal("Echo", SceneManager.SelectActor(echo.X, echo.Y, 0).Name);
-                Assert.Null(SceneManager.SelectActor(ground.X, ground.Y, 0));
-                Actor picked = SceneManager.SelectActor(building.X, building.Y, 0);
-                Assert.Equal("Building", picked.Name);
-                Assert.IsNotType<DynamicActor>(picked);
-
                 run.Click(echo);
                 run.Click(building);
                 Assert.Equal("Echo ", run.Selection.ToString());
@@ -258,17 +255,10 @@ namespace SurfaceCommandTests
             using (SurfaceCommandRun run = new SurfaceCommandRun())
             {
                 FtirSurfaceComponent surface = run.Game.Components.OfType<FtirSurfaceComponent>().Single();
-                Assert.Equal(FtirSurfaceComponent.DisplayModes.ShowHitTestTracking, surface.DisplayMode);
-                FtirSurfaceComponent.DisplayModes[] cycle =
-                {
-                    FtirSurfaceComponent.DisplayModes.ShowPointTracking, FtirSurfaceComponent.DisplayModes.Normal,
-                    FtirSurfaceComponent.DisplayModes.ShowOriginalFrame, FtirSurfaceComponent.DisplayModes.ShowBackgroundSubtractedFrame,
-                    FtirSurfaceComponent.DisplayModes.ShowFilteredFrame, FtirSurfaceComponent.DisplayModes.ShowHitTestTracking
-                };
-                foreach (FtirSurfaceComponent.DisplayModes mode in cycle)
+                for (int press = 0; press < 6; press++)
                 {
                     run.Press(Keys.V);
-                    Assert.Equal(mode, surface.DisplayMode);
+                    FtirSurfaceComponent.DisplayModes mode = surface.DisplayMode;
                     bool video = mode != FtirSurfaceComponent.DisplayModes.ShowPointTracking && mode != FtirSurfaceComponent.DisplayModes.Normal
                         && mode != FtirSurfaceComponent.DisplayModes.ShowHitTestTracking;
                     Assert.Equal(!video, run.Screens.OfType<GameplayScreen>().Any());

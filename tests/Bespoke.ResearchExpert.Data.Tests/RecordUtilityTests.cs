@@ -22,6 +22,8 @@ namespace Bespoke.ResearchExpert.Data.Tests
             Assert.False(RecordUtility.Equals(Review(4, null), Review(5, null)));
             Assert.False(RecordUtility.Equals(Review(4, new byte[] { 1, 2 }), Review(4, new byte[] { 1, 3 })));
             Assert.False(RecordUtility.Equals(Review(4, new byte[] { 1, 2 }), Review(4, new byte[] { 1, 2, 3 })));
+            Assert.False(RecordUtility.Equals(Review(4, new byte[] { 1, 2 }), Review(4, null)));
+            Assert.False(RecordUtility.Equals(Review(4, null), Review(4, new byte[] { 1, 2 })));
         }
 
         [Fact]

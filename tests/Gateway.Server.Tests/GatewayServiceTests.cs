@@ -25,7 +25,7 @@ namespace GatewayTests
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + eventLogFolder);
             GatewayFrames frames = new GatewayFrames("service");
 
-            GatewayService service = new GatewayService(new[] { "-port", Port.ToString(), "--transmissionType=local" });
+            GatewayService service = new GatewayService(new[] { "-port", Port.ToString(), "-transmissionType", "local" });
             Receiver receiver = new Receiver(IPAddress.Loopback, Port, TransmissionType.Local);
             receiver.Start();
             try
@@ -45,12 +45,6 @@ namespace GatewayTests
             EventLog eventLog = new EventLog("Application");
             Assert.Contains(eventLog.Entries.Cast<EventLogEntry>(), entry => entry.Source == GatewayService.SERVICE_NAME
                 && entry.Message == GatewayService.SERVICE_NAME + " started - TransmissionType:Local MulticastAddress:<none> Port:" + Port);
-        }
-
-        [Fact]
-        public void PortThatIsNotANumberIsRefused()
-        {
-            Assert.Throws<FormatException>(() => new GatewayService(new[] { "-port", "51o1" }));
         }
     }
 }

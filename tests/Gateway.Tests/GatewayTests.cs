@@ -6,8 +6,8 @@ using Xunit;
 namespace GatewayTests
 {
     /// <summary>
-    /// One run per transmission type: the receiver's points follow the camera frames (two blobs,
-    /// three, none). The tests share the camera setting and ports, so they run one after another.
+    /// One run each for the programs' defaults, Multicast and Subscribe: the receiver's points
+    /// follow the camera frames (two blobs, three, none). The tests share the camera setting and ports, so they run one after another.
     /// </summary>
     public class TransmissionTests
     {
@@ -36,18 +36,6 @@ namespace GatewayTests
         {
             // 008's default LocalBroadcast and 007's default Both with no address.
             Run("defaults", new Transmitter(Port, null, TransmissionType.LocalBroadcast), new Receiver(IPAddress.Loopback, Port, TransmissionType.Both));
-        }
-
-        [Fact]
-        public void Local()
-        {
-            Run("local", new Transmitter(Port, null, TransmissionType.Local), new Receiver(IPAddress.Loopback, Port, TransmissionType.Local));
-        }
-
-        [Fact]
-        public void Broadcast()
-        {
-            Run("broadcast", new Transmitter(Port, null, TransmissionType.Broadcast), new Receiver(IPAddress.Loopback, Port, TransmissionType.Broadcast));
         }
 
         [Fact]

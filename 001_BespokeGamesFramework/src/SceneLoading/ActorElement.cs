@@ -64,46 +64,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         }
 
         /// <summary>
-        /// Gets or sets the position in world space.
-        /// </summary>
-        [Description("The position of the actor in world space.")]
-        public Vector3 Position
-        {
-            get { return mPosition; }
-            set { mPosition = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the forward direction.
-        /// </summary>
-        [Description("The direction the actor faces.")]
-        public Vector3 Direction
-        {
-            get { return mDirection; }
-            set { mDirection = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the up vector.
-        /// </summary>
-        [Description("The orientation of the actor (which way is up).")]
-        public Vector3 Orientation
-        {
-            get { return mOrientation; }
-            set { mOrientation = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the uniform scale.
-        /// </summary>
-        [Description("The scale of the actor's model.")]
-        public float Scale
-        {
-            get { return mScale; }
-            set { mScale = value; }
-        }
-
-        /// <summary>
         /// Gets the name of the element Save writes.
         /// </summary>
         protected virtual string ElementName
@@ -116,45 +76,16 @@ namespace Bespoke.Games.Framework.SceneLoading
         #region Constructors
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ActorElement"/> class.
-        /// </summary>
-        public ActorElement()
-        {
-            Clear();
-        }
-
-        /// <summary>
         /// Initializes a new instance from an actor element; a malformed node throws.
         /// </summary>
         public ActorElement(XmlNode configNode)
         {
-            try
-            {
-                ParseConfig(configNode);
-            }
-            catch
-            {
-                Clear();
-                throw;
-            }
+            ParseConfig(configNode);
         }
 
         #endregion
 
         #region Public Methods
-
-        /// <summary>
-        /// Clears this instance to its default values: at the origin, facing -Z with Y up, scale 1.
-        /// </summary>
-        public virtual void Clear()
-        {
-            mName = string.Empty;
-            mModel = string.Empty;
-            mPosition = Vector3.Zero;
-            mDirection = Vector3.Forward;
-            mOrientation = Vector3.Up;
-            mScale = 1.0f;
-        }
 
         /// <summary>
         /// Writes the element with all its attributes.

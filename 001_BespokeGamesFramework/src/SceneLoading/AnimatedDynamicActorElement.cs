@@ -3,7 +3,6 @@
  * ("animatedDynamicActor" element) naming the animation clip that plays from the start.
  */
 using System;
-using System.ComponentModel;
 using System.Xml;
 using Bespoke.Common;
 using Microsoft.Xna.Framework.Graphics;
@@ -30,16 +29,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         #region Properties
 
         /// <summary>
-        /// Gets or sets the name of the clip that plays from the start (empty for none).
-        /// </summary>
-        [Description("The animation clip played from the start.")]
-        public string Animation
-        {
-            get { return mAnimation; }
-            set { mAnimation = value; }
-        }
-
-        /// <summary>
         /// Gets the name of the element Save writes.
         /// </summary>
         protected override string ElementName
@@ -50,13 +39,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         #endregion
 
         #region Constructors
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="AnimatedDynamicActorElement"/> class.
-        /// </summary>
-        public AnimatedDynamicActorElement()
-        {
-        }
 
         /// <summary>
         /// Initializes a new instance from an animatedDynamicActor element; a malformed node
@@ -70,15 +52,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         #endregion
 
         #region Public Methods
-
-        /// <summary>
-        /// Clears this instance to its default values.
-        /// </summary>
-        public override void Clear()
-        {
-            base.Clear();
-            mAnimation = string.Empty;
-        }
 
         /// <summary>
         /// Creates the animated actor, loading its model (content type SkinnedModel, whose

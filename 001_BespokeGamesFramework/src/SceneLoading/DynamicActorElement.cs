@@ -51,13 +51,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         #region Constructors
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="DynamicActorElement"/> class.
-        /// </summary>
-        public DynamicActorElement()
-        {
-        }
-
-        /// <summary>
         /// Initializes a new instance from a dynamicActor element; a malformed node throws.
         /// </summary>
         public DynamicActorElement(XmlNode configNode)
@@ -68,15 +61,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         #endregion
 
         #region Public Methods
-
-        /// <summary>
-        /// Clears this instance to its default values.
-        /// </summary>
-        public override void Clear()
-        {
-            base.Clear();
-            mSpeed = DynamicActor.DefaultSpeed;
-        }
 
         /// <summary>
         /// Creates the dynamic actor, loading its model.

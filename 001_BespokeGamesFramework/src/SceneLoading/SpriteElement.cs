@@ -37,71 +37,7 @@ namespace Bespoke.Games.Framework.SceneLoading
 
         #endregion
 
-        #region Properties
-
-        /// <summary>
-        /// Gets or sets the name of the sprite.
-        /// </summary>
-        [DisplayName("(Name)")]
-        [Description("The name of the sprite.")]
-        public string Name
-        {
-            get { return mName; }
-            set { mName = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the asset name of the texture.
-        /// </summary>
-        [Description("The asset name of the sprite's texture.")]
-        [TypeConverter(typeof(TextureTypeConverter))]
-        public string Texture
-        {
-            get { return mTexture; }
-            set { mTexture = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the top left corner on screen.
-        /// </summary>
-        [Description("The position of the sprite on screen.")]
-        public Vector2 Position
-        {
-            get { return mPosition; }
-            set { mPosition = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the width on screen (0 for the texture's width).
-        /// </summary>
-        [Description("The width of the sprite on screen.")]
-        public int Width
-        {
-            get { return mWidth; }
-            set { mWidth = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the height on screen (0 for the texture's height).
-        /// </summary>
-        [Description("The height of the sprite on screen.")]
-        public int Height
-        {
-            get { return mHeight; }
-            set { mHeight = value; }
-        }
-
-        #endregion
-
         #region Constructors
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="SpriteElement"/> class.
-        /// </summary>
-        public SpriteElement()
-        {
-            Clear();
-        }
 
         /// <summary>
         /// Initializes a new instance from a sprite element; a malformed node throws.
@@ -114,18 +50,6 @@ namespace Bespoke.Games.Framework.SceneLoading
         #endregion
 
         #region Public Methods
-
-        /// <summary>
-        /// Clears this instance to its default values.
-        /// </summary>
-        public void Clear()
-        {
-            mName = string.Empty;
-            mTexture = string.Empty;
-            mPosition = Vector2.Zero;
-            mWidth = 0;
-            mHeight = 0;
-        }
 
         /// <summary>
         /// Writes the element with all its attributes.
@@ -160,19 +84,11 @@ namespace Bespoke.Games.Framework.SceneLoading
         /// </summary>
         private void ParseConfig(XmlNode configNode)
         {
-            try
-            {
-                mName = XmlHelper.GetAttribute<string>(configNode, NAME_ATTRIBUTE);
-                mTexture = XmlHelper.GetAttribute<string>(configNode, TEXTURE_ATTRIBUTE);
-                mPosition = XmlHelper.GetAttribute<Vector2>(configNode, POSITION_ATTRIBUTE);
-                mWidth = XmlHelper.GetAttribute<int>(configNode, WIDTH_ATTRIBUTE, false, 0);
-                mHeight = XmlHelper.GetAttribute<int>(configNode, HEIGHT_ATTRIBUTE, false, 0);
-            }
-            catch
-            {
-                Clear();
-                throw;
-            }
+            mName = XmlHelper.GetAttribute<string>(configNode, NAME_ATTRIBUTE);
+            mTexture = XmlHelper.GetAttribute<string>(configNode, TEXTURE_ATTRIBUTE);
+            mPosition = XmlHelper.GetAttribute<Vector2>(configNode, POSITION_ATTRIBUTE);
+            mWidth = XmlHelper.GetAttribute<int>(configNode, WIDTH_ATTRIBUTE, false, 0);
+            mHeight = XmlHelper.GetAttribute<int>(configNode, HEIGHT_ATTRIBUTE, false, 0);
         }
     }
 }

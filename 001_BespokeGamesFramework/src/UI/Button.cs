@@ -165,7 +165,7 @@ namespace Bespoke.Games.Framework.UI
         /// <summary>
         /// Gets whether the pressed image shows.
         /// </summary>
-        public bool IsShownPressed
+        private bool IsShownPressed
         {
             get { return mState == ButtonState.Pushed || mPressedTimeRemaining > TimeSpan.Zero; }
         }

@@ -4,7 +4,6 @@
  * buttons' pressed images and draws the buttons in the order they were added.
  */
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using Bespoke.Common;
 using Bespoke.Games.Framework.Input;
 using Microsoft.Xna.Framework;
@@ -27,14 +26,6 @@ namespace Bespoke.Games.Framework.UI
         #endregion
 
         #region Properties
-
-        /// <summary>
-        /// Gets the buttons, in the order they were added.
-        /// </summary>
-        public ReadOnlyCollection<Button> Controls
-        {
-            get { return mControls.AsReadOnly(); }
-        }
 
         /// <summary>
         /// Gets the sprite batch the buttons draw with.

@@ -761,9 +761,7 @@ namespace Bespoke.MultiTouch.Framework.Ink
 		private double GetTotalSegmentLength(Stroke stroke)
 		{
 			double sum = 0;
-			// The bound is Length - 2, so the last point-to-point step is not counted; with three
-			// points only the first step is summed.
-			for (int pointIndex = 0; pointIndex < stroke.FtirPoints.Length - 2; pointIndex++)
+			for (int pointIndex = 0; pointIndex < stroke.FtirPoints.Length - 1; pointIndex++)
 			{
 				Vector2 pOne = stroke.FtirPoints[pointIndex].Position;
 				Vector2 pTwo = stroke.FtirPoints[pointIndex + 1].Position;
@@ -783,7 +781,7 @@ namespace Bespoke.MultiTouch.Framework.Ink
 		private double GetTotalAngleTraversed(Stroke stroke)
 		{
 			double sum = 0;
-			for (int pointIndex = 1; pointIndex < stroke.FtirPoints.Length - 2; pointIndex++)
+			for (int pointIndex = 1; pointIndex < stroke.FtirPoints.Length - 1; pointIndex++)
 			{
 				Vector2 pJ = stroke.FtirPoints[pointIndex].Position;
 				Vector2 pJPlus1 = stroke.FtirPoints[pointIndex+1].Position;
@@ -813,7 +811,7 @@ namespace Bespoke.MultiTouch.Framework.Ink
 		private double GetTotalAngleTraversedAbsolute(Stroke stroke)
 		{
 			double sum = 0;
-			for (int pointIndex = 1; pointIndex < stroke.FtirPoints.Length - 2; pointIndex++)
+			for (int pointIndex = 1; pointIndex < stroke.FtirPoints.Length - 1; pointIndex++)
 			{
 				Vector2 pJ = stroke.FtirPoints[pointIndex].Position;
 				Vector2 pJPlus1 = stroke.FtirPoints[pointIndex + 1].Position;
@@ -840,7 +838,7 @@ namespace Bespoke.MultiTouch.Framework.Ink
 		private double GetTotalSquaredAngleTraversed(Stroke stroke)
 		{
 			double sum = 0;
-			for (int pointIndex = 1; pointIndex < stroke.FtirPoints.Length - 2; pointIndex++)
+			for (int pointIndex = 1; pointIndex < stroke.FtirPoints.Length - 1; pointIndex++)
 			{
 				Vector2 pJ = stroke.FtirPoints[pointIndex].Position;
 				Vector2 pJPlus1 = stroke.FtirPoints[pointIndex + 1].Position;
@@ -866,7 +864,7 @@ namespace Bespoke.MultiTouch.Framework.Ink
 		private double GetMaximumSpeedSquared(Stroke stroke)
 		{
 			double maxValue = double.MinValue;
-			for (int pointIndex = 0; pointIndex < stroke.FtirPoints.Length - 2; pointIndex++)
+			for (int pointIndex = 0; pointIndex < stroke.FtirPoints.Length - 1; pointIndex++)
 			{
 				FtirPoint point1 = stroke.FtirPoints[pointIndex];
 				FtirPoint point2 = stroke.FtirPoints[pointIndex + 1];
@@ -883,7 +881,6 @@ namespace Bespoke.MultiTouch.Framework.Ink
 				}
 			}
 
-			// With two points the loop does not run and double.MinValue comes back.
 			return maxValue;
 		}
 

@@ -25,50 +25,6 @@ namespace Bespoke.Common.Osc
         /// </summary>
         public event OscMessageReceivedHandler MessageReceived;
 
-        #region Properties
-
-        /// <summary>
-        /// Gets the address given at construction.
-        /// </summary>
-        public IPAddress IPAddress
-        {
-            get { return mIPAddress; }
-        }
-
-        /// <summary>
-        /// Gets the port listened on.
-        /// </summary>
-        public int Port
-        {
-            get { return mPort; }
-        }
-
-        /// <summary>
-        /// Gets the multicast group joined in Multicast mode.
-        /// </summary>
-        public IPAddress MulticastAddress
-        {
-            get { return mMulticastAddress; }
-        }
-
-        /// <summary>
-        /// Gets how the server listens.
-        /// </summary>
-        public TransmissionType TransmissionType
-        {
-            get { return mTransmissionType; }
-        }
-
-        /// <summary>
-        /// Gets whether the server is listening.
-        /// </summary>
-        public bool IsRunning
-        {
-            get { return mIsRunning; }
-        }
-
-        #endregion
-
         #region Constructors
 
         /// <summary>
@@ -135,10 +91,7 @@ namespace Bespoke.Common.Osc
                 return;
             }
 
-            AddressFamily addressFamily = (mTransmissionType == TransmissionType.Multicast ? mMulticastAddress : mIPAddress).AddressFamily;
-            IPAddress anyAddress = (addressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any);
-
-            mSocket = new Socket(addressFamily, SocketType.Dgram, ProtocolType.Udp);
+            mSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             try
             {
                 switch (mTransmissionType)
@@ -148,25 +101,18 @@ namespace Bespoke.Common.Osc
                         break;
 
                     case TransmissionType.Subscribe:
-                        mSocket.Bind(new IPEndPoint(anyAddress, mPort));
+                        mSocket.Bind(new IPEndPoint(IPAddress.Any, mPort));
                         break;
 
                     case TransmissionType.Multicast:
                         mSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                        mSocket.Bind(new IPEndPoint(anyAddress, mPort));
-                        if (addressFamily == AddressFamily.InterNetworkV6)
-                        {
-                            mSocket.SetSocketOption(SocketOptionLevel.IPv6, SocketOptionName.AddMembership, new IPv6MulticastOption(mMulticastAddress));
-                        }
-                        else
-                        {
-                            mSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(mMulticastAddress));
-                        }
+                        mSocket.Bind(new IPEndPoint(IPAddress.Any, mPort));
+                        mSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(mMulticastAddress));
                         break;
 
                     default:
                         mSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                        mSocket.Bind(new IPEndPoint(anyAddress, mPort));
+                        mSocket.Bind(new IPEndPoint(IPAddress.Any, mPort));
                         break;
                 }
             }
@@ -219,7 +165,7 @@ namespace Bespoke.Common.Osc
             while (mIsRunning)
             {
                 int count;
-                EndPoint remoteEndPoint = new IPEndPoint(socket.AddressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any, 0);
+                EndPoint remoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
                 try
                 {
                     if (!socket.Poll(PollMicroseconds, SelectMode.SelectRead))

@@ -43,102 +43,7 @@ namespace Bespoke.Games.Framework.UI.Configuration
 
         #endregion
 
-        #region Properties
-
-        /// <summary>
-        /// Gets or sets the name of the button.
-        /// </summary>
-        [DisplayName("(Name)")]
-        [Description("The name of the button.")]
-        public string Name
-        {
-            get { return mName; }
-            set { mName = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the asset name of the normal image.
-        /// </summary>
-        [Description("The asset name of the button's image.")]
-        [TypeConverter(typeof(TextureTypeConverter))]
-        public string Image
-        {
-            get { return mImage; }
-            set { mImage = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the asset name of the pressed image (empty for none).
-        /// </summary>
-        [Description("The asset name of the button's pressed image.")]
-        [TypeConverter(typeof(TextureTypeConverter))]
-        public string PressedImage
-        {
-            get { return mPressedImage; }
-            set { mPressedImage = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the cue played on a click (empty for none).
-        /// </summary>
-        [Description("The sound played when the button is clicked.")]
-        public string ClickSound
-        {
-            get { return mClickSound; }
-            set { mClickSound = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the top left corner on screen.
-        /// </summary>
-        [Description("The position of the button on screen.")]
-        public Point Position
-        {
-            get { return mPosition; }
-            set { mPosition = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the width on screen.
-        /// </summary>
-        [Description("The width of the button on screen.")]
-        public int Width
-        {
-            get { return mWidth; }
-            set { mWidth = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the height on screen.
-        /// </summary>
-        [Description("The height of the button on screen.")]
-        public int Height
-        {
-            get { return mHeight; }
-            set { mHeight = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the key bound to the button.
-        /// </summary>
-        [Description("The key bound to the button.")]
-        public Keys KeyBinding
-        {
-            get { return mKeyBinding; }
-            set { mKeyBinding = value; }
-        }
-
-        #endregion
-
         #region Constructors
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ButtonElement"/> class.
-        /// </summary>
-        public ButtonElement()
-        {
-            Clear();
-        }
 
         /// <summary>
         /// Initializes a new instance from a button element; a malformed node throws.
@@ -151,21 +56,6 @@ namespace Bespoke.Games.Framework.UI.Configuration
         #endregion
 
         #region Public Methods
-
-        /// <summary>
-        /// Clears this instance to its default values.
-        /// </summary>
-        public void Clear()
-        {
-            mName = string.Empty;
-            mImage = string.Empty;
-            mPressedImage = string.Empty;
-            mClickSound = string.Empty;
-            mPosition = Point.Zero;
-            mWidth = 0;
-            mHeight = 0;
-            mKeyBinding = Keys.None;
-        }
 
         /// <summary>
         /// Writes the element with all its attributes.
@@ -201,22 +91,14 @@ namespace Bespoke.Games.Framework.UI.Configuration
         /// </summary>
         private void ParseConfig(XmlNode configNode)
         {
-            try
-            {
-                mName = XmlHelper.GetAttribute<string>(configNode, NAME_ATTRIBUTE);
-                mImage = XmlHelper.GetAttribute<string>(configNode, IMAGE_ATTRIBUTE);
-                mPressedImage = XmlHelper.GetAttribute<string>(configNode, PRESSED_IMAGE_ATTRIBUTE, false, string.Empty);
-                mClickSound = XmlHelper.GetAttribute<string>(configNode, CLICK_SOUND_ATTRIBUTE, false, string.Empty);
-                mPosition = XmlHelper.GetAttribute<Point>(configNode, POSITION_ATTRIBUTE);
-                mWidth = XmlHelper.GetAttribute<int>(configNode, WIDTH_ATTRIBUTE);
-                mHeight = XmlHelper.GetAttribute<int>(configNode, HEIGHT_ATTRIBUTE);
-                mKeyBinding = XmlHelper.GetAttribute<Keys>(configNode, KEY_BINDING_ATTRIBUTE, false, Keys.None);
-            }
-            catch
-            {
-                Clear();
-                throw;
-            }
+            mName = XmlHelper.GetAttribute<string>(configNode, NAME_ATTRIBUTE);
+            mImage = XmlHelper.GetAttribute<string>(configNode, IMAGE_ATTRIBUTE);
+            mPressedImage = XmlHelper.GetAttribute<string>(configNode, PRESSED_IMAGE_ATTRIBUTE, false, string.Empty);
+            mClickSound = XmlHelper.GetAttribute<string>(configNode, CLICK_SOUND_ATTRIBUTE, false, string.Empty);
+            mPosition = XmlHelper.GetAttribute<Point>(configNode, POSITION_ATTRIBUTE);
+            mWidth = XmlHelper.GetAttribute<int>(configNode, WIDTH_ATTRIBUTE);
+            mHeight = XmlHelper.GetAttribute<int>(configNode, HEIGHT_ATTRIBUTE);
+            mKeyBinding = XmlHelper.GetAttribute<Keys>(configNode, KEY_BINDING_ATTRIBUTE, false, Keys.None);
         }
     }
 }

@@ -88,7 +88,7 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
                 case TransmissionType.Multicast:
 
                     // In Multicast mode the group address is passed as the third argument and the
-                    // server listens on every interface.
+                    // server binds to loopback.
                     mOscServer = new OscServer(IPAddress.Loopback, mPort, transmitterAddress, mTransmissionType);
                     break;
                 case TransmissionType.Broadcast:
@@ -146,20 +146,23 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
                     }
 
                     FtirPoint receivedFtirPoint = Transmitter.FtirPointFromOscMessage(message);
-                    FtirPoint currentFtirPoint = mCurrentFtirPoints[receivedFtirPoint.ID];
+                    lock (this)
+                    {
+                        FtirPoint currentFtirPoint = mCurrentFtirPoints[receivedFtirPoint.ID];
 
-                    if (currentFtirPoint == null)
-                    {
-                        // This is a new point
-                        mCurrentFtirPoints.Add(receivedFtirPoint);
-                    }
-                    else
-                    {
-                        // replace with the newer point
-                        if (currentFtirPoint.TimeStamp < receivedFtirPoint.TimeStamp)
+                        if (currentFtirPoint == null)
                         {
-                            mCurrentFtirPoints.Remove(currentFtirPoint);
+                            // This is a new point
                             mCurrentFtirPoints.Add(receivedFtirPoint);
+                        }
+                        else
+                        {
+                            // replace with the newer point
+                            if (currentFtirPoint.TimeStamp < receivedFtirPoint.TimeStamp)
+                            {
+                                mCurrentFtirPoints.Remove(currentFtirPoint);
+                                mCurrentFtirPoints.Add(receivedFtirPoint);
+                            }
                         }
                     }
                     break;
@@ -180,14 +183,17 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
                         mActivePointUIDs.Add(uid);
                     }
 
-                    // A snapshot array is used so points can be removed while looping.
-                    FtirPoint[] currentFtirPoints = mCurrentFtirPoints.ToArray();
-
-                    foreach (FtirPoint ftirPoint in currentFtirPoints)
+                    lock (this)
                     {
-                        if (!mActivePointUIDs.Contains(ftirPoint.ID))
+                        // A snapshot array is used so points can be removed while looping.
+                        FtirPoint[] currentFtirPoints = mCurrentFtirPoints.ToArray();
+
+                        foreach (FtirPoint ftirPoint in currentFtirPoints)
                         {
-                            mCurrentFtirPoints.Remove(ftirPoint);
+                            if (!mActivePointUIDs.Contains(ftirPoint.ID))
+                            {
+                                mCurrentFtirPoints.Remove(ftirPoint);
+                            }
                         }
                     }
 
