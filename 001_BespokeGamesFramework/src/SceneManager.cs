@@ -511,6 +511,7 @@ namespace Bespoke.Games.Framework
         public static Actor SelectActor(float x, float y, float distanceThreshold)
         {
             Actor actorSelected = null;
+            float selectedDistance = 0f;
            
             if (sInstance.mCamera != null)
             {
@@ -550,13 +551,16 @@ namespace Bespoke.Games.Framework
 
                     if (intersectionDistance != null)
                     {
+                        // The actor hit nearest along the ray, the one in front, is picked.
                         if (actorSelected == null)
                         {
                             actorSelected = actor;
+                            selectedDistance = intersectionDistance.Value;
                         }
-                        else if (actor.Position.Z > actorSelected.Position.Z)
+                        else if (intersectionDistance.Value < selectedDistance)
                         {
                             actorSelected = actor;
+                            selectedDistance = intersectionDistance.Value;
                         }
                     }
                 }

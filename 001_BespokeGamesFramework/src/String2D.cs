@@ -103,9 +103,8 @@ namespace Bespoke.Games.Framework
             string name = SceneManager.GetAvailableSceneObjectName(string.Empty, SceneObjectType);            
             ContentItem contentItem = new ContentItem(SceneManager.ContentPipelines[ContentType.Font], name, fileInfo);
 
-            // This overload takes no name, so the text is passed as the name and the generated
-            // name is used only for the ContentItem.
-            return new String2D(contentItem, font, text, position.X, position.Y, color);
+            // The generated name names both the ContentItem and the object.
+            return new String2D(contentItem, name, font, text, position, color);
         }
 
         public virtual void Draw(GameTime gameTime)

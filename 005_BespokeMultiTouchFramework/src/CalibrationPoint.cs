@@ -23,7 +23,11 @@ namespace Bespoke.MultiTouch.Framework
         public Vector2 ScreenPosition
         {
             get { return this.mScreenPosition; }
-            set { this.mScreenPosition = value; }
+            set
+            {
+                this.mScreenPosition = value;
+                this.mCorrectionVector = this.mScreenPosition - this.mCameraPosition;
+            }
         }
 
         public Vector2 CorrectionVector
@@ -37,8 +41,7 @@ namespace Bespoke.MultiTouch.Framework
             set
             {
                 this.mCameraPosition = value;
-                // Keeps the correction vector up to date; setting ScreenPosition does not refresh
-                // it.
+                // Keeps the correction vector up to date, as setting ScreenPosition does.
                 this.mCorrectionVector = this.mScreenPosition - this.mCameraPosition;
             }
         }

@@ -82,7 +82,8 @@ namespace Bespoke.MultiTouch.Framework
             settings.Indent = true;
             settings.NewLineOnAttributes = true;
             settings.Encoding = Encoding.UTF8;
-            XmlWriter writer = XmlWriter.Create(fileName, settings);
+            // The using closes the file also when the save throws.
+            using XmlWriter writer = XmlWriter.Create(fileName, settings);
             // Throws if Surface was never read successfully, because sSurfaceElement is still null
             // then.
             sSurfaceElement.Save(writer);

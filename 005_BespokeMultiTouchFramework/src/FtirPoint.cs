@@ -63,12 +63,11 @@ namespace Bespoke.MultiTouch.Framework
         {
             get
             {
-                // A rectangle with both sides zero yields the origin rather than its location, so
-                // (10,20,0,0) gives (0,0) and not (10,20). Width 0 with height 5 still takes the
-                // normal path and gives (10,22.5).
+                // A rectangle with both sides zero is its location, so (10,20,0,0) gives (10,20).
+                // Width 0 with height 5 takes the normal path and gives (10,22.5).
                 if (this.mRectangle.Width == 0 && this.mRectangle.Height == 0)
                 {
-                    return Vector2.Zero;
+                    return new Vector2(this.mRectangle.X, this.mRectangle.Y);
                 }
 
                 // Dividing by 2f keeps half-pixels that integer division would drop: (10,20,5,4)

@@ -156,6 +156,10 @@ namespace Bespoke.MultiTouch.Framework
 			{
 				try
 				{
+					// A restart captures its background afresh, after the same delay.
+					mBackgroundImageSourceSet.Clear();
+					mInitializationFrameTime = DateTime.MinValue;
+					mInitializationDelay = TimeSpan.Zero;
 					mInitializing = true;
 					// Capture runs on its own thread, so FrameReceived and the event fire off the
 					// caller's thread.

@@ -170,9 +170,12 @@ namespace Bespoke.Games.Framework.Input
         public FtirSurfaceComponent(Microsoft.Xna.Framework.Game game, float verticalScale, float horizontalScale)
             : this(game)
         {
-            // These scales are set on the local surface.
-            mFtirSurface.VerticalScale = verticalScale;
-            mFtirSurface.HorizontalScale = horizontalScale;
+            // These scales are set on the local surface; in gateway mode there is none to scale.
+            if (mUseLocalSurface)
+            {
+                mFtirSurface.VerticalScale = verticalScale;
+                mFtirSurface.HorizontalScale = horizontalScale;
+            }
         }
 
         /// <summary>
@@ -244,9 +247,11 @@ namespace Bespoke.Games.Framework.Input
                 mGatewayReceiver.Start();
             }
             mRectangleTexture = this.Game.Content.Load<Texture2D>("Content\\Textures\\RedRectangle");
-            // This load replaces any texture assigned through CalibrationTexture before
-            // LoadContent runs.
-            mCalibrationTexture = this.Game.Content.Load<Texture2D>("Content\\Textures\\CalibrationIconWhite");
+            // A texture assigned through CalibrationTexture before LoadContent runs is kept.
+            if (mCalibrationTexture == null)
+            {
+                mCalibrationTexture = this.Game.Content.Load<Texture2D>("Content\\Textures\\CalibrationIconWhite");
+            }
             // set calibration points
             int width = this.Game.GraphicsDevice.Viewport.Width;
             int height = this.Game.GraphicsDevice.Viewport.Height;
@@ -353,6 +358,10 @@ namespace Bespoke.Games.Framework.Input
                             // The stream is rewound so FromStream reads the bitmap that was just
                             // written.
                             mImageStream.Position = 0;
+                            if (mVideoTexture != null)
+                            {
+                                mVideoTexture.Dispose();
+                            }
                             mVideoTexture = Texture2D.FromStream(this.GraphicsDevice, mImageStream);
                             // Emptying the stream lets the same buffer be reused for each frame.
                             mImageStream.SetLength(0);
@@ -364,6 +373,10 @@ namespace Bespoke.Games.Framework.Input
                         {
                             mFtirSurface.CurrentFrame.BackgroundSubtractedImage.Save(mImageStream, ImageFormat.Bmp);
                             mImageStream.Position = 0;
+                            if (mVideoTexture != null)
+                            {
+                                mVideoTexture.Dispose();
+                            }
                             mVideoTexture = Texture2D.FromStream(this.GraphicsDevice, mImageStream);
                             mImageStream.SetLength(0);
                         }
@@ -374,6 +387,10 @@ namespace Bespoke.Games.Framework.Input
                         {
                             mFtirSurface.CurrentFrame.FilteredFrame.Save(mImageStream, ImageFormat.Bmp);
                             mImageStream.Position = 0;
+                            if (mVideoTexture != null)
+                            {
+                                mVideoTexture.Dispose();
+                            }
                             mVideoTexture = Texture2D.FromStream(this.GraphicsDevice, mImageStream);
                             mImageStream.SetLength(0);
                         }
@@ -382,6 +399,10 @@ namespace Bespoke.Games.Framework.Input
                     case DisplayModes.Normal:
                         // The hit-test and point-tracking modes leave mVideoTexture as it was, but
                         // Draw never shows it in those modes.
+                        if (mVideoTexture != null)
+                        {
+                            mVideoTexture.Dispose();
+                        }
                         mVideoTexture = null;
                         break;
 

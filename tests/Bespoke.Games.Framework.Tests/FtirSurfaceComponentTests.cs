@@ -7,9 +7,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Bespoke.Games.Framework.Input;
 using Bespoke.MultiTouch.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -67,6 +69,48 @@ namespace Bespoke.Games.Framework.Tests
             finally
             {
                 Stop(surface);
+            }
+        }
+
+        [Fact]
+        public void VideoMode_FreesTheTextureOfTheFrameBefore()
+        {
+            FtirSurfaceComponent surface = Start();
+            try
+            {
+                FieldInfo videoTexture = typeof(FtirSurfaceComponent).GetField("mVideoTexture", BindingFlags.NonPublic | BindingFlags.Instance);
+                surface.DisplayMode = FtirSurfaceComponent.DisplayModes.ShowOriginalFrame;
+                Stopwatch stopwatch = Stopwatch.StartNew();
+                while (videoTexture.GetValue(surface) == null && stopwatch.Elapsed < TimeSpan.FromSeconds(20))
+                {
+                    surface.Update(GameFixture.Frame());
+                    Thread.Sleep(15);
+                }
+                Texture2D first = (Texture2D)videoTexture.GetValue(surface);
+
+                surface.Update(GameFixture.Frame());
+
+                Assert.NotSame(first, videoTexture.GetValue(surface));
+                Assert.True(first.IsDisposed);
+            }
+            finally
+            {
+                Stop(surface);
+            }
+        }
+
+        [Fact]
+        public void ScaleConstructor_InGatewayModeListensToTheGateway()
+        {
+            Configuration.Surface.UseLocalSurface = false;
+            try
+            {
+                FtirSurfaceComponent surface = new FtirSurfaceComponent(mFixture.Game, 2.0f, 2.0f);
+                Assert.False(surface.UseLocalSurface);
+            }
+            finally
+            {
+                Configuration.Surface.UseLocalSurface = true;
             }
         }
 

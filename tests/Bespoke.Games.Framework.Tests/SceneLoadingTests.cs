@@ -72,13 +72,17 @@ namespace Bespoke.Games.Framework.Tests
             {
                 SceneLoader loader = new SceneLoader(mFixture.Game, file);
                 loader.LoadScene(new CameraComponent(mFixture.Game));
-                ManualResetEventSlim reloaded = new ManualResetEventSlim();
-                loader.SceneReloaded += delegate { reloaded.Set(); };
+                Thread reloadThread = null;
+                loader.SceneReloaded += delegate { reloadThread = Thread.CurrentThread; };
 
+                // A save seen half written does not parse yet; the game goes on, and the finished
+                // save reloads the scene on the game's own thread, between frames.
+                File.WriteAllText(file, "<scene name=\"Test\"");
+                RunFrames(1, () => false);
                 File.WriteAllText(file, Scene(string.Format(text, "Second"), autoReload: false));
 
-                Assert.True(reloaded.Wait(TimeSpan.FromSeconds(10)));
-                Thread.Sleep(500);
+                Assert.True(RunFrames(10, () => reloadThread != null));
+                Assert.Same(Thread.CurrentThread, reloadThread);
                 Assert.Equal("Second", ((String2D)SceneManager.SceneObjects[SceneObjectType.String2D].Values.Single()).Text);
                 Assert.False(loader.AutoReload);
             }
@@ -86,6 +90,23 @@ namespace Bespoke.Games.Framework.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        /// <summary>
+        /// Runs game frames until the condition holds; false if it did not within the time.
+        /// </summary>
+        private bool RunFrames(double seconds, Func<bool> condition)
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.Elapsed.TotalSeconds > seconds)
+                {
+                    return false;
+                }
+                mFixture.Game.RunOneFrame();
+            }
+            return true;
         }
 
         [Fact]

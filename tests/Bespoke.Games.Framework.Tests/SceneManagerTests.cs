@@ -59,6 +59,14 @@ namespace Bespoke.Games.Framework.Tests
 
             Assert.Equal("Right", SceneManager.SelectActor(right.X, right.Y, 0).Name);
             Assert.Null(SceneManager.SelectActor(viewport.Width / 2, 10, 0));
+
+            // Seen from behind (looking along +Z), the actor in front is the one with smaller Z.
+            SceneManager.AddSceneObject<DynamicActor>(Unit("Front", new Vector3(0, 0, -100), camera));
+            SceneManager.AddSceneObject<DynamicActor>(Unit("Back", new Vector3(0, 0, 100), camera));
+            camera.Position = new Vector3(0, 0, -500);
+            camera.Direction = Vector3.Backward;
+            camera.Update(GameFixture.Frame());
+            Assert.Equal("Front", SceneManager.SelectActor(viewport.Width / 2, viewport.Height / 2, 0).Name);
         }
     }
 }

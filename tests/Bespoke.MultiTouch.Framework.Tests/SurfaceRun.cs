@@ -40,9 +40,9 @@ namespace MultiTouchTests
         /// <summary>
         /// Plays the background frames (dark, with a bright static spot and one of the lights) and
         /// then one frame per entry of testFrames (the bright squares to draw); returns the records
-        /// of the test frames.
+        /// of the test frames. A surface that is passed in is started (again) instead of a new one.
         /// </summary>
-        public static List<FrameRecord> Run(string name, IList<Rectangle[]> testFrames, Action<SurfaceElement> configure = null)
+        public static List<FrameRecord> Run(string name, IList<Rectangle[]> testFrames, Action<SurfaceElement> configure = null, FtirSurface ftirSurface = null)
         {
             string folder = Path.Combine(Path.GetTempPath(), "Bespoke.MultiTouch.Framework.Tests", name);
             if (Directory.Exists(folder))
@@ -76,7 +76,7 @@ namespace MultiTouchTests
                     configure(surface);
                 }
                 backgroundFiltered = surface.PerformBackgroundFiltering;
-                FtirSurface ftirSurface = new FtirSurface();
+                ftirSurface = ftirSurface ?? new FtirSurface();
                 ftirSurface.FtirFrameReceived += delegate(object sender, FtirFrameReceivedEventArgs e)
                 {
                     FrameRecord record = new FrameRecord();

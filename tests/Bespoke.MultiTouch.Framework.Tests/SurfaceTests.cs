@@ -90,11 +90,44 @@ namespace MultiTouchTests
                 surface.Imaging.VerticalScale = 0.5f;
                 surface.FilteredPoints.Add(new FilteredPointElement(document.DocumentElement));
             });
+            // Scaled down to no size, a touch is centred on its location.
+            List<FrameRecord> small = SurfaceRun.Run("small", new[] { new[] { Square(100, 80) } }, surface =>
+            {
+                surface.Imaging.HorizontalScale = 0.05f;
+                surface.Imaging.VerticalScale = 0.05f;
+            });
             Configuration.Surface.Imaging.HorizontalScale = 1.0f;
             Configuration.Surface.Imaging.VerticalScale = 1.0f;
 
             Assert.Equal(new[] { new Rectangle(40, 10, 20, 5), new Rectangle(120, 25, 20, 5) }, records[0].CalibratedBlobRectangles);
             Assert.Equal(new Rectangle(120, 25, 20, 5), records[0].Points.Single().Rectangle);
+            Assert.Equal(new Vector2(5, 4), small[0].Points.Single().Center);
+        }
+
+        [Fact]
+        public void AStoppedSurfaceStartsAgainOnAFreshBackground()
+        {
+            Configuration.Surface.Video.Width = SurfaceRun.Width;
+            Configuration.Surface.Video.Height = SurfaceRun.Height;
+            Configuration.Surface.Video.FrameRate = SurfaceRun.FrameRate;
+            FtirSurface ftirSurface = new FtirSurface();
+            SurfaceRun.Run("first", new[] { new Rectangle[0] }, null, ftirSurface);
+            List<int> indices = new List<int>();
+            ftirSurface.FtirFrameReceived += delegate(object sender, FtirFrameReceivedEventArgs e)
+            {
+                lock (indices)
+                {
+                    indices.Add(e.Frame.OriginalFrame.GetPixel(0, 0).B - 1);
+                }
+            };
+
+            SurfaceRun.Run("second", new[] { new[] { Square(20, 20) } }, null, ftirSurface);
+
+            // The first second and five frames go to the background capture, as at the first start.
+            lock (indices)
+            {
+                Assert.True(indices.Min() > SurfaceRun.FrameRate, "first frame processed: " + indices.Min());
+            }
         }
 
         [Fact]

@@ -156,10 +156,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             writer.WriteAttributeString(POSITION_ATTRIBUTE, XmlHelper.ToString(this.mPosition));
             writer.WriteAttributeString(ORIENTATION_ATTRIBUTE, XmlHelper.ToString(this.mOrientation));
             writer.WriteAttributeString(DIRECTION_ATTRIBUTE, XmlHelper.ToString(this.mDirection));
-            writer.WriteAttributeString(FOV_ATTRIBUTE, this.mFOV.ToString());
-            writer.WriteAttributeString(ASPECT_RATIO_ATTRIBUTE, this.mAspectRatio.ToString());
-            writer.WriteAttributeString(NEAR_PLANE_ATTRIBUTE, this.mNearPlaneDistance.ToString());
-            writer.WriteAttributeString(FAR_PLANE_ATTRIBUTE, this.mFarPlaneDistance.ToString());
+            writer.WriteAttributeString(FOV_ATTRIBUTE, XmlHelper.ToString(this.mFOV));
+            writer.WriteAttributeString(ASPECT_RATIO_ATTRIBUTE, XmlHelper.ToString(this.mAspectRatio));
+            writer.WriteAttributeString(NEAR_PLANE_ATTRIBUTE, XmlHelper.ToString(this.mNearPlaneDistance));
+            writer.WriteAttributeString(FAR_PLANE_ATTRIBUTE, XmlHelper.ToString(this.mFarPlaneDistance));
             writer.WriteAttributeString(LOOK_AT_OFFSET_ATTRIBUTE, XmlHelper.ToString(this.mLookAtOffset));
             writer.WriteEndElement();
         }

@@ -291,8 +291,9 @@ namespace Bespoke.Games.Framework.SceneLoading
             settings.NewLineOnAttributes = true;
             settings.Encoding = Encoding.UTF8;
 
-            // use System.Xml.XmlWriter to write our output
-            XmlWriter xml = XmlWriter.Create(fileName, settings);
+            // use System.Xml.XmlWriter to write our output; the using closes the file also when
+            // a part's Save throws.
+            using XmlWriter xml = XmlWriter.Create(fileName, settings);
 
             // start config element
             xml.WriteStartElement(ELEMENT_NAME);

@@ -4,7 +4,7 @@
  * skybox, terrain, actors, sprites and text in SceneManager, raises SceneReloaded, and then turns
  * the file watcher on or off according to the scene's AutoReload flag. LoadGraphicsDeviceSettings
  * separately parses the file to apply window title, back-buffer size and full-screen mode. When
- * the watcher is on, writing the file triggers ReloadScene again.
+ * the watcher is on, writing the file triggers ReloadScene again, in the game's next update.
  */
 using System;
 using System.IO;
@@ -51,6 +51,13 @@ namespace Bespoke.Games.Framework.SceneLoading
 		/// reload finds AutoReload set.
 		/// </summary>
 		private FileSystemWatcher mFileSystemWatcher;
+
+		/// <summary>
+		/// Set by the watcher's thread when the file changes; the game's thread reloads the scene
+		/// at its next update (ReloadComponent) and clears it.
+		/// </summary>
+		private volatile bool mReloadPending;
+		private ReloadComponent mReloadComponent;
 
 		#region Events
 		public delegate void SceneReloadedHandler(object sender, EventArgs e);
@@ -126,6 +133,11 @@ namespace Bespoke.Games.Framework.SceneLoading
 			// Runs after every successful reload, so editing AutoReload in the file turns watching
 			// on or off at the next reload.
 			mFileSystemWatcher.EnableRaisingEvents = mSceneElement.AutoReload;
+			if (mSceneElement.AutoReload && mGame != null && mReloadComponent == null)
+			{
+				mReloadComponent = new ReloadComponent(mGame, this);
+				mGame.Components.Add(mReloadComponent);
+			}
 		}
 
 		/// <summary>
@@ -341,13 +353,29 @@ namespace Bespoke.Games.Framework.SceneLoading
 		#endregion
 
 		/// <summary>
-		/// FileSystemWatcher raises this on a thread-pool thread, so the reload runs outside the
-		/// game loop's thread.
+		/// FileSystemWatcher raises this on a thread-pool thread, so it only flags the change: the
+		/// scene is rebuilt on the game's thread, between its frames. Without a Game there is no
+		/// game loop, and the reload runs here.
 		/// </summary>
 		private void mFileSystemWatcher_Changed(object sender, FileSystemEventArgs e)
 		{
-			// A save raises this while the file is still being written, too; a file that does not
-			// parse yet is logged, and the change event of the finished write reloads it.
+			mReloadPending = true;
+			if (mGame == null)
+			{
+				ReloadPendingScene();
+			}
+		}
+
+		private void ReloadPendingScene()
+		{
+			if (!mReloadPending)
+			{
+				return;
+			}
+
+			mReloadPending = false;
+			// A save raises the change while the file is still being written, too; a file that
+			// does not parse yet is logged, and the change event of the finished write reloads it.
 			try
 			{
 				ReloadScene();
@@ -355,6 +383,25 @@ namespace Bespoke.Games.Framework.SceneLoading
 			catch (Exception ex)
 			{
 				LogManager.Write("Error reloading scene " + mConfigFileName + ": " + ex.Message);
+			}
+		}
+
+		/// <summary>
+		/// Reloads a changed scene file in the game's Update, on the game's thread.
+		/// </summary>
+		private class ReloadComponent : GameComponent
+		{
+			private SceneLoader mSceneLoader;
+
+			public ReloadComponent(Game game, SceneLoader sceneLoader)
+				: base(game)
+			{
+				mSceneLoader = sceneLoader;
+			}
+
+			public override void Update(GameTime gameTime)
+			{
+				mSceneLoader.ReloadPendingScene();
 			}
 		}
 	}

@@ -191,7 +191,7 @@ namespace Bespoke.Games.Framework.SceneLoading
             writer.WriteAttributeString(LEFT_ATTRIBUTE, mLeft);
             writer.WriteAttributeString(RIGHT_ATTRIBUTE, mRight);
             writer.WriteAttributeString(TOP_ATTRIBUTE, mTop);
-            writer.WriteAttributeString(BOUNDARY_ATTRIBUTE, mBoundary.ToString());
+            writer.WriteAttributeString(BOUNDARY_ATTRIBUTE, XmlHelper.ToString(mBoundary));
             writer.WriteEndElement();
         }
 

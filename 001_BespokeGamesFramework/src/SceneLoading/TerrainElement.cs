@@ -176,10 +176,10 @@ namespace Bespoke.Games.Framework.SceneLoading
             writer.WriteAttributeString(HEIGHT_MAP_ATTRIBUTE, this.mHeightMap);
             writer.WriteAttributeString(WIDTH_ATTRIBUTE, this.mWidth.ToString());
             writer.WriteAttributeString(HEIGHT_ATTRIBUTE, this.mHeight.ToString());
-            writer.WriteAttributeString(SCALE_ATTRIBUTE, this.mScale.ToString());
-            writer.WriteAttributeString(BOUNDARY_ATTRIBUTE, this.mBoundary.ToString());
+            writer.WriteAttributeString(SCALE_ATTRIBUTE, XmlHelper.ToString(this.mScale));
+            writer.WriteAttributeString(BOUNDARY_ATTRIBUTE, XmlHelper.ToString(this.mBoundary));
             writer.WriteAttributeString(COLOR_ATTRIBUTE, XmlHelper.ToString(this.mColor));
-            writer.WriteAttributeString(VERTICAL_OFFSET_ATTRIBUTE, this.mVerticalOffset.ToString());
+            writer.WriteAttributeString(VERTICAL_OFFSET_ATTRIBUTE, XmlHelper.ToString(this.mVerticalOffset));
             writer.WriteAttributeString(TEXTURE_ATTRIBUTE, this.mTexture);
             writer.WriteEndElement();
         }
