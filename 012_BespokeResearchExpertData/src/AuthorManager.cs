@@ -25,10 +25,10 @@ namespace Bespoke.ResearchExpert.Data
         {
 
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "AddAuthor";
 
                     sDataProvider.AddParameter("@FullName", SqlDbType.VarChar, ParameterDirection.Input, AuthorRecord.FullNameSize, author.FullName);
@@ -41,11 +41,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     // Set the key
                     author.Key = (int)result.Value;
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -59,10 +59,10 @@ namespace Bespoke.ResearchExpert.Data
 
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "DeleteAuthor";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, author.Key);
 
@@ -71,11 +71,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(result.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -149,11 +149,11 @@ namespace Bespoke.ResearchExpert.Data
 
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
 
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "UpdateAuthor";
 
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, AuthorRecord.KeySize, author.Key);
@@ -167,11 +167,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     return Convert.ToBoolean(result.Value);
 
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 

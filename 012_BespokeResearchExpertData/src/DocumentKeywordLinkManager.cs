@@ -29,24 +29,24 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Bespoke.Common.Assert.ParamIsNotNull(sDataProvider);
 
+#if SerializeCalls
+			lock (sDataProvider)
+			{
+#endif
 			try
 			{
-#if SerializeCalls
-				lock (sDataProvider)
-				{
-#endif
 					sDataProvider.CommandText = "AddDocumentKeywordLink";
 sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, dkl.DocumentKey);
 					sDataProvider.AddParameter("@KeywordKey", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, dkl.KeywordKey);
 					sDataProvider.ExecuteNonQuery();
-#if SerializeCalls
-				}
-#endif
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
 			}
+#if SerializeCalls
+			}
+#endif
 		}
 
 		/// <summary>
@@ -56,24 +56,24 @@ sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Inp
 		{
 			Bespoke.Common.Assert.ParamIsNotNull(sDataProvider);
 
+#if SerializeCalls
+			lock (sDataProvider)
+			{
+#endif
 			try
 			{
-#if SerializeCalls
-				lock (sDataProvider)
-				{
-#endif
 					sDataProvider.CommandText = "CreateDocumentKeywordLink";
 sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, dkl.DocumentKey);
 					sDataProvider.AddParameter("@KeywordKey", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, dkl.KeywordKey);
 					sDataProvider.ExecuteNonQuery();
-#if SerializeCalls
-				}
-#endif
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
 			}
+#if SerializeCalls
+			}
+#endif
 		}
 
 		/// <summary>
@@ -83,28 +83,28 @@ sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Inp
 		{
 			Bespoke.Common.Assert.ParamIsNotNull(sDataProvider);
 
+#if SerializeCalls
+			lock (sDataProvider)
+			{
+#endif
 			try
 			{
 				SqlParameter returnValueParameter;
 
-#if SerializeCalls
-				lock (sDataProvider)
-				{
-#endif
 					sDataProvider.CommandText = "DeleteDocumentKeywordLink";
 sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, dkl.DocumentKey);
 					sDataProvider.AddParameter("@KeywordKey", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, dkl.KeywordKey);
 					returnValueParameter = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 					return Convert.ToBoolean(returnValueParameter.Value);
-#if SerializeCalls
-				}
-#endif
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
 			}
+#if SerializeCalls
+			}
+#endif
 		}
 
 		/// <summary>

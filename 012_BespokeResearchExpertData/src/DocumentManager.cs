@@ -26,10 +26,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static void AddDocument(DocumentRecord document)
 		{			
 			Assert.ParamIsNotNull(sDataProvider);
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "AddDocument";
 					sDataProvider.AddParameter("@DocumentTypeKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, document.DocumentTypeKey);
 					sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, document.RepositoryKey);
@@ -44,11 +44,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					document.Key = (int)returnValue.Value;
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -56,21 +56,21 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "DeleteDocument";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, document.Key);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();							
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);			
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -78,21 +78,21 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "GetDocumentCount";
 					sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repositoryKey);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();							
 					sDataProvider.ExecuteNonQuery();
 
 					return (int)returnValue.Value;				
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -165,10 +165,10 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "UpdateDocument";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, document.Key);
 					sDataProvider.AddParameter("@DocumentTypeKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, document.DocumentTypeKey);
@@ -184,11 +184,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 	

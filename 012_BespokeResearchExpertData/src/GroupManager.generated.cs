@@ -18,10 +18,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static void AddGroup( GroupRecord group )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "AddGroup";
 					sDataProvider.AddParameter( "@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, group.UserKey );
 					sDataProvider.AddParameter( "@Name", SqlDbType.VarChar, ParameterDirection.Input, GroupRecord.NameSize, group.Name );
@@ -30,21 +30,21 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					group.Key = (int)returnValueParameter.Value;
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
 		public static bool DeleteGroup( GroupRecord group )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "DeleteGroup";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, group.Key );
 					SqlParameter returnValueParameter = sDataProvider.AddReturnValueParameter();
@@ -52,11 +52,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -107,10 +107,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static bool UpdateGroup( GroupRecord group )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "UpdateGroup";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, group.Key );
 					sDataProvider.AddParameter( "@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, group.UserKey );
@@ -120,11 +120,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 

@@ -27,21 +27,21 @@ namespace Bespoke.ResearchExpert.Data
 		{			
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "AddKeyword";
 					sDataProvider.AddParameter("@Word", SqlDbType.VarChar, ParameterDirection.Input, KeywordRecord.WordSize, keyword.Word);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 
 					keyword.Key = (int)returnValue.Value;
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -49,21 +49,21 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "CreateKeyword";
 					sDataProvider.AddParameter("@Word", SqlDbType.VarChar, ParameterDirection.Input, KeywordRecord.WordSize, keyword.Word);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 
 					keyword.Key = (int)returnValue.Value;
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -71,21 +71,21 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "DeleteKeyword";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, keyword.Key);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();							
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);			
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -132,10 +132,10 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Assert.ParamIsNotNull(sDataProvider);
 
+			lock (sDataProvider)
+			{
 			try
 			{
-				lock (sDataProvider)
-				{
 					sDataProvider.CommandText = "UpdateKeyword";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, keyword.Key);
 					sDataProvider.AddParameter("@Word", SqlDbType.VarChar, ParameterDirection.Input, KeywordRecord.WordSize, keyword.Word);
@@ -143,11 +143,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);			
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 

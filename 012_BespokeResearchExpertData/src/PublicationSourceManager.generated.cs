@@ -18,10 +18,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static void AddPublicationSource( PublicationSourceRecord publicationSource )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "AddPublicationSource";
 					sDataProvider.AddParameter( "@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceRecord.NameSize, publicationSource.Name );
 					sDataProvider.AddParameter( "@TypeKey", SqlDbType.Int, ParameterDirection.Input, PublicationSourceTypeRecord.KeySize, publicationSource.TypeKey );
@@ -30,21 +30,21 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					publicationSource.Key = (int)returnValueParameter.Value;
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
 		public static bool DeletePublicationSource( PublicationSourceRecord publicationSource )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "DeletePublicationSource";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, publicationSource.Key );
 					SqlParameter returnValueParameter = sDataProvider.AddReturnValueParameter();
@@ -52,11 +52,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -106,10 +106,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static bool UpdatePublicationSource( PublicationSourceRecord publicationSource )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "UpdatePublicationSource";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, PublicationSourceRecord.KeySize, publicationSource.Key );
 					sDataProvider.AddParameter( "@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceRecord.NameSize, publicationSource.Name );
@@ -119,11 +119,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 

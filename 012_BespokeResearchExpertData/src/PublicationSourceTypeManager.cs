@@ -18,31 +18,31 @@ namespace Bespoke.ResearchExpert.Data
         public static void AddPublicationSourceType(PublicationSourceTypeRecord publicationSourceType)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "AddPublicationSourceType";
                     sDataProvider.AddParameter("@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceTypeRecord.NameSize, publicationSourceType.Name);
                     SqlParameter retParam = sDataProvider.AddReturnValueParameter();
 
                     sDataProvider.ExecuteNonQuery();
                     publicationSourceType.Key = (int)retParam.Value;
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
         public static bool DeletePublicationSourceType(PublicationSourceTypeRecord publicationSourceType)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "DeletePublicationSourceType";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, publicationSourceType.Key);
                     SqlParameter retParam = sDataProvider.AddReturnValueParameter();
@@ -50,11 +50,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -95,10 +95,10 @@ namespace Bespoke.ResearchExpert.Data
         public static bool UpdatePublicationSourceType(PublicationSourceTypeRecord publicationSourceType)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "UpdatePublicationSourceType";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, PublicationSourceTypeRecord.KeySize, publicationSourceType.Key);
                     sDataProvider.AddParameter("@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceTypeRecord.NameSize, publicationSourceType.Name);
@@ -107,11 +107,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 

@@ -28,10 +28,10 @@ namespace Bespoke.ResearchExpert.Data
         public static void AddRepositoryGroupLink(RepositoryGroupLinkRecord rgl)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "AddRepositoryGroupLink";
 
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rgl.RepositoryKey);
@@ -39,11 +39,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.AddParameter("@RoleKey", SqlDbType.Int, ParameterDirection.Input, RoleRecord.KeySize, rgl.RoleKey);
 
                     sDataProvider.ExecuteNonQuery();
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -57,10 +57,10 @@ namespace Bespoke.ResearchExpert.Data
 
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "DeleteRepositoryGroupLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, rgl.RepositoryKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, rgl.GroupKey);
@@ -70,11 +70,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(result.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
 
         }
@@ -138,10 +138,10 @@ namespace Bespoke.ResearchExpert.Data
         {
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "UpdateRepositoryGroupLink";
 
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, rgl.RepositoryKey);
@@ -154,11 +154,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     return Convert.ToBoolean(result.Value);
 
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 

@@ -29,15 +29,15 @@ namespace Bespoke.ResearchExpert.Data
 		{
 			Bespoke.Common.Assert.ParamIsNotNull(sDataProvider);
 
+#if SerializeCalls
+			lock (sDataProvider)
+			{
+#endif
 			try
 			{
 				SqlParameter creationDateParameter;
 				SqlParameter returnValueParameter;
 
-#if SerializeCalls
-				lock (sDataProvider)
-				{
-#endif
 					sDataProvider.CommandText = "AddRepository";
 sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, repository.UserKey);
 					sDataProvider.AddParameter("@Name", SqlDbType.VarChar, ParameterDirection.Input, RepositoryRecord.NameSize, repository.Name);
@@ -47,14 +47,14 @@ sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, 
 					sDataProvider.ExecuteNonQuery();
 repository.Key = (int)returnValueParameter.Value;
 repository.CreationDate = (DateTime)creationDateParameter.Value;
-#if SerializeCalls
-				}
-#endif
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
 			}
+#if SerializeCalls
+			}
+#endif
 		}
 
 		/// <summary>
@@ -64,27 +64,27 @@ repository.CreationDate = (DateTime)creationDateParameter.Value;
 		{
 			Bespoke.Common.Assert.ParamIsNotNull(sDataProvider);
 
+#if SerializeCalls
+			lock (sDataProvider)
+			{
+#endif
 			try
 			{
 				SqlParameter returnValueParameter;
 
-#if SerializeCalls
-				lock (sDataProvider)
-				{
-#endif
 					sDataProvider.CommandText = "DeleteRepository";
 sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, repository.Key);
 					returnValueParameter = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 					return Convert.ToBoolean(returnValueParameter.Value);
-#if SerializeCalls
-				}
-#endif
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
 			}
+#if SerializeCalls
+			}
+#endif
 		}
 
 		/// <summary>
@@ -170,30 +170,30 @@ sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, 
 		{
 			Bespoke.Common.Assert.ParamIsNotNull(sDataProvider);
 
+#if SerializeCalls
+			lock (sDataProvider)
+			{
+#endif
 			try
 			{
 				SqlParameter returnValueParameter;
 
-#if SerializeCalls
-				lock (sDataProvider)
-				{
-#endif
 					sDataProvider.CommandText = "UpdateRepository";
 sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repository.Key);
-					sDataProvider.AddParameter("@UserKey", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.KeySize, repository.UserKey);
+					sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, repository.UserKey);
 					sDataProvider.AddParameter("@Name", SqlDbType.VarChar, ParameterDirection.Input, RepositoryRecord.NameSize, repository.Name);
 					sDataProvider.AddParameter("@Description", SqlDbType.VarChar, ParameterDirection.Input, RepositoryRecord.DescriptionSize, repository.Description);
 					returnValueParameter = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 					return Convert.ToBoolean(returnValueParameter.Value);
-#if SerializeCalls
-				}
-#endif
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
 			}
+#if SerializeCalls
+			}
+#endif
 		}
 
 		/// <summary>

@@ -18,31 +18,31 @@ namespace Bespoke.ResearchExpert.Data
         public static void AddRepositoryUserLink(RepositoryUserLinkRecord rul)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "AddRepositoryUserLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rul.RepositoryKey);
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, rul.UserKey);
                     sDataProvider.AddParameter("@RoleKey", SqlDbType.Int, ParameterDirection.Input, RoleRecord.KeySize, rul.RoleKey);
 
                     sDataProvider.ExecuteNonQuery();
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
         public static bool DeleteRepositoryUserLink(RepositoryUserLinkRecord rul)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "DeleteRepositoryUserLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rul.RepositoryKey);
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, rul.UserKey);
@@ -51,11 +51,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -99,10 +99,10 @@ namespace Bespoke.ResearchExpert.Data
         public static bool UpdateRepositoryUserLink(RepositoryUserLinkRecord rul)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "UpdateRepositoryUserLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rul.RepositoryKey);
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, rul.UserKey);
@@ -112,11 +112,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 

@@ -32,10 +32,10 @@ namespace Bespoke.ResearchExpert.Data
 
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "AddReview";
 
                     sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, review.DocumentKey);
@@ -56,11 +56,11 @@ namespace Bespoke.ResearchExpert.Data
                     review.Key = (int)result.Value;
 
                     review.CreationDate = (DateTime)outputCreationDate.Value;
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
 
         }
@@ -75,10 +75,10 @@ namespace Bespoke.ResearchExpert.Data
 
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
 
                     sDataProvider.CommandText = "DeleteReview";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, review.Key);
@@ -88,11 +88,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(result.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -143,11 +143,11 @@ namespace Bespoke.ResearchExpert.Data
 
             Assert.ParamIsNotNull(sDataProvider);
 
+            lock (sDataProvider)
+            {
             try
             {
 
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "UpdateReview";
 
                     // Add arguments
@@ -163,11 +163,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     return Convert.ToBoolean(result.Value);
 
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 

@@ -18,31 +18,31 @@ namespace Bespoke.ResearchExpert.Data
         public static void AddUserGroupLink(UserGroupLinkRecord ugl)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "AddUserGroupLink";
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, ugl.UserKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, ugl.GroupKey);
                     sDataProvider.AddParameter("@RoleKey", SqlDbType.Int, ParameterDirection.Input, RoleRecord.KeySize, ugl.RoleKey);
 
                     sDataProvider.ExecuteNonQuery();
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
         public static bool DeleteUserGroupLink(UserGroupLinkRecord ugl)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "DeleteUserGroupLink";
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, ugl.UserKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, ugl.GroupKey);
@@ -51,11 +51,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 
@@ -99,10 +99,10 @@ namespace Bespoke.ResearchExpert.Data
         public static bool UpdateUserGroupLink(UserGroupLinkRecord ugl)
         {
             Assert.ParamIsNotNull(sDataProvider);
+            lock (sDataProvider)
+            {
             try
             {
-                lock (sDataProvider)
-                {
                     sDataProvider.CommandText = "UpdateUserGroupLink";
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, ugl.UserKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, ugl.GroupKey);
@@ -112,11 +112,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-                }
             }
             finally
             {
                 sDataProvider.ResetQuery();
+            }
             }
         }
 

@@ -18,10 +18,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static void AddUser( UserRecord user )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "AddUser";
 					sDataProvider.AddParameter( "@Username", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.UsernameSize, user.Username );
 					sDataProvider.AddParameter( "@Password", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.PasswordSize, user.Password );
@@ -34,21 +34,21 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					user.Key = (int)returnValueParameter.Value;
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
 		public static bool DeleteUser( UserRecord user )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "DeleteUser";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, user.Key );
 					SqlParameter returnValueParameter = sDataProvider.AddReturnValueParameter();
@@ -56,11 +56,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 
@@ -99,10 +99,10 @@ namespace Bespoke.ResearchExpert.Data
 		public static bool UpdateUser( UserRecord user )
 		{
 			Assert.ParamIsNotNull( sDataProvider );
+			lock ( sDataProvider )
+			{
 			try
 			{
-				lock ( sDataProvider )
-				{
 					sDataProvider.CommandText = "UpdateUser";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, user.Key );
 					sDataProvider.AddParameter( "@Username", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.UsernameSize, user.Username );
@@ -116,11 +116,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-				}
 			}
 			finally
 			{
 				sDataProvider.ResetQuery();
+			}
 			}
 		}
 

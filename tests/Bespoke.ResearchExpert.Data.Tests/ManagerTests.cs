@@ -1,8 +1,9 @@
 /*
  * One round per data manager, through the managers as Database.Init joins them: add, read back,
- * change, list, delete, and look for what was deleted.
+ * change, list, delete, and look for what was deleted; and such rounds from several threads at once.
  */
 using System;
+using System.Threading;
 using Bespoke.ResearchExpert.Data;
 using Xunit;
 
@@ -309,6 +310,84 @@ namespace Bespoke.ResearchExpert.Data.Tests
             Assert.False(ReviewManager.RetrieveReviewByKey(review.Key, out read));
             Assert.Null(read);
             UserManager.DeleteUser(user);
+        }
+
+        [Fact]
+        public void ManagersServeSeveralThreadsAtOnce()
+        {
+            Exception failure = null;
+            Thread[] threads = new Thread[4];
+            for (int i = 0; i < threads.Length; i++)
+            {
+                threads[i] = new Thread(() =>
+                {
+                    try
+                    {
+                        for (int round = 0; round < 10; round++)
+                        {
+                            ThreadRound();
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Interlocked.CompareExchange(ref failure, e, null);
+                    }
+                });
+                threads[i].Start();
+            }
+            foreach (Thread thread in threads)
+            {
+                Assert.True(thread.Join(TimeSpan.FromSeconds(60)));
+            }
+            Assert.Null(failure);
+        }
+
+        private void ThreadRound()
+        {
+            UserRecord user = DatabaseFixture.AddUser();
+            RepositoryRecord repository = DatabaseFixture.AddRepository(user);
+            RepositoryUserLinkRecord userLink = new RepositoryUserLinkRecord(repository.Key, user.Key, RoleKey(Role.User));
+            RepositoryUserLinkManager.AddRepositoryUserLink(userLink);
+            repository.Description = DatabaseFixture.Unique("Changed ");
+            Assert.True(RepositoryManager.UpdateRepository(repository));
+            AuthorRecord author = new AuthorRecord(0, DatabaseFixture.Unique("Author "), null);
+            AuthorManager.AddAuthor(author);
+            DocumentRecord document = mFixture.AddDocument(repository);
+            document.AuthorKey = author.Key;
+            Assert.True(DocumentManager.UpdateDocument(document));
+            KeywordRecord keyword = new KeywordRecord(0, DatabaseFixture.Unique("word"));
+            KeywordManager.CreateKeyword(keyword);
+            DocumentKeywordLinkRecord link = new DocumentKeywordLinkRecord(document.Key, keyword.Key);
+            DocumentKeywordLinkManager.AddDocumentKeywordLink(link);
+            ReviewRecord review = new ReviewRecord(0, document.Key, DateTime.MinValue, user.Key, 4, DatabaseFixture.Unique("Review "), null);
+            ReviewManager.AddReview(review);
+            PublicationSourceTypeRecord type = new PublicationSourceTypeRecord(0, DatabaseFixture.Unique("Type "));
+            PublicationSourceTypeManager.AddPublicationSourceType(type);
+
+            RepositoryRecord readRepository;
+            DocumentRecord readDocument;
+            ReviewRecord readReview;
+            PublicationSourceTypeRecord readType;
+            Assert.True(RepositoryManager.RetrieveRepositoryByKey(repository.Key, out readRepository));
+            Assert.Equal(repository, readRepository);
+            Assert.Equal(new[] { userLink }, RepositoryUserLinkManager.LoadRepositoryUserLinkByRepositoryKey(repository.Key));
+            Assert.True(DocumentManager.RetrieveDocumentByKey(document.Key, out readDocument));
+            Assert.Equal(document, readDocument);
+            Assert.Equal(new[] { link }, DocumentKeywordLinkManager.LoadDocumentKeywordLinkByDocumentKey(document.Key));
+            Assert.True(ReviewManager.RetrieveReviewByKey(review.Key, out readReview));
+            Assert.Equal(review, readReview);
+            Assert.True(PublicationSourceTypeManager.RetrievePublicationSourceTypeByKey(type.Key, out readType));
+            Assert.Equal(type, readType);
+
+            Assert.True(PublicationSourceTypeManager.DeletePublicationSourceType(type));
+            Assert.True(ReviewManager.DeleteReview(review));
+            Assert.True(DocumentKeywordLinkManager.DeleteDocumentKeywordLink(link));
+            Assert.True(KeywordManager.DeleteKeyword(keyword));
+            Assert.True(DocumentManager.DeleteDocument(document));
+            Assert.True(AuthorManager.DeleteAuthor(author));
+            Assert.True(RepositoryUserLinkManager.DeleteRepositoryUserLink(userLink));
+            Assert.True(RepositoryManager.DeleteRepository(repository));
+            Assert.True(UserManager.DeleteUser(user));
         }
     }
 }
