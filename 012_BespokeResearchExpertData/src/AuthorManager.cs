@@ -27,8 +27,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "AddAuthor";
 
                     sDataProvider.AddParameter("@FullName", SqlDbType.VarChar, ParameterDirection.Input, AuthorRecord.FullNameSize, author.FullName);
@@ -41,11 +41,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     // Set the key
                     author.Key = (int)result.Value;
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -61,8 +61,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "DeleteAuthor";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, author.Key);
 
@@ -71,11 +71,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(result.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -151,8 +151,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
 
                     sDataProvider.CommandText = "UpdateAuthor";
 
@@ -167,11 +167,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     return Convert.ToBoolean(result.Value);
 
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 

@@ -33,17 +33,17 @@ namespace Bespoke.ResearchExpert.Data
 			lock (sDataProvider)
 			{
 #endif
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "AddDocumentKeywordLink";
 sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, dkl.DocumentKey);
 					sDataProvider.AddParameter("@KeywordKey", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, dkl.KeywordKey);
 					sDataProvider.ExecuteNonQuery();
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 #if SerializeCalls
 			}
 #endif
@@ -60,17 +60,17 @@ sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Inp
 			lock (sDataProvider)
 			{
 #endif
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "CreateDocumentKeywordLink";
 sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, dkl.DocumentKey);
 					sDataProvider.AddParameter("@KeywordKey", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, dkl.KeywordKey);
 					sDataProvider.ExecuteNonQuery();
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 #if SerializeCalls
 			}
 #endif
@@ -87,9 +87,9 @@ sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Inp
 			lock (sDataProvider)
 			{
 #endif
-			try
-			{
-				SqlParameter returnValueParameter;
+				try
+				{
+					SqlParameter returnValueParameter;
 
 					sDataProvider.CommandText = "DeleteDocumentKeywordLink";
 sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, dkl.DocumentKey);
@@ -97,11 +97,11 @@ sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Inp
 					returnValueParameter = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 					return Convert.ToBoolean(returnValueParameter.Value);
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 #if SerializeCalls
 			}
 #endif

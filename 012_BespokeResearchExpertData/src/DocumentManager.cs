@@ -28,8 +28,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull(sDataProvider);
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "AddDocument";
 					sDataProvider.AddParameter("@DocumentTypeKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, document.DocumentTypeKey);
 					sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, document.RepositoryKey);
@@ -44,11 +44,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					document.Key = (int)returnValue.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -58,19 +58,19 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "DeleteDocument";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, document.Key);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();							
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);			
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -80,19 +80,19 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "GetDocumentCount";
 					sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repositoryKey);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();							
 					sDataProvider.ExecuteNonQuery();
 
 					return (int)returnValue.Value;				
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -167,8 +167,8 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "UpdateDocument";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, document.Key);
 					sDataProvider.AddParameter("@DocumentTypeKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, document.DocumentTypeKey);
@@ -184,11 +184,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 	

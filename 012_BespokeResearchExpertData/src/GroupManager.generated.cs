@@ -20,8 +20,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "AddGroup";
 					sDataProvider.AddParameter( "@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, group.UserKey );
 					sDataProvider.AddParameter( "@Name", SqlDbType.VarChar, ParameterDirection.Input, GroupRecord.NameSize, group.Name );
@@ -30,11 +30,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					group.Key = (int)returnValueParameter.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -43,8 +43,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "DeleteGroup";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, group.Key );
 					SqlParameter returnValueParameter = sDataProvider.AddReturnValueParameter();
@@ -52,11 +52,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -109,8 +109,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "UpdateGroup";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, group.Key );
 					sDataProvider.AddParameter( "@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, group.UserKey );
@@ -120,11 +120,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 

@@ -29,19 +29,19 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "AddKeyword";
 					sDataProvider.AddParameter("@Word", SqlDbType.VarChar, ParameterDirection.Input, KeywordRecord.WordSize, keyword.Word);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 
 					keyword.Key = (int)returnValue.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -51,19 +51,19 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "CreateKeyword";
 					sDataProvider.AddParameter("@Word", SqlDbType.VarChar, ParameterDirection.Input, KeywordRecord.WordSize, keyword.Word);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 
 					keyword.Key = (int)returnValue.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -73,19 +73,19 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "DeleteKeyword";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, keyword.Key);
 					SqlParameter returnValue = sDataProvider.AddReturnValueParameter();							
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);			
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -134,8 +134,8 @@ namespace Bespoke.ResearchExpert.Data
 
 			lock (sDataProvider)
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "UpdateKeyword";
 					sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, KeywordRecord.KeySize, keyword.Key);
 					sDataProvider.AddParameter("@Word", SqlDbType.VarChar, ParameterDirection.Input, KeywordRecord.WordSize, keyword.Word);
@@ -143,11 +143,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean(returnValue.Value);			
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 

@@ -20,8 +20,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "AddPublicationSource";
 					sDataProvider.AddParameter( "@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceRecord.NameSize, publicationSource.Name );
 					sDataProvider.AddParameter( "@TypeKey", SqlDbType.Int, ParameterDirection.Input, PublicationSourceTypeRecord.KeySize, publicationSource.TypeKey );
@@ -30,11 +30,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					publicationSource.Key = (int)returnValueParameter.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -43,8 +43,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "DeletePublicationSource";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, publicationSource.Key );
 					SqlParameter returnValueParameter = sDataProvider.AddReturnValueParameter();
@@ -52,11 +52,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -108,8 +108,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "UpdatePublicationSource";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, PublicationSourceRecord.KeySize, publicationSource.Key );
 					sDataProvider.AddParameter( "@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceRecord.NameSize, publicationSource.Name );
@@ -119,11 +119,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 

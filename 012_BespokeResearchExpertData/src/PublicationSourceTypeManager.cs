@@ -20,19 +20,19 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "AddPublicationSourceType";
                     sDataProvider.AddParameter("@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceTypeRecord.NameSize, publicationSourceType.Name);
                     SqlParameter retParam = sDataProvider.AddReturnValueParameter();
 
                     sDataProvider.ExecuteNonQuery();
                     publicationSourceType.Key = (int)retParam.Value;
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -41,8 +41,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "DeletePublicationSourceType";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, publicationSourceType.Key);
                     SqlParameter retParam = sDataProvider.AddReturnValueParameter();
@@ -50,11 +50,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -97,8 +97,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "UpdatePublicationSourceType";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, PublicationSourceTypeRecord.KeySize, publicationSourceType.Key);
                     sDataProvider.AddParameter("@Name", SqlDbType.VarChar, ParameterDirection.Input, PublicationSourceTypeRecord.NameSize, publicationSourceType.Name);
@@ -107,11 +107,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 

@@ -30,8 +30,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "AddRepositoryGroupLink";
 
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rgl.RepositoryKey);
@@ -39,11 +39,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.AddParameter("@RoleKey", SqlDbType.Int, ParameterDirection.Input, RoleRecord.KeySize, rgl.RoleKey);
 
                     sDataProvider.ExecuteNonQuery();
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -59,8 +59,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "DeleteRepositoryGroupLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, rgl.RepositoryKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, rgl.GroupKey);
@@ -70,11 +70,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(result.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
 
         }
@@ -140,8 +140,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "UpdateRepositoryGroupLink";
 
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, rgl.RepositoryKey);
@@ -154,11 +154,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     return Convert.ToBoolean(result.Value);
 
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 

@@ -33,10 +33,10 @@ namespace Bespoke.ResearchExpert.Data
 			lock (sDataProvider)
 			{
 #endif
-			try
-			{
-				SqlParameter creationDateParameter;
-				SqlParameter returnValueParameter;
+				try
+				{
+					SqlParameter creationDateParameter;
+					SqlParameter returnValueParameter;
 
 					sDataProvider.CommandText = "AddRepository";
 sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, repository.UserKey);
@@ -47,11 +47,11 @@ sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, 
 					sDataProvider.ExecuteNonQuery();
 repository.Key = (int)returnValueParameter.Value;
 repository.CreationDate = (DateTime)creationDateParameter.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 #if SerializeCalls
 			}
 #endif
@@ -68,20 +68,20 @@ repository.CreationDate = (DateTime)creationDateParameter.Value;
 			lock (sDataProvider)
 			{
 #endif
-			try
-			{
-				SqlParameter returnValueParameter;
+				try
+				{
+					SqlParameter returnValueParameter;
 
 					sDataProvider.CommandText = "DeleteRepository";
 sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, repository.Key);
 					returnValueParameter = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 					return Convert.ToBoolean(returnValueParameter.Value);
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 #if SerializeCalls
 			}
 #endif
@@ -174,9 +174,9 @@ sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, 
 			lock (sDataProvider)
 			{
 #endif
-			try
-			{
-				SqlParameter returnValueParameter;
+				try
+				{
+					SqlParameter returnValueParameter;
 
 					sDataProvider.CommandText = "UpdateRepository";
 sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repository.Key);
@@ -186,11 +186,11 @@ sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, Repo
 					returnValueParameter = sDataProvider.AddReturnValueParameter();
 					sDataProvider.ExecuteNonQuery();
 					return Convert.ToBoolean(returnValueParameter.Value);
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 #if SerializeCalls
 			}
 #endif

@@ -20,19 +20,19 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "AddRepositoryUserLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rul.RepositoryKey);
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, rul.UserKey);
                     sDataProvider.AddParameter("@RoleKey", SqlDbType.Int, ParameterDirection.Input, RoleRecord.KeySize, rul.RoleKey);
 
                     sDataProvider.ExecuteNonQuery();
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -41,8 +41,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "DeleteRepositoryUserLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rul.RepositoryKey);
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, rul.UserKey);
@@ -51,11 +51,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -101,8 +101,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "UpdateRepositoryUserLink";
                     sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, rul.RepositoryKey);
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, rul.UserKey);
@@ -112,11 +112,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 

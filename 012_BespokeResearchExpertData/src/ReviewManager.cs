@@ -34,8 +34,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "AddReview";
 
                     sDataProvider.AddParameter("@DocumentKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, review.DocumentKey);
@@ -56,11 +56,11 @@ namespace Bespoke.ResearchExpert.Data
                     review.Key = (int)result.Value;
 
                     review.CreationDate = (DateTime)outputCreationDate.Value;
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
 
         }
@@ -77,8 +77,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
 
                     sDataProvider.CommandText = "DeleteReview";
                     sDataProvider.AddParameter("@Key", SqlDbType.Int, ParameterDirection.Input, review.Key);
@@ -88,11 +88,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(result.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -145,8 +145,8 @@ namespace Bespoke.ResearchExpert.Data
 
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
 
                     sDataProvider.CommandText = "UpdateReview";
 
@@ -163,11 +163,11 @@ namespace Bespoke.ResearchExpert.Data
 
                     return Convert.ToBoolean(result.Value);
 
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 

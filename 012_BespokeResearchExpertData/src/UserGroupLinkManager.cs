@@ -20,19 +20,19 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "AddUserGroupLink";
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, ugl.UserKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, ugl.GroupKey);
                     sDataProvider.AddParameter("@RoleKey", SqlDbType.Int, ParameterDirection.Input, RoleRecord.KeySize, ugl.RoleKey);
 
                     sDataProvider.ExecuteNonQuery();
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -41,8 +41,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "DeleteUserGroupLink";
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, ugl.UserKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, ugl.GroupKey);
@@ -51,11 +51,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 
@@ -101,8 +101,8 @@ namespace Bespoke.ResearchExpert.Data
             Assert.ParamIsNotNull(sDataProvider);
             lock (sDataProvider)
             {
-            try
-            {
+                try
+                {
                     sDataProvider.CommandText = "UpdateUserGroupLink";
                     sDataProvider.AddParameter("@UserKey", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, ugl.UserKey);
                     sDataProvider.AddParameter("@GroupKey", SqlDbType.Int, ParameterDirection.Input, GroupRecord.KeySize, ugl.GroupKey);
@@ -112,11 +112,11 @@ namespace Bespoke.ResearchExpert.Data
                     sDataProvider.ExecuteNonQuery();
 
                     return Convert.ToBoolean(retParam.Value);
-            }
-            finally
-            {
-                sDataProvider.ResetQuery();
-            }
+                }
+                finally
+                {
+                    sDataProvider.ResetQuery();
+                }
             }
         }
 

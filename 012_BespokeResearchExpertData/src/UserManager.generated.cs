@@ -20,8 +20,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "AddUser";
 					sDataProvider.AddParameter( "@Username", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.UsernameSize, user.Username );
 					sDataProvider.AddParameter( "@Password", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.PasswordSize, user.Password );
@@ -34,11 +34,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					user.Key = (int)returnValueParameter.Value;
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -47,8 +47,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "DeleteUser";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, user.Key );
 					SqlParameter returnValueParameter = sDataProvider.AddReturnValueParameter();
@@ -56,11 +56,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
@@ -101,8 +101,8 @@ namespace Bespoke.ResearchExpert.Data
 			Assert.ParamIsNotNull( sDataProvider );
 			lock ( sDataProvider )
 			{
-			try
-			{
+				try
+				{
 					sDataProvider.CommandText = "UpdateUser";
 					sDataProvider.AddParameter( "@Key", SqlDbType.Int, ParameterDirection.Input, UserRecord.KeySize, user.Key );
 					sDataProvider.AddParameter( "@Username", SqlDbType.VarChar, ParameterDirection.Input, UserRecord.UsernameSize, user.Username );
@@ -116,11 +116,11 @@ namespace Bespoke.ResearchExpert.Data
 					sDataProvider.ExecuteNonQuery();
 
 					return Convert.ToBoolean( returnValueParameter.Value );
-			}
-			finally
-			{
-				sDataProvider.ResetQuery();
-			}
+				}
+				finally
+				{
+					sDataProvider.ResetQuery();
+				}
 			}
 		}
 
