@@ -67,6 +67,11 @@ namespace Bespoke.MultiTouch.SurfaceCommand
 
         private GameState mState;
 
+        /// <summary>
+        /// The touch that last added a waypoint; it adds no more while it stays.
+        /// </summary>
+        private Guid mWaypointTouchID;
+
         private Button mSelectButton;
         private Button mDeselectButton;
         private Button mWaypointButton;
@@ -150,8 +155,8 @@ namespace Bespoke.MultiTouch.SurfaceCommand
             mFormationButton = new Button(mUIManager, "Formation", @"Content\Textures\UI\formation", GameplayScreen.ButtonWidth, GameplayScreen.ButtonHeight, new Point((GameplayScreen.ButtonWidth + 10) * 4, viewport.Height - GameplayScreen.ButtonHeight - GameplayScreen.ButtonYOffset), string.Empty, @"Content\Textures\UI\formation_pressed");
             mFormationButton.KeyBinding = Keys.B;
             mFormationButton.Click += new EventHandler(mFormationButton_Click);
-            // The formation button uses its own click handler, so this State is never read. The
-            // Tag is still needed because the touch loop casts every button's Tag to
+            // The formation button uses its own click handler, so this State never changes the
+            // mode. The Tag is still needed because the touch loop casts every button's Tag to
             // ButtonTagData.
             mFormationButton.Tag = new ButtonTagData(false, GameState.Normal);
             mUIManager.AddControl(mFormationButton);
@@ -380,6 +385,7 @@ namespace Bespoke.MultiTouch.SurfaceCommand
 
                 // Check UI and process it accordingly
                 bool uiPress = true;
+                bool modeReleased = false;
                 foreach (Button button in mUIButtons)
                 {
                     // Every button in mUIButtons must carry a ButtonTagData Tag, or this cast
@@ -406,16 +412,17 @@ namespace Bespoke.MultiTouch.SurfaceCommand
                     }
                     else
                     {
+                        // The finger holding the current mode's button has left it.
+                        modeReleased |= tagData.IsPressed && tagData.State == mState;
                         tagData.IsPressed = false;
                         button.State = Button.ButtonState.Normal;
                     }
                 }
 
-                // Each frame this runs, the mode drops back to Normal unless some touch is on a
-                // button. A touch mode therefore lasts only while a finger stays on its button,
-                // and a mode set by key or mouse is cleared by the next touch frame that misses
-                // every button.
-                if (uiPress)
+                // A touch mode lasts only while a finger stays on its button, and drops back to
+                // Normal when that finger leaves. A mode set by key or mouse lasts until a mode
+                // button is clicked again.
+                if (modeReleased)
                 {
                     mState = GameState.Normal;
                 }
@@ -581,11 +588,12 @@ namespace Bespoke.MultiTouch.SurfaceCommand
                                 testPoints.Remove(ftirPoint);
                             }
                         }
-                        // A waypoint is added only when exactly one touch lies outside the button.
-                        // This happens on every frame that touch is present.
-                        if (testPoints.Count == 1)
+                        // A waypoint is added only when exactly one touch lies outside the button,
+                        // once for each such touch.
+                        if (testPoints.Count == 1 && testPoints[0].ID != mWaypointTouchID)
                         {
                             FtirPoint ftirPoint = testPoints[0];
+                            mWaypointTouchID = ftirPoint.ID;
                             Vector2 point = new Vector2(ftirPoint.Rectangle.X + ftirPoint.Rectangle.Width / 2.0f, ftirPoint.Rectangle.Y + ftirPoint.Rectangle.Height / 2.0f);
                             // Move the selected actors to the new location
                             Vector3 location = this.SelectDestination(point.X, point.Y);
@@ -694,14 +702,18 @@ namespace Bespoke.MultiTouch.SurfaceCommand
             Debug.WriteLine("Mode Button Fired");
             Assert.IsTrue("sender", sender is Button);
 
-            // A mode button only takes effect from Normal. While another mode is active, pressing
-            // a second mode button does nothing.
+            // A mode button only takes effect from Normal. While a mode is active, a mode button
+            // returns to Normal, so the next click can pick another mode.
             if (mState == GameState.Normal)
             {
                 Button button = (Button)sender;
                 ButtonTagData tagData = (ButtonTagData)button.Tag;
 
                 this.mState = tagData.State;
+            }
+            else
+            {
+                this.mState = GameState.Normal;
             }
         }
 

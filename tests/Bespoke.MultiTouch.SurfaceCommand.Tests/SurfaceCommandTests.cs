@@ -99,9 +99,13 @@ namespace SurfaceCommandTests
             {
                 DynamicActor charlie = run.Unit("Charlie");
                 bool visitedFirst = false;
-                Assert.True(run.RunUntil(() => (visitedFirst |= Near(charlie, P1)) && Near(charlie, P2) && Stopped(run), 20));
+                int mostQueued = 0;
+                Assert.True(run.RunUntil(() => (mostQueued = Math.Max(mostQueued, run.Selection.WaypointCount)) >= 0 &&
+                    (visitedFirst |= Near(charlie, P1)) && Near(charlie, P2) && Stopped(run), 20));
                 Assert.Equal("Charlie ", run.Selection.ToString());
                 Assert.False(run.Selection.IsPatrolling);
+                // Each touch queues its point once, however long it is held.
+                Assert.InRange(mostQueued, 1, 2);
             }
         }
 
@@ -125,6 +129,22 @@ namespace SurfaceCommandTests
                 }, 25));
                 Assert.True(run.Selection.IsPatrolling);
                 Assert.True(run.RunUntil(() => Near(charlie, P2), 5));
+            }
+        }
+
+        [Fact]
+        public void ZPicksSelectModeUntilItIsPressedAgain()
+        {
+            using (SurfaceCommandRun run = new SurfaceCommandRun())
+            {
+                run.Press(Keys.Z);
+                run.Click(SurfaceCommandRun.ScreenOf("Alpha"));
+                run.Click(SurfaceCommandRun.ScreenOf("Bravo"));
+                Assert.Equal(2, run.Selection.ActorCount);
+
+                run.Press(Keys.Z);
+                run.Click(At(P1));
+                Assert.True(run.Unit("Alpha").IsEnRoute);
             }
         }
 
