@@ -231,8 +231,10 @@ namespace Bespoke.MultiTouch.MouseEmulation
 
         private void mAboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var aboutbox = new AboutBox();
-            aboutbox.ShowDialog();
+            using (var aboutbox = new AboutBox())
+            {
+                aboutbox.ShowDialog();
+            }
         }
 
         private void mExitToolStripMenuItem_Click(object sender, EventArgs e)

@@ -12,12 +12,17 @@ namespace Bespoke.MultiTouch.MouseEmulation
     static class Program
     {
         /// <summary>
-        /// Runs the main form until it closes.
+        /// Runs the main form until it closes; a form that closed while starting (its message
+        /// shown) is disposed and is not run.
         /// </summary>
         [STAThread]
         static void Main()
         {
-            Application.Run(new MainForm());
+            MainForm mainForm = new MainForm();
+            if (!mainForm.IsDisposed)
+            {
+                Application.Run(mainForm);
+            }
         }
     }
 }

@@ -2,11 +2,13 @@
  * The tray program's main form: it starts hidden and moves the pointer from touches (not while
  * paused, and again after Stop and Start), and its
  * settings window keeps (OK), restores (Cancel) or resets (Restore Defaults) the mouseEmulator
- * settings.
+ * settings. When the surface cannot be created, the program shows the message and ends.
  */
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -88,6 +90,19 @@ namespace Bespoke.MultiTouch.MouseEmulation.Tests
                 Field<ToolStripMenuItem>("mStopMouseEmulationToolStripMenuItem").PerformClick();
                 display.Collect(TimeSpan.FromSeconds(20), delegate { return display.Pointer == ScreenCenter(finger); });
                 Assert.Equal(ScreenCenter(finger), display.Pointer);
+            }
+        }
+
+        [Fact]
+        public void WithoutASettingsFileTheProgramShowsTheMessageAndEnds()
+        {
+            File.Delete(ConfigFile);
+
+            // The message box is modal: xdotool presses its OK once it shows.
+            using (Process answer = Process.Start("xdotool", "search --sync --onlyvisible --name \"^Multi-Touch Mouse Emulator$\" windowfocus key Return"))
+            {
+                typeof(MainForm).Assembly.EntryPoint.Invoke(null, null);
+                answer.WaitForExit();
             }
         }
 
