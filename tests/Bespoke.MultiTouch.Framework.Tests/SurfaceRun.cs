@@ -1,5 +1,5 @@
 /*
- * Runs an FtirSurface, as 014 HelloWorld does, on frames made here: the camera stand-in plays them
+ * Runs an FtirSurface, as HelloWorld does, on frames made here: the camera stand-in plays them
  * from a folder. Each frame carries its number in the blue channel of pixel (0, 0) (too dark to
  * be a blob), so every FtirFrameReceived can be matched to the frame it came from. The first
  * frames are background frames for the surface's start-up background capture.

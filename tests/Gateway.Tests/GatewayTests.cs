@@ -34,7 +34,7 @@ namespace GatewayTests
         [Fact]
         public void DefaultsOfServerAndClientFindEachOther()
         {
-            // 008's default LocalBroadcast and 007's default Both with no address.
+            // the server's default LocalBroadcast and the client's default Both with no address.
             Run("defaults", new Transmitter(Port, null, TransmissionType.LocalBroadcast), new Receiver(IPAddress.Loopback, Port, TransmissionType.Both));
         }
 
