@@ -15,7 +15,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Threading;
-using QuataDor;
+using OptiTrack;
 
 namespace NaturalPoint
 {

@@ -5,7 +5,7 @@
  */
 using System;
 using System.Collections;
-using QuataDor;
+using OptiTrack;
 
 namespace NaturalPoint
 {

@@ -4,7 +4,7 @@
  * last Reset, so Reset recentres on the current head position.
  */
 using System;
-using QuataDor;
+using OptiTrack;
 
 namespace NaturalPoint
 {

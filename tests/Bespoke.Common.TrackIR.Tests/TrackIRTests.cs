@@ -4,7 +4,7 @@
 using System;
 using System.IO;
 using Bespoke.Common.TrackIR;
-using QuataDor;
+using OptiTrack;
 using Xunit;
 
 namespace TrackIRTests

@@ -1,5 +1,5 @@
 /*
- * Polls a NaturalPoint TrackIR camera through the QuataDor interop: the first camera of the camera
+ * Polls a NaturalPoint TrackIR camera through the OptiTrack interop: the first camera of the camera
  * collection is opened and started, and each Update takes its newest frame and updates the head
  * vector from it, whose X, Y, Z, Yaw, Pitch and Roll are the head pose.
  * The camera collection and the vector are NaturalPoint's COM classes, unless the environment
@@ -8,7 +8,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using QuataDor;
+using OptiTrack;
 
 namespace Bespoke.Common.TrackIR
 {

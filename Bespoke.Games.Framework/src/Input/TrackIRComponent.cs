@@ -168,7 +168,7 @@ namespace Bespoke.Games.Framework.Input
     public override void Update(GameTime gameTime)
     {
       // The frame is released straight away because only the computed pose is used here.
-      QuataDor.NPCameraFrame frame = mTrackIR.Update();
+      OptiTrack.NPCameraFrame frame = mTrackIR.Update();
       if (frame != null)
       {
         frame.Free();
@@ -188,7 +188,7 @@ namespace Bespoke.Games.Framework.Input
       base.Update(gameTime);
     }
 
-    public void DrawFrame(QuataDor.NPCameraFrame frame, int handle)
+    public void DrawFrame(OptiTrack.NPCameraFrame frame, int handle)
     {
       mTrackIR.DrawFrame(frame, handle);
     }

@@ -7,7 +7,7 @@
  * Removing a handler unadvises the matching sink, and removing the last one releases the
  * connection point so that the next add looks it up again.
  */
-namespace QuataDor
+namespace OptiTrack
 {
     using System;
     using System.Collections;

@@ -3,7 +3,7 @@
  * type-library importer gives them: each coclass interface carries the IID of its class's default
  * interface and names the class that creates it, so `new NPCamera()` makes an NPCameraClass.
  */
-namespace QuataDor
+namespace OptiTrack
 {
     using System.Runtime.InteropServices;
 

@@ -1,8 +1,8 @@
-using QuataDor;
+using OptiTrack;
 using System;
 using System.Collections.Generic;
 
-namespace QuataDor
+namespace OptiTrack
 {
 using System;
 using System.Collections;
@@ -100,7 +100,7 @@ public interface INPVector3
 /// runtime finds the event interface to hook up the camera events.
 /// </summary>
 [Guid("77686C4C-8402-42CE-ADF2-913B53E0A25B")]
-[ComSourceInterfaces("QuataDor._INPCameraEvents\0\0")]
+[ComSourceInterfaces("OptiTrack._INPCameraEvents\0\0")]
 [ComImport()]
 [ClassInterface(ClassInterfaceType.None)]
 [TypeLibType(TypeLibTypeFlags.FCanCreate)]
@@ -171,7 +171,7 @@ public class NPCameraClass : INPCamera, NPCamera, _INPCameraEvents_Event
 /// </summary>
 [DefaultMember("Item")]
 [Guid("1CA83C6F-70A6-40EB-836F-D9EEC0BD168F")]
-[ComSourceInterfaces("QuataDor._INPCameraCollectionEvents\0\0")]
+[ComSourceInterfaces("OptiTrack._INPCameraCollectionEvents\0\0")]
 [ClassInterface(ClassInterfaceType.None)]
 [ComImport()]
 [TypeLibType(TypeLibTypeFlags.FCanCreate)]

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace QuataDor
+namespace OptiTrack
 {
     using System;
     using System.Runtime.CompilerServices;
