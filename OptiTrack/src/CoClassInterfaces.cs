@@ -55,7 +55,7 @@ namespace OptiTrack
     {
     }
 
-    [ComEventInterface(typeof(_INPCameraEvents), typeof(_INPCameraEvents_EventProvider)), TypeLibType((short) 0x10), ComVisible(false)]
+    [ComEventInterface(typeof(_INPCameraEvents), typeof(_INPCameraEvents_EventProvider)), TypeLibType(TypeLibTypeFlags.FHidden), ComVisible(false)]
     public interface _INPCameraEvents_Event
     {
         event _INPCameraEvents_FrameAvailableEventHandler FrameAvailable;
@@ -63,7 +63,7 @@ namespace OptiTrack
         event _INPCameraEvents_FrameAvailableIdCameraEventHandler FrameAvailableIdCamera;
     }
 
-    [ComEventInterface(typeof(_INPCameraCollectionEvents), typeof(_INPCameraCollectionEvents_EventProvider)), TypeLibType((short) 0x10), ComVisible(false)]
+    [ComEventInterface(typeof(_INPCameraCollectionEvents), typeof(_INPCameraCollectionEvents_EventProvider)), TypeLibType(TypeLibTypeFlags.FHidden), ComVisible(false)]
     public interface _INPCameraCollectionEvents_Event
     {
         event _INPCameraCollectionEvents_DeviceRemovalEventHandler DeviceRemoval;

@@ -54,30 +54,30 @@ namespace OptiTrack
         /// Called by the connection point for every advised sink. The null check is needed because
         /// sinks created for the other two events leave this field empty.
         /// </summary>
-        public void FrameAvailable(NPCamera a)
+        public void FrameAvailable(NPCamera pCamera)
         {
             if (this.m_FrameAvailableDelegate != null)
             {
-                this.m_FrameAvailableDelegate(a);
+                this.m_FrameAvailableDelegate(pCamera);
             }
         }
 
         /// <summary>
         /// The three arguments are forwarded unchanged and in the same order.
         /// </summary>
-        public void FrameAvailableIdCamera(NPCamera a, int b, int c)
+        public void FrameAvailableIdCamera(NPCamera pCamera, int Group, int Id)
         {
             if (this.m_FrameAvailableIdCameraDelegate != null)
             {
-                this.m_FrameAvailableIdCameraDelegate(a, b, c);
+                this.m_FrameAvailableIdCameraDelegate(pCamera, Group, Id);
             }
         }
 
-        public void SwitchChange(NPCamera a, int b)
+        public void SwitchChange(NPCamera pCamera, int lNewSwitchState)
         {
             if (this.m_SwitchChangeDelegate != null)
             {
-                this.m_SwitchChangeDelegate(a, b);
+                this.m_SwitchChangeDelegate(pCamera, lNewSwitchState);
             }
         }
     }
@@ -114,7 +114,7 @@ namespace OptiTrack
         event _INPCameraEvents_SwitchChangeEventHandler _INPCameraEvents_Event.SwitchChange { add { this.add_SwitchChange(value); } remove { this.remove_SwitchChange(value); } }
         event _INPCameraEvents_FrameAvailableIdCameraEventHandler _INPCameraEvents_Event.FrameAvailableIdCamera { add { this.add_FrameAvailableIdCamera(value); } remove { this.remove_FrameAvailableIdCamera(value); } }
 
-        public void add_FrameAvailable(_INPCameraEvents_FrameAvailableEventHandler A_0)
+        public void add_FrameAvailable(_INPCameraEvents_FrameAvailableEventHandler handler)
         {
             // Locks on the provider itself, so concurrent adds and removes cannot both see a null
             // connection point or change the sink list at the same time. The finally block
@@ -134,7 +134,7 @@ namespace OptiTrack
                     byte[] buffer = new byte[] { 0xc5, 0x57, 11, 0xa5, 0x72, 0x74, 0x16, 0x4f, 0xbc, 20, 0x23, 0x45, 0xb8, 210, 0x4b, 0xfd };
                     guid = new Guid(buffer);
                     this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-                    this.m_ConnectionPoint = (IConnectionPoint) point;
+                    this.m_ConnectionPoint = point;
                     this.m_aEventSinkHelpers = new ArrayList();
                 }
                 _INPCameraEvents_SinkHelper sink = new _INPCameraEvents_SinkHelper();
@@ -146,7 +146,7 @@ namespace OptiTrack
                 // Cookie and delegate are stored only after Advise returns. If Advise throws, the
                 // sink is never added to the list.
                 sink.m_dwCookie = pdwCookie;
-                sink.m_FrameAvailableDelegate = A_0;
+                sink.m_FrameAvailableDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sink);
             }
             finally
@@ -159,7 +159,7 @@ namespace OptiTrack
         /// Same steps as add_FrameAvailable, except that the sink's FrameAvailableIdCamera delegate
         /// is the field that gets filled.
         /// </summary>
-        public void add_FrameAvailableIdCamera(_INPCameraEvents_FrameAvailableIdCameraEventHandler A_0)
+        public void add_FrameAvailableIdCamera(_INPCameraEvents_FrameAvailableIdCameraEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -171,14 +171,14 @@ namespace OptiTrack
                     byte[] buffer = new byte[] { 0xc5, 0x57, 11, 0xa5, 0x72, 0x74, 0x16, 0x4f, 0xbc, 20, 0x23, 0x45, 0xb8, 210, 0x4b, 0xfd };
                     guid = new Guid(buffer);
                     this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-                    this.m_ConnectionPoint = (IConnectionPoint) point;
+                    this.m_ConnectionPoint = point;
                     this.m_aEventSinkHelpers = new ArrayList();
                 }
                 _INPCameraEvents_SinkHelper sink = new _INPCameraEvents_SinkHelper();
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(sink, out pdwCookie);
                 sink.m_dwCookie = pdwCookie;
-                sink.m_FrameAvailableIdCameraDelegate = A_0;
+                sink.m_FrameAvailableIdCameraDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sink);
             }
             finally
@@ -191,7 +191,7 @@ namespace OptiTrack
         /// Same steps as add_FrameAvailable, except that the sink's SwitchChange delegate is the
         /// field that gets filled.
         /// </summary>
-        public void add_SwitchChange(_INPCameraEvents_SwitchChangeEventHandler A_0)
+        public void add_SwitchChange(_INPCameraEvents_SwitchChangeEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -203,14 +203,14 @@ namespace OptiTrack
                     byte[] buffer = new byte[] { 0xc5, 0x57, 11, 0xa5, 0x72, 0x74, 0x16, 0x4f, 0xbc, 20, 0x23, 0x45, 0xb8, 210, 0x4b, 0xfd };
                     guid = new Guid(buffer);
                     this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-                    this.m_ConnectionPoint = (IConnectionPoint) point;
+                    this.m_ConnectionPoint = point;
                     this.m_aEventSinkHelpers = new ArrayList();
                 }
                 _INPCameraEvents_SinkHelper sink = new _INPCameraEvents_SinkHelper();
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(sink, out pdwCookie);
                 sink.m_dwCookie = pdwCookie;
-                sink.m_SwitchChangeDelegate = A_0;
+                sink.m_SwitchChangeDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sink);
             }
             finally
@@ -231,11 +231,11 @@ namespace OptiTrack
             byte[] buffer = new byte[] { 0xc5, 0x57, 11, 0xa5, 0x72, 0x74, 0x16, 0x4f, 0xbc, 20, 0x23, 0x45, 0xb8, 210, 0x4b, 0xfd };
             guid = new Guid(buffer);
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = (IConnectionPoint) point;
+            this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
-        public void remove_FrameAvailable(_INPCameraEvents_FrameAvailableEventHandler A_0)
+        public void remove_FrameAvailable(_INPCameraEvents_FrameAvailableEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -259,7 +259,7 @@ namespace OptiTrack
                             // delegate built from the same method and instance still finds the
                             // sink. Only the first match is removed, so a handler added twice
                             // needs two removes.
-                            if ((helper.m_FrameAvailableDelegate != null) && helper.m_FrameAvailableDelegate.Equals(A_0))
+                            if ((helper.m_FrameAvailableDelegate != null) && helper.m_FrameAvailableDelegate.Equals(handler))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(index);
                                 // Unadvise takes the cookie recorded by the add that created this
@@ -296,7 +296,7 @@ namespace OptiTrack
         /// Same search and release rules as remove_FrameAvailable, matching on the
         /// FrameAvailableIdCamera delegate field.
         /// </summary>
-        public void remove_FrameAvailableIdCamera(_INPCameraEvents_FrameAvailableIdCameraEventHandler A_0)
+        public void remove_FrameAvailableIdCamera(_INPCameraEvents_FrameAvailableIdCameraEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -310,7 +310,7 @@ namespace OptiTrack
                         while (true)
                         {
                             _INPCameraEvents_SinkHelper helper = (_INPCameraEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                            if ((helper.m_FrameAvailableIdCameraDelegate != null) && helper.m_FrameAvailableIdCameraDelegate.Equals(A_0))
+                            if ((helper.m_FrameAvailableIdCameraDelegate != null) && helper.m_FrameAvailableIdCameraDelegate.Equals(handler))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(index);
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -340,7 +340,7 @@ namespace OptiTrack
         /// Same search and release rules as remove_FrameAvailable, matching on the SwitchChange
         /// delegate field.
         /// </summary>
-        public void remove_SwitchChange(_INPCameraEvents_SwitchChangeEventHandler A_0)
+        public void remove_SwitchChange(_INPCameraEvents_SwitchChangeEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -354,7 +354,7 @@ namespace OptiTrack
                         while (true)
                         {
                             _INPCameraEvents_SinkHelper helper = (_INPCameraEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                            if ((helper.m_SwitchChangeDelegate != null) && helper.m_SwitchChangeDelegate.Equals(A_0))
+                            if ((helper.m_SwitchChangeDelegate != null) && helper.m_SwitchChangeDelegate.Equals(handler))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(index);
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -408,30 +408,30 @@ namespace OptiTrack
             this.m_FrameAvailableIdDelegate = null;
         }
 
-        public void DeviceArrival(NPCamera a)
+        public void DeviceArrival(NPCamera pCamera)
         {
             if (this.m_DeviceArrivalDelegate != null)
             {
-                this.m_DeviceArrivalDelegate(a);
+                this.m_DeviceArrivalDelegate(pCamera);
             }
         }
 
-        public void DeviceRemoval(NPCamera a)
+        public void DeviceRemoval(NPCamera pCamera)
         {
             if (this.m_DeviceRemovalDelegate != null)
             {
-                this.m_DeviceRemovalDelegate(a);
+                this.m_DeviceRemovalDelegate(pCamera);
             }
         }
 
         /// <summary>
         /// The two integers are passed on unchanged and in order.
         /// </summary>
-        public void FrameAvailableId(int a, int b)
+        public void FrameAvailableId(int Group, int Id)
         {
             if (this.m_FrameAvailableIdDelegate != null)
             {
-                this.m_FrameAvailableIdDelegate(a, b);
+                this.m_FrameAvailableIdDelegate(Group, Id);
             }
         }
     }
@@ -460,7 +460,7 @@ namespace OptiTrack
         event _INPCameraCollectionEvents_DeviceArrivalEventHandler _INPCameraCollectionEvents_Event.DeviceArrival { add { this.add_DeviceArrival(value); } remove { this.remove_DeviceArrival(value); } }
         event _INPCameraCollectionEvents_FrameAvailableIdEventHandler _INPCameraCollectionEvents_Event.FrameAvailableId { add { this.add_FrameAvailableId(value); } remove { this.remove_FrameAvailableId(value); } }
 
-        public void add_DeviceArrival(_INPCameraCollectionEvents_DeviceArrivalEventHandler A_0)
+        public void add_DeviceArrival(_INPCameraCollectionEvents_DeviceArrivalEventHandler handler)
         {
             // Locks on the provider so the lazy lookup and list changes cannot interleave with
             // other adds and removes. The finally block always releases the lock.
@@ -477,7 +477,7 @@ namespace OptiTrack
                     byte[] buffer = new byte[] { 0xda, 0x9d, 0x6f, 7, 0x22, 20, 0x4d, 0x4b, 0x92, 0x6a, 150, 0x1d, 0xf5, 0x72, 0x5b, 90 };
                     guid = new Guid(buffer);
                     this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-                    this.m_ConnectionPoint = (IConnectionPoint) point;
+                    this.m_ConnectionPoint = point;
                     this.m_aEventSinkHelpers = new ArrayList();
                 }
                 _INPCameraCollectionEvents_SinkHelper sink = new _INPCameraCollectionEvents_SinkHelper();
@@ -486,7 +486,7 @@ namespace OptiTrack
                 // calls.
                 this.m_ConnectionPoint.Advise(sink, out pdwCookie);
                 sink.m_dwCookie = pdwCookie;
-                sink.m_DeviceArrivalDelegate = A_0;
+                sink.m_DeviceArrivalDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sink);
             }
             finally
@@ -498,7 +498,7 @@ namespace OptiTrack
         /// <summary>
         /// Same as add_DeviceArrival, filling only the sink's DeviceRemoval delegate.
         /// </summary>
-        public void add_DeviceRemoval(_INPCameraCollectionEvents_DeviceRemovalEventHandler A_0)
+        public void add_DeviceRemoval(_INPCameraCollectionEvents_DeviceRemovalEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -510,14 +510,14 @@ namespace OptiTrack
                     byte[] buffer = new byte[] { 0xda, 0x9d, 0x6f, 7, 0x22, 20, 0x4d, 0x4b, 0x92, 0x6a, 150, 0x1d, 0xf5, 0x72, 0x5b, 90 };
                     guid = new Guid(buffer);
                     this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-                    this.m_ConnectionPoint = (IConnectionPoint) point;
+                    this.m_ConnectionPoint = point;
                     this.m_aEventSinkHelpers = new ArrayList();
                 }
                 _INPCameraCollectionEvents_SinkHelper sink = new _INPCameraCollectionEvents_SinkHelper();
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(sink, out pdwCookie);
                 sink.m_dwCookie = pdwCookie;
-                sink.m_DeviceRemovalDelegate = A_0;
+                sink.m_DeviceRemovalDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sink);
             }
             finally
@@ -529,7 +529,7 @@ namespace OptiTrack
         /// <summary>
         /// Same as add_DeviceArrival, filling only the sink's FrameAvailableId delegate.
         /// </summary>
-        public void add_FrameAvailableId(_INPCameraCollectionEvents_FrameAvailableIdEventHandler A_0)
+        public void add_FrameAvailableId(_INPCameraCollectionEvents_FrameAvailableIdEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -541,14 +541,14 @@ namespace OptiTrack
                     byte[] buffer = new byte[] { 0xda, 0x9d, 0x6f, 7, 0x22, 20, 0x4d, 0x4b, 0x92, 0x6a, 150, 0x1d, 0xf5, 0x72, 0x5b, 90 };
                     guid = new Guid(buffer);
                     this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-                    this.m_ConnectionPoint = (IConnectionPoint) point;
+                    this.m_ConnectionPoint = point;
                     this.m_aEventSinkHelpers = new ArrayList();
                 }
                 _INPCameraCollectionEvents_SinkHelper sink = new _INPCameraCollectionEvents_SinkHelper();
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(sink, out pdwCookie);
                 sink.m_dwCookie = pdwCookie;
-                sink.m_FrameAvailableIdDelegate = A_0;
+                sink.m_FrameAvailableIdDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sink);
             }
             finally
@@ -569,11 +569,11 @@ namespace OptiTrack
             byte[] buffer = new byte[] { 0xda, 0x9d, 0x6f, 7, 0x22, 20, 0x4d, 0x4b, 0x92, 0x6a, 150, 0x1d, 0xf5, 0x72, 0x5b, 90 };
             guid = new Guid(buffer);
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = (IConnectionPoint) point;
+            this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
-        public void remove_DeviceArrival(_INPCameraCollectionEvents_DeviceArrivalEventHandler A_0)
+        public void remove_DeviceArrival(_INPCameraCollectionEvents_DeviceArrivalEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -591,7 +591,7 @@ namespace OptiTrack
                             _INPCameraCollectionEvents_SinkHelper helper = (_INPCameraCollectionEvents_SinkHelper) this.m_aEventSinkHelpers[index];
                             // Matches by delegate equality and removes only the first matching
                             // sink, then stops searching.
-                            if ((helper.m_DeviceArrivalDelegate != null) && helper.m_DeviceArrivalDelegate.Equals(A_0))
+                            if ((helper.m_DeviceArrivalDelegate != null) && helper.m_DeviceArrivalDelegate.Equals(handler))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(index);
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -623,7 +623,7 @@ namespace OptiTrack
         /// Same search and release rules as remove_DeviceArrival, matching on the DeviceRemoval
         /// delegate.
         /// </summary>
-        public void remove_DeviceRemoval(_INPCameraCollectionEvents_DeviceRemovalEventHandler A_0)
+        public void remove_DeviceRemoval(_INPCameraCollectionEvents_DeviceRemovalEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -637,7 +637,7 @@ namespace OptiTrack
                         while (true)
                         {
                             _INPCameraCollectionEvents_SinkHelper helper = (_INPCameraCollectionEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                            if ((helper.m_DeviceRemovalDelegate != null) && helper.m_DeviceRemovalDelegate.Equals(A_0))
+                            if ((helper.m_DeviceRemovalDelegate != null) && helper.m_DeviceRemovalDelegate.Equals(handler))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(index);
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -667,7 +667,7 @@ namespace OptiTrack
         /// Same search and release rules as remove_DeviceArrival, matching on the FrameAvailableId
         /// delegate.
         /// </summary>
-        public void remove_FrameAvailableId(_INPCameraCollectionEvents_FrameAvailableIdEventHandler A_0)
+        public void remove_FrameAvailableId(_INPCameraCollectionEvents_FrameAvailableIdEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -681,7 +681,7 @@ namespace OptiTrack
                         while (true)
                         {
                             _INPCameraCollectionEvents_SinkHelper helper = (_INPCameraCollectionEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                            if ((helper.m_FrameAvailableIdDelegate != null) && helper.m_FrameAvailableIdDelegate.Equals(A_0))
+                            if ((helper.m_FrameAvailableIdDelegate != null) && helper.m_FrameAvailableIdDelegate.Equals(handler))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(index);
                                 this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -713,7 +713,7 @@ namespace OptiTrack
     /// declaration order. Members must therefore stay in exactly this order, and the DispIds must
     /// match those of the native interface.
     /// </summary>
-    [ComImport, Guid("9124CA00-9296-4E89-973D-4F3C502E36CA"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("9124CA00-9296-4E89-973D-4F3C502E36CA"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface INPAvi
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(50)]
@@ -727,7 +727,7 @@ namespace OptiTrack
         void AddFrame([In, MarshalAs(UnmanagedType.Interface)] NPCamera pCamera, [In, MarshalAs(UnmanagedType.Interface)] NPCameraFrame pFrame);
     }
 
-    [ComImport, Guid("ADE1E272-C86A-460D-B7B9-3051F310E4D0"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("ADE1E272-C86A-460D-B7B9-3051F310E4D0"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface INPCamera
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(50)]
@@ -774,7 +774,7 @@ namespace OptiTrack
         void SetVideo([In] bool fOn);
     }
 
-    [ComImport, TypeLibType((short) 0x1040), DefaultMember("Item"), Guid("28E501BB-FDD9-46CF-A112-741587110F0E")]
+    [ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), DefaultMember("Item"), Guid("28E501BB-FDD9-46CF-A112-741587110F0E")]
     public interface INPCameraCollection : IEnumerable
     {
         /// <summary>
@@ -782,7 +782,7 @@ namespace OptiTrack
         /// COM enumerator as an IEnumerator so that foreach works, and new hides the inherited
         /// IEnumerable.GetEnumerator with this imported one.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4), TypeLibFunc((short) 1)]
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4), TypeLibFunc(TypeLibFuncFlags.FRestricted)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new IEnumerator GetEnumerator();
         /// <summary>
@@ -798,14 +798,14 @@ namespace OptiTrack
         void Synchronize();
     }
 
-    [ComImport, TypeLibType((short) 0x1040), Guid("73CF9A64-837A-4F05-9BF6-8A253CE16E46"), DefaultMember("Item")]
+    [ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), Guid("73CF9A64-837A-4F05-9BF6-8A253CE16E46"), DefaultMember("Item")]
     public interface INPCameraFrame : IEnumerable
     {
         /// <summary>
         /// Enumerates the frame's contents through the same enumeration id and custom marshaler as
         /// the camera collection.
         /// </summary>
-        [DispId(-4), TypeLibFunc((short) 1), MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(-4), TypeLibFunc(TypeLibFuncFlags.FRestricted), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new IEnumerator GetEnumerator();
         /// <summary>
@@ -818,14 +818,14 @@ namespace OptiTrack
         void Free();
     }
 
-    [ComImport, TypeLibType((short) 0x1040), Guid("6E439CE4-AB0D-44B8-BF1E-644C5CC489DC")]
+    [ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), Guid("6E439CE4-AB0D-44B8-BF1E-644C5CC489DC")]
     public interface INPObject
     {
         [DispId(50), MethodImpl(MethodImplOptions.InternalCall)]
         void Transform([In, MarshalAs(UnmanagedType.Interface)] NPCamera pCamera);
     }
 
-    [ComImport, Guid("0EDD3505-855C-4D91-A9C1-DCBEC1B816FA"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("0EDD3505-855C-4D91-A9C1-DCBEC1B816FA"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface INPSmoothing
     {
         /// <summary>
@@ -838,7 +838,7 @@ namespace OptiTrack
         void Reset();
     }
 
-    [ComImport, Guid("9124C9A8-9296-4E89-973D-4F3C502E36CA"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("9124C9A8-9296-4E89-973D-4F3C502E36CA"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface INPVector
     {
         [DispId(1)]
