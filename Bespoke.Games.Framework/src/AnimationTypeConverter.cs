@@ -13,8 +13,8 @@ namespace Bespoke.Games.Framework
 
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
-            AnimatedDynamicActor adapter = context.Instance as AnimatedDynamicActor;
-            if (adapter != null)
+            AnimatedDynamicActor actor = context.Instance as AnimatedDynamicActor;
+            if (actor != null)
             {
                 return true;
             }
@@ -26,12 +26,12 @@ namespace Bespoke.Games.Framework
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            AnimatedDynamicActor adapter = context.Instance as AnimatedDynamicActor;
-            if (adapter != null)
+            AnimatedDynamicActor actor = context.Instance as AnimatedDynamicActor;
+            if (actor != null)
             {
                 // The names are read from the actor's Animations each time the standard values are
                 // requested.
-                return new StandardValuesCollection(adapter.Animations);
+                return new StandardValuesCollection(actor.Animations);
             }
             else
             {

@@ -495,9 +495,9 @@ namespace Bespoke.Games.Framework
                         sprite.Draw(gameTime);
                     }
 
-                    foreach (String2D String2D in sInstance.mSceneObjects[SceneObjectType.String2D].Values)
+                    foreach (String2D string2D in sInstance.mSceneObjects[SceneObjectType.String2D].Values)
                     {
-                        String2D.Draw(gameTime);
+                        string2D.Draw(gameTime);
                     }
                     #endregion
                 }
@@ -519,8 +519,8 @@ namespace Bespoke.Games.Framework
 
                 // Depth 0 maps to the near clip plane and depth 1 to the far plane. Unprojecting
                 // both gives two points on the ray through the pixel.
-                Vector3 nearPoint = new Vector3((float)x, (float)y, 0f);
-                Vector3 farPoint = new Vector3((float)x, (float)y, 1.0f);
+                Vector3 nearPoint = new Vector3(x, y, 0f);
+                Vector3 farPoint = new Vector3(x, y, 1.0f);
 
                 // start with identity world, as per normal MatrixUnproject is being used.
                 Matrix world = Matrix.Identity;

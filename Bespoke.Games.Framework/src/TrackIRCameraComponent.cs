@@ -189,12 +189,9 @@ namespace Bespoke.Games.Framework
             mVelocity *= mDragFactor;
             mPosition += mVelocity * elapsedSeconds;
 
-            Vector3 strafeXInput = mRight * strafeInput.X;
-            mPosition += strafeXInput;
-            Vector3 strafeY = mOrientation * strafeInput.Y;
-            mPosition += strafeY;
-            Vector3 strafeZ = mDirection * strafeInput.Z;
-            mPosition += strafeZ;
+            mPosition += mRight * strafeInput.X;
+            mPosition += mOrientation * strafeInput.Y;
+            mPosition += mDirection * strafeInput.Z;
 
             UpdateWorldPositions();
 

@@ -244,7 +244,7 @@ namespace Bespoke.Games.Framework.SceneLoading
 					mUIManager.AddControl(button.ToButton(mUIManager));
 				}
 
-				((GameComponent)mUIManager).Initialize();
+				mUIManager.Initialize();
 			}
 
 			// Obtain the graphics service, refreshing the GraphicsDeviceManager when one is in use
