@@ -495,9 +495,9 @@ namespace Bespoke.Games.Framework.Input
         private void ToggleDisplayMode()
         {
             int displayMode = (int)mDisplayMode + 1;
-            // The value 5 is ShowPointTracking, the last mode, so the cycle wraps back to Normal.
+            // ShowPointTracking is the last mode, so the cycle wraps back to Normal.
             // A new enum member would also need this bound changed.
-            if (displayMode > 5)
+            if (displayMode > (int)DisplayModes.ShowPointTracking)
             {
                 displayMode = (int)DisplayModes.Normal;
             }
@@ -517,9 +517,8 @@ namespace Bespoke.Games.Framework.Input
                 switch (mDisplayMode)
                 {
                     case DisplayModes.ShowHitTestTracking:
-                        String text = "X:{0}, Y:{1}, Width:{2}, Height:{3}";
                         // The label sits one font line above the rectangle's top edge.
-                        SpriteManager.DrawString(String.Format(text, rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height), rectangle.X, rectangle.Y - SpriteManager.DefaultFont.LineSpacing, color);
+                        SpriteManager.DrawString(String.Format("X:{0}, Y:{1}, Width:{2}, Height:{3}", rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height), rectangle.X, rectangle.Y - SpriteManager.DefaultFont.LineSpacing, color);
                         break;
 
                     case DisplayModes.ShowPointTracking:
