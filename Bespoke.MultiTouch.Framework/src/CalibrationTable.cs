@@ -77,8 +77,7 @@ namespace Bespoke.MultiTouch.Framework
         /// </summary>
         public static CalibrationTable Load(string fileName)
         {
-            bool exists = File.Exists(fileName);
-            if (!exists)
+            if (!File.Exists(fileName))
             {
                 throw new FileNotFoundException();
             }

@@ -138,8 +138,6 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
             switch (message.Address)
             {
                 case Transmitter.PointMethod:
-                    DateTime currentTime = DateTime.Now;
-
                     if (!IsPointMessage(message))
                     {
                         break;

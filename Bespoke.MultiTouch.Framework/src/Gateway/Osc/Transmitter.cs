@@ -186,13 +186,11 @@ namespace Bespoke.MultiTouch.Framework.Gateway.Osc
             // The casts throw if the message does not match the layout above. Callers validate the
             // message first, as Receiver.IsPointMessage does.
             Guid id = new Guid((string)message.Data[0]);
-            int x1 = (int)message.Data[1];
-            int y1 = (int)message.Data[2];
-            int x2 = (int)message.Data[3];
-            int y2 = (int)message.Data[4];
-            // Data[3] and Data[4] hold width and height, so the Rectangle constructor's (x, y,
-            // width, height) order rebuilds the sent rectangle.
-            Rectangle rectangle = new Rectangle(x1, y1, x2, y2);
+            int x = (int)message.Data[1];
+            int y = (int)message.Data[2];
+            int width = (int)message.Data[3];
+            int height = (int)message.Data[4];
+            Rectangle rectangle = new Rectangle(x, y, width, height);
             DateTime timeStamp = DateTime.FromBinary((long)message.Data[5]);
             float speed = (float)message.Data[6];
             Bespoke.Common.LinearAlgebra.Vector2 direction = new Bespoke.Common.LinearAlgebra.Vector2((float)message.Data[7], (float)message.Data[8]);
