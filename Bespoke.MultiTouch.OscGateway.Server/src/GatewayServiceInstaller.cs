@@ -9,7 +9,7 @@ namespace Bespoke.MultiTouch.OscGateway.Server
   /// GatewayService.SERVICE_NAME or the installed entry won't find the running service.
   /// </summary>
   [RunInstaller(true)]
-  public class GatewaServiceInstaller : Installer
+  public class GatewayServiceInstaller : Installer
   {
     ServiceProcessInstaller mServiceProcessInstaller;
     ServiceInstaller mServiceInstaller;
@@ -17,7 +17,7 @@ namespace Bespoke.MultiTouch.OscGateway.Server
     /// <summary>
     /// This instantiates All Installer for service
     /// </summary>
-    public GatewaServiceInstaller()
+    public GatewayServiceInstaller()
     {
       mServiceProcessInstaller = new ServiceProcessInstaller();
       // Runs under LocalSystem, so no account or password is asked for at install time.
