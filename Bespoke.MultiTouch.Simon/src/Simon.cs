@@ -186,12 +186,12 @@ namespace Bespoke.MultiTouch.Simon
             Point leftPosition = new Point(LenseWidth + mPosition.X, (LenseHeight * 2) + mPosition.Y);
             Point topPosition = new Point((LenseWidth * 2) + mPosition.X, LenseHeight + mPosition.Y);
             Point rightPosition = new Point((LenseWidth * 3) + mPosition.X, (LenseHeight * 2) + mPosition.Y);
-            Point bottmPosition = new Point((LenseWidth * 2) + mPosition.X, (LenseHeight * 3) + mPosition.Y);
+            Point bottomPosition = new Point((LenseWidth * 2) + mPosition.X, (LenseHeight * 3) + mPosition.Y);
 
             mLeft = new Lense(mUIManager, "Left", "Content\\Textures\\Lense", "Content\\Textures\\LensePressed", leftPosition, LenseWidth, LenseHeight, Color.Red, AvailableSounds.Beep1, Keys.Left);
             mTop = new Lense(mUIManager, "Top", "Content\\Textures\\Lense", "Content\\Textures\\LensePressed", topPosition, LenseWidth, LenseHeight, Color.Blue, AvailableSounds.Beep2, Keys.Up);
             mRight = new Lense(mUIManager, "Right", "Content\\Textures\\Lense", "Content\\Textures\\LensePressed", rightPosition, LenseWidth, LenseHeight, Color.Green, AvailableSounds.Beep3, Keys.Right);
-            mBottom = new Lense(mUIManager, "Bottom", "Content\\Textures\\Lense", "Content\\Textures\\LensePressed", bottmPosition, LenseWidth, LenseHeight, Color.Yellow, AvailableSounds.Beep4, Keys.Down);
+            mBottom = new Lense(mUIManager, "Bottom", "Content\\Textures\\Lense", "Content\\Textures\\LensePressed", bottomPosition, LenseWidth, LenseHeight, Color.Yellow, AvailableSounds.Beep4, Keys.Down);
 
             // The start button sits to the right of the cross. Its x is the right lens's edge plus
             // 100, i.e. mPosition.X + 500, and its y matches the top lens at mPosition.Y + 100.

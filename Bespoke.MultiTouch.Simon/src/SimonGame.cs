@@ -197,19 +197,18 @@ namespace Bespoke.MultiTouch.Simon
         {
             // The variable is true only when the mode is none of Normal, ShowPointTracking or
             // ShowHitTestTracking, the modes that show no video over the game.
-            bool allowSimonToPlay = mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Normal;
-            allowSimonToPlay = allowSimonToPlay && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowPointTracking;
-            allowSimonToPlay = allowSimonToPlay && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowHitTestTracking;
+            bool gameplayScreenShouldBeRemoved = mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.Normal;
+            gameplayScreenShouldBeRemoved = gameplayScreenShouldBeRemoved && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowPointTracking;
+            gameplayScreenShouldBeRemoved = gameplayScreenShouldBeRemoved && mFtirSurfaceComponent.DisplayMode != FtirSurfaceComponent.DisplayModes.ShowHitTestTracking;
 
             // In Normal, ShowPointTracking or ShowHitTestTracking mode, the gameplay screen is added
-            // back if it is missing. In any other mode (the video modes) it is removed. The flag is
-            // then reused to hold the result of the containment check.
-            if (!allowSimonToPlay)
+            // back if it is missing. In any other mode (the video modes) it is removed.
+            if (!gameplayScreenShouldBeRemoved)
             {
                 // Add the game play screen to the screen manager component (should already exist)
-                allowSimonToPlay = mScreenManagerComponent.ContainsScreen(mGameplayScreen);
+                bool gameplayScreenActive = mScreenManagerComponent.ContainsScreen(mGameplayScreen);
                 // The check avoids adding the same screen a second time on each frame.
-                if (!allowSimonToPlay)
+                if (!gameplayScreenActive)
                 {
                     mScreenManagerComponent.AddScreen(mGameplayScreen);
                 }
