@@ -384,7 +384,7 @@ namespace Bespoke.MultiTouch.SurfaceCommand
                 FtirPointCollection ftirPoints = mFtirSurfaceComponent.CurrentFtirPoints;
 
                 // Check UI and process it accordingly
-                bool uiPress = true;
+                bool noButtonTouched = true;
                 bool modeReleased = false;
                 foreach (Button button in mUIButtons)
                 {
@@ -405,10 +405,10 @@ namespace Bespoke.MultiTouch.SurfaceCommand
                         {
                             button.State = Button.ButtonState.Pushed;
                         }
-                        // A true uiPress means no touch landed on any button. Clearing it here
+                        // A true noButtonTouched means no touch landed on any button. Clearing it here
                         // blocks single-touch selection and movement below while a button is being
                         // held.
-                        uiPress = false;
+                        noButtonTouched = false;
                     }
                     else
                     {
@@ -434,7 +434,7 @@ namespace Bespoke.MultiTouch.SurfaceCommand
 
                         // A single-touch tap acts only when no button is touched, so holding a
                         // button never also issues a move.
-                        if (ftirPoints.Count == 1 && uiPress)
+                        if (ftirPoints.Count == 1 && noButtonTouched)
                         {
                             FtirPoint ftirPoint = ftirPoints[0];
                             // The touch is reduced to the centre of its bounding rectangle before

@@ -70,12 +70,12 @@ namespace Bespoke.MultiTouch.SurfaceCommand
             SpriteManager.Initialize(this);
             FontManager.Initialize(this);
 
-            const string X_GS = @"Content\Audio\SurfaceCommand.xgs";
+            const string XGS = @"Content\Audio\SurfaceCommand.xgs";
             const string XWB = @"Content\Audio\Wave Bank.xwb";
             const string XSB = @"Content\Audio\Sound Bank.xsb";
             // The paths name the XACT global settings, wave bank and sound bank files, relative to
             // the working directory.
-            SoundManager.Initialize(X_GS, XWB, XSB);
+            SoundManager.Initialize(XGS, XWB, XSB);
 
             // Called last so that the framework initializes the components added above.
             base.Initialize();
@@ -122,7 +122,7 @@ namespace Bespoke.MultiTouch.SurfaceCommand
             if (gameplayScreenShouldBeRemoved == false)
             {
                 // Checking first stops the same screen from being added twice; for example,
-                // switching from another mode back to Loupe re-adds it once, and later frames find
+                // switching from another mode back to ShowHitTestTracking re-adds it once, and later frames find
                 // it already present.
                 bool gameplayScreenActive = mScreenManagerComponent.ContainsScreen(mGameplayScreen);
                 if (!gameplayScreenActive)
