@@ -104,7 +104,7 @@ namespace Bespoke.ResearchExpert.Data
 			{
 				sDataProvider.CommandText = "LoadDocument";
 				sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repositoryKey);
-				return RetrieveMultipleRepositories();
+				return RetrieveMultipleDocuments();
 			}
 		}
 
@@ -117,7 +117,7 @@ namespace Bespoke.ResearchExpert.Data
 				sDataProvider.CommandText = "LoadDocumentByDocumentTypeKey";
 				sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repositoryKey);
 				sDataProvider.AddParameter("@DocumentTypeKey", SqlDbType.Int, ParameterDirection.Input, DocumentRecord.KeySize, documentTypeKey);
-				return RetrieveMultipleRepositories();
+				return RetrieveMultipleDocuments();
 			}
 		}
 
@@ -130,7 +130,7 @@ namespace Bespoke.ResearchExpert.Data
 				sDataProvider.CommandText = "LoadDocumentByAuthorKey";
 				sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repositoryKey);
 				sDataProvider.AddParameter("@AuthorKey", SqlDbType.Int, ParameterDirection.Input, AuthorRecord.KeySize, authorKey);
-				return RetrieveMultipleRepositories();
+				return RetrieveMultipleDocuments();
 			}
 		}
 
@@ -143,7 +143,7 @@ namespace Bespoke.ResearchExpert.Data
 				sDataProvider.CommandText = "LoadDocumentByPublicationSourceKey";
 				sDataProvider.AddParameter("@RepositoryKey", SqlDbType.Int, ParameterDirection.Input, RepositoryRecord.KeySize, repositoryKey);
 				sDataProvider.AddParameter("@PublicationSourceKey", SqlDbType.Int, ParameterDirection.Input, PublicationSourceRecord.KeySize, publicationSourceKey);
-				return RetrieveMultipleRepositories();
+				return RetrieveMultipleDocuments();
 			}
 		}
 		
@@ -229,7 +229,7 @@ namespace Bespoke.ResearchExpert.Data
 			}
 		}
 
-		private static DocumentRecordList RetrieveMultipleRepositories()
+		private static DocumentRecordList RetrieveMultipleDocuments()
 		{			
 			DocumentRecordList documentList = new DocumentRecordList();
 

@@ -131,14 +131,14 @@ namespace Bespoke.ResearchExpert.Data
 
                     while (sDataProvider.DataReader.Read())
                     {
-                        DocumentTypeRecord curDoc = new DocumentTypeRecord();
+                        DocumentTypeRecord documentType = new DocumentTypeRecord();
 
-                        curDoc.Key = sDataProvider.ReadValue<int>("Key");
-                        curDoc.Name = sDataProvider.ReadValue<string>("Name");
-                        curDoc.FileExtension = sDataProvider.ReadValue<string>("FileExtension");
-                        curDoc.HttpContentType = sDataProvider.ReadValue<string>("HttpContentType");
+                        documentType.Key = sDataProvider.ReadValue<int>("Key");
+                        documentType.Name = sDataProvider.ReadValue<string>("Name");
+                        documentType.FileExtension = sDataProvider.ReadValue<string>("FileExtension");
+                        documentType.HttpContentType = sDataProvider.ReadValue<string>("HttpContentType");
 
-                        documentTypes.Add(curDoc);
+                        documentTypes.Add(documentType);
                     }
 
                     return documentTypes;
